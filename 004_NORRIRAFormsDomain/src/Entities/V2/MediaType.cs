@@ -1,0 +1,10 @@
+namespace NORRIRA.Forms.Domain.Entities.V2;
+
+/// <summary>
+/// Kind of media a media element holds.
+/// </summary>
+public enum MediaType
+{
+    Image,
+    Video
+}

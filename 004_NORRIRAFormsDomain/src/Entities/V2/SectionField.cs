@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using System.Dynamic;
+using NORRIRA.Forms.Domain.Interfaces;
+
+namespace NORRIRA.Forms.Domain.Entities.V2;
+
+public class SectionField : FormField
+{
+    /// <summary>
+    /// Starts as an empty list so nested fields can be added without a null check.
+    /// </summary>
+    public List<FormField> Fields { get; set; } = new List<FormField>();
+}

@@ -1,0 +1,13 @@
+using System.Dynamic;
+using NORRIRA.Forms.Domain.Interfaces;
+
+namespace NORRIRA.Forms.Domain.Entities.V2;
+
+public class SignatureField : FormField
+{
+    /// <summary>
+    /// Default stroke width is 2 on a "White" background.
+    /// </summary>
+    public int StrokeWidth { get; set; } = 2;
+    public string BackgroundColor { get; set; } = "White";
+}

@@ -1,0 +1,10 @@
+using NORRIRA.Forms.Interface.Adapter.Interfaces;
+using NORRIRA.Forms.Interface.Adapter.Models.Field;
+
+namespace NORRIRA.Forms.Interface.Adapter.Models.DataView
+{
+	/// <summary>
+	/// None is the default value of this enumeration.
+	/// </summary>
+	public enum DataItemType { None, Field, Section, Image }
+}

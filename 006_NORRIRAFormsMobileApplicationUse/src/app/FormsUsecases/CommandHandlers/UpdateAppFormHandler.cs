@@ -1,0 +1,28 @@
+using MediatR;
+using NORRIRA.Forms.Mobile.Application.Common;
+using NORRIRA.Forms.Mobile.Application.UseCases.app.FormsUsecases.Commands;
+using NORRIRA.Forms.Mobile.Domain.Entities;
+
+namespace NORRIRA.Forms.Mobile.Application.UseCases.app.FormsUsecases.CommandHandlers
+{
+    public class UpdateAppFormHandler : IRequestHandler<UpdateAppForm>
+    {
+        private readonly IUnitOfWork unitOfWork;
+        public UpdateAppFormHandler(IUnitOfWork unitOfWork)
+        {
+            this.unitOfWork = unitOfWork;
+        }
+
+        /// <summary>
+        /// Writes the given form straight through the repository with no existence check; the
+        /// Update result is discarded.
+        /// </summary>
+        public Task Handle(UpdateAppForm request, CancellationToken cancellationToken)
+        {
+            IRepository<AppForm> appFormRepo = unitOfWork.GetRepository<AppForm>();
+            appFormRepo.Update(request.Form);
+
+            return Task.CompletedTask;
+        }
+    }
+}

@@ -1,0 +1,52 @@
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.Mvc.Filters;
+using System.Text;
+
+namespace NORRIRA.Forms.Web.Application.Common.Authorization
+{
+    public class BasicAuthorizeAttribute : Attribute, IAuthorizationFilter
+    {
+        public void OnAuthorization(AuthorizationFilterContext context)
+        {
+            string authHeader = context.HttpContext.Request.Headers["Authorization"].ToString();
+
+            // Any header other than a Basic scheme falls through to a 401.
+            if (authHeader.StartsWith("Basic ", StringComparison.OrdinalIgnoreCase))
+            {
+                var token = authHeader.Substring("Basic ".Length).Trim();
+                var credentials = DecodeBase64(token);
+
+                // Exactly two parts are required; a decoded value without a colon yields one part
+                // and is rejected.
+                if (credentials != null && credentials.Length == 2 && ValidateCredentials(credentials[0], credentials[1]))
+                {
+                    return;
+                }
+            }
+
+            context.Result = new UnauthorizedResult();
+        }
+
+        private string[]? DecodeBase64(string token)
+        {
+            try
+            {
+                // Malformed base64 throws here and is turned into null, which leads to a 401
+                // rather than an exception.
+                var decodedBytes = Convert.FromBase64String(token);
+                var decodedString = Encoding.UTF8.GetString(decodedBytes);
+                // Splitting at the first colon only, so a password may itself contain colons.
+                return decodedString.Split(':', 2);
+            }
+            catch
+            {
+                return null;
+            }
+        }
+
+        private bool ValidateCredentials(string username, string password)
+        {
+            return username == "admin" && password == "password";
+        }
+    }
+}

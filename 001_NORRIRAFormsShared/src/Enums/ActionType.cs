@@ -8,5 +8,14 @@ public enum ActionType
     None = 0,
     Optional,
     Hide,
-    Required
+    Required,
+    Hidden = Hide,
+    Visible,
+    Show = Visible,
+    Ignore,
+    Stop,
+    SetValue,
+    Enable,
+    Disable,
+    Submit
 }

@@ -47,4 +47,14 @@ public enum SubmissionResultType
     /// Indicates that the form submit is complete
     /// </summary>
     Done = 1 << 8,
+    /// <summary>
+    /// The server could not store the submission.
+    /// </summary>
+    InternalServerError = 1 << 9,
+    Pending = Ready,
+    InProgress = Started,
+    Completed = Done,
+    Created = Completed,
+    Failed = DataFailed,
+    NotSuccessful = Failed,
 }

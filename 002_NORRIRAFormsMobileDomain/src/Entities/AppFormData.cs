@@ -1,7 +1,6 @@
 using LiteDB;
 using System.Text.Json;
 using NORRIRA.Forms.Shared.Enums;
-using NORRIRA.Forms.Shared.Extensions;
 
 namespace NORRIRA.Forms.Mobile.Domain.Entities;
 

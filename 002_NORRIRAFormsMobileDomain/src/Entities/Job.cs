@@ -1,5 +1,4 @@
 using LiteDB;
-using NORRIRA.Forms.Shared.Extensions;
 
 namespace NORRIRA.Forms.Mobile.Domain.Entities;
 
@@ -27,5 +26,9 @@ public enum JobState
 {
     NotStarted,
     InProgress,
-    Completed
+    Completed,
+    OnSite,
+    Planned = NotStarted,
+    Active = InProgress,
+    Done = Completed
 }

@@ -1,5 +1,4 @@
 using LiteDB;
-using NORRIRA.Forms.Shared.Extensions;
 
 namespace NORRIRA.Forms.Mobile.Domain.Entities
 {

@@ -6,10 +6,10 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using NORRIRA.Forms.Interface.Adapter.Converters;
 using NORRIRA.Forms.Interface.Adapter.DTO.FormsDTO;
-using U2A.Http;
-using U2A.UI.Models;
-using U2A.UI.Services.Helpers;
-using U2A.UI.Services.Interfaces;
+using LANBERO.Http;
+using LANBERO.UI.Models;
+using LANBERO.UI.Services.Helpers;
+using LANBERO.UI.Services.Interfaces;
 
 namespace NORRIRA.Forms.UI.Services.Api;
 

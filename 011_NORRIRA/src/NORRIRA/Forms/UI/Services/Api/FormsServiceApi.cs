@@ -7,12 +7,12 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using NORRIRA.Forms.Interface.Adapter.Converters;
 using NORRIRA.Forms.Interface.Adapter.DTO.FormsDTO;
-using U2A.Http;
-using U2A.Http.Common.Contexts;
-using U2A.Http.Common.Extensions;
-using U2A.UI.Models;
-using U2A.UI.Services.Helpers;
-using U2A.UI.Services.Interfaces;
+using LANBERO.Http;
+using LANBERO.Http.Common.Contexts;
+using LANBERO.Http.Common.Extensions;
+using LANBERO.UI.Models;
+using LANBERO.UI.Services.Helpers;
+using LANBERO.UI.Services.Interfaces;
 
 namespace NORRIRA.Forms.UI.Services.Api;
 

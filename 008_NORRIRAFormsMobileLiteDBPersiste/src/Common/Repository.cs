@@ -51,19 +51,10 @@ namespace NORRIRA.Forms.Mobile.LiteDB.Persistence.Common
 
 
         /// <summary>
-        /// Disposing the repository disposes the shared database it was given, so it closes that
-        /// database for every other holder too.
+        /// The database is shared and owned by the host, so disposing the repository leaves it open.
         /// </summary>
         protected virtual void Dispose(bool disposing)
         {
-            if (!this.disposed)
-            {
-                if (disposing)
-                {
-                    database.Dispose();
-                }
-            }
-            // Set even when disposing is false, so a later call never disposes the database.
             disposed = true;
         }
 

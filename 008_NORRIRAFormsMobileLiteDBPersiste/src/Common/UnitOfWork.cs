@@ -19,15 +19,7 @@ namespace NORRIRA.Forms.Mobile.LiteDB.Persistence.Common
 
         protected virtual void Dispose(bool disposing)
         {
-            if (!this.disposed)
-            {
-                if (disposing)
-                {
-                    // The database passed in is disposed here as well; repositories obtained from
-                    // this unit of work must not be used afterwards.
-                    db.Dispose();
-                }
-            }
+            // The database passed in is shared and owned by the host, so it stays open.
             disposed = true;
         }
 

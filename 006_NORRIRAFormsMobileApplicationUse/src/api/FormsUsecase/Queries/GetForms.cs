@@ -1,10 +1,8 @@
 using AutoMapper;
 using NORRIRA.Forms.Interface.Adapter.DTO.FormsDTO;
-using NORRIRA.Forms.Mobile.Domain.Entities.FormsEntity;
 using MediatR;
 using NORRIRA.Forms.Shared.Models;
 using LANBERO.Shared.Models;
-using NORRIRA.Forms.Mobile.Application.Common.Interfaces;
 
 namespace NORRIRA.Forms.Mobile.Application.UseCases.api.FormsUsecase.Queries;
 // 2. Get with pagination

@@ -7,10 +7,8 @@ using NORRIRA.Forms.Mobile.Application.UseCases.app.FormsUsecases.Queries;
 using NORRIRA.Forms.Mobile.Application.Common.Extensions;
 
 using System.Text.Json;
-using NORRIRA.Forms.Mobile.Application.Common.Models.Catalog;
 using NORRIRA.Forms.Mobile.Domain.Entities;
 using NORRIRA.Forms.Mobile.Application.UseCases.app.FormsUsecases.Commands;
-using NORRIRA.Forms.Mobile.Domain.Enums;
 
 namespace NORRIRA.Forms.Mobile.Application.UseCases.app.FormsUsecases.CommandHandlers
 {

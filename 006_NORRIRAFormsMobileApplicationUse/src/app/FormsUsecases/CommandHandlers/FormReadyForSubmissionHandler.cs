@@ -8,7 +8,6 @@ using NORRIRA.Forms.Mobile.Application.UseCases.api.FormsUsecase.Commands;
 using NORRIRA.Forms.Mobile.Application.UseCases.app.FormsUsecases.Commands;
 using NORRIRA.Forms.Mobile.Application.UseCases.app.FormsUsecases.Queries;
 using NORRIRA.Forms.Mobile.Domain.Entities;
-using NORRIRA.Forms.Mobile.Domain.Enums;
 using NORRIRA.Forms.Shared.Enums;
 
 namespace NORRIRA.Forms.Mobile.Application.UseCases.app.FormsUsecases.CommandHandlers

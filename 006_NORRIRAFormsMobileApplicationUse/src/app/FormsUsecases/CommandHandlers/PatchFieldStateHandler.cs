@@ -33,7 +33,7 @@ namespace NORRIRA.Forms.Mobile.Application.UseCases.app.FormsUsecases.CommandHan
             if (state != null)
             {
                 state.Action = request.Action;
-                state.DefaultValue = request.Value;
+                state.DefaultValue = request.Value ?? state.DefaultValue;
                 repository.Update(state);
                 return Task.CompletedTask;
             }

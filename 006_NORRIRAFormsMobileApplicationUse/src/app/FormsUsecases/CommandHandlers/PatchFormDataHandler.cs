@@ -27,9 +27,8 @@ namespace NORRIRA.Forms.Mobile.Application.UseCases.app.FormsUsecases.CommandHan
                 return false;
             }          
 
-            // TryAdd leaves an existing key untouched, so this patch adds new fields but never
-            // overwrites values already stored.
-            patchedData.Data.TryAdd(request.FormData.ToLiteKeyValuePair());
+            // Each sent field is added or, when already stored, replaced.
+            foreach (var field in request.FormData.ToLiteKeyValuePair()) patchedData.Data[field.Key] = field.Value;
             bool updateResult = appFormData.Update(patchedData);           
             return updateResult;
         }

@@ -8,7 +8,6 @@ using NORRIRA.Forms.Interface.Adapter.DTO.FormsDataDTO;
 using NORRIRA.Forms.Mobile.Application.Common;
 using NORRIRA.Forms.Mobile.Application.Common.Extensions;
 using NORRIRA.Forms.Mobile.Application.Repository;
-using NORRIRA.Forms.Mobile.Application.UseCases.api.FormsResultUsecase.Commands;
 using NORRIRA.Forms.Mobile.Application.UseCases.api.FormsUsecase.Commands;
 using NORRIRA.Forms.Mobile.Application.UseCases.api.FormsUsecase.Queries;
 using NORRIRA.Forms.Mobile.Application.UseCases.app.FormsUsecases.Commands;
@@ -49,12 +48,11 @@ namespace NORRIRA.Forms.Mobile.Application.UseCases.app.FormsUsecases.CommandHan
             IRepository<AppFormData> appFormDataRepository = this.unitOfWork.GetRepository<AppFormData>();
 
             // InProgress is included so records left mid-submission by an interrupted earlier run
-            // are picked up again.
-            var collection = appFormDataRepository.GetCollection.Query().Where( x => x.SubmissionResult == SubmissionResultType.Pending || x.SubmissionResult == SubmissionResultType.InProgress);
+            // are picked up again, and Failed so a failed upload is retried.
+            var collection = appFormDataRepository.GetCollection.Query().Where( x => x.SubmissionResult == SubmissionResultType.Pending || x.SubmissionResult == SubmissionResultType.InProgress || x.SubmissionResult == SubmissionResultType.Failed);
 
              // Ascending by SubmitReQuestedOn, capped at ten. A failed record gets a fresh request
-             // time below, so it moves behind older work; failed records themselves are not
-             // reselected by this query.
+             // time below, so it moves behind older work.
              var formData = collection.OrderBy(x => x.SubmitReQuestedOn, 1).Limit(10).ToList();
 
             await sender.Send(new LogEvent()
@@ -160,7 +158,7 @@ namespace NORRIRA.Forms.Mobile.Application.UseCases.app.FormsUsecases.CommandHan
                     // The server's result and cloud id are copied onto the record; the finally
                     // block persists them whether or not the status report succeeds.
                     data.SubmissionResult = submitResult.SubmissionResult;
-                    data.CloudId = submitResult.Id;
+                    data.CloudId = submitResult.Id?.ToString();
                     if (submitResult.SubmissionResult == SubmissionResultType.Completed)
                     {
                         // SubmittedOn is set only on a Completed result; other results leave it as
@@ -206,7 +204,7 @@ namespace NORRIRA.Forms.Mobile.Application.UseCases.app.FormsUsecases.CommandHan
                     Console.WriteLine(ex.Message);
                     Console.WriteLine(ex.StackTrace);
                     // Any failure in building, sending or reporting ends as Failed with a new
-                    // request time, which drops it out of the pending query above.
+                    // request time, which puts it behind the other pending records above.
                     data.SubmissionResult = SubmissionResultType.Failed;                    
                     data.SubmitReQuestedOn = DateTimeOffset.UtcNow;
                     await sender.Send(new UpdateSubmitStatus()

@@ -3,7 +3,6 @@ using NORRIRA.Forms.Mobile.Domain.Entities;
 using NORRIRA.Forms.Mobile.Application.Common;
 using NORRIRA.Forms.Mobile.Application.Notifications;
 using System.ComponentModel.DataAnnotations;
-using NORRIRA.Forms.Mobile.Domain.Common;
 
 namespace NORRIRA.Forms.Mobile.Application.UseCases.app.FormsUsecases.Commands
 {

@@ -1,6 +1,5 @@
 using MediatR;
 using NORRIRA.Forms.Mobile.Domain.Entities;
-using NORRIRA.Forms.Shared.Models.Response;
 
 namespace NORRIRA.Forms.Mobile.Application.UseCases.app.FormsUsecases.Commands
 {

@@ -1,5 +1,4 @@
 using MediatR;
-using NORRIRA.Forms.Mobile.Domain.Common;
 using NORRIRA.Forms.Mobile.Domain.Entities;
 
 namespace NORRIRA.Forms.Mobile.Application.UseCases.app.FormsUsecases.Queries

@@ -2,12 +2,11 @@ using Microsoft.Extensions.DependencyInjection;
 using System.Text.Json;
 using NORRIRA.Forms.Mobile.Application.Common.Services;
 using NORRIRA.Forms.Mobile.Application.Common;
+using NORRIRA.Forms.Mobile.Application.Repository;
 using NORRIRA.Forms.Mobile.Application.Mapping;
-using Domain;
 using AutoMapper;
 using FluentValidation;
 using NORRIRA.Forms.Interface.Adapter.Services;
-using LANBERO.Mobile.Application.Common;
 using NORRIRA.Forms.Domain;
 
 namespace NORRIRA.Forms.Mobile.Application
@@ -42,6 +41,8 @@ namespace NORRIRA.Forms.Mobile.Application
             });
 
             services.AddScoped<IPushNotificationService, NORRIRANotificationService>();
+            services.AddScoped<IMetaDataBuilder, MetaDataBuilder>();
+            services.AddLogging();
            
             return services;
         }

@@ -24,9 +24,10 @@ namespace NORRIRA.Forms.Mobile.Application.Services
             var decodedPoints = points ?? _decoder.DecodePolyline(encodedPolyline);
 
 
+            // A route saved before keeps its id, so the save replaces it instead of adding another.
             var polyline = new RoutePolyline
             {
-                Id = Guid.NewGuid().ToString(),
+                Id = (await _repository.GetByRouteIdAsync(routeId))?.Id,
                 RouteId = routeId,
                 EncodedPolyline = encodedPolyline,
                 DecodedPoints = decodedPoints,

@@ -1,0 +1,26 @@
+using LiteDB;
+using Microsoft.Extensions.DependencyInjection;
+using NORRIRA.Forms.Mobile.Application.Common;
+using NORRIRA.Forms.Mobile.Application.Services;
+using NORRIRA.Forms.Mobile.Domain.Interfaces;
+using NORRIRA.Forms.Mobile.LiteDB.Persistence.Common;
+using NORRIRA.Forms.Mobile.LiteDB.Persistence.Repositories;
+
+namespace NORRIRA.Forms.Mobile.LiteDB.Persistence
+{
+    public static class DependencyInjection
+    {
+        /// <summary>
+        /// Opens the device's database file (the host gives its path) and registers the storage
+        /// and the route services over it.
+        /// </summary>
+        public static IServiceCollection AddMobileLiteDbPersistence(this IServiceCollection services, string databasePath)
+        {
+            services.AddSingleton<ILiteDatabase>(_ => new LiteDatabase(databasePath));
+            services.AddScoped<IUnitOfWork, UnitOfWork>();
+            services.AddSingleton<IRoutePolylineRepository, RoutePolylineRepository>();
+            services.AddSingleton<RoutePolylineService>();
+            return services;
+        }
+    }
+}

@@ -31,8 +31,9 @@ public class CommandHandler(Store store, bool verbose)
                 _ => Error(59, "CommandNotFound", $"no such command: '{name}'")
             };
         }
-        catch (QueryException ex)
+        catch (Exception ex)
         {
+            // A command this server cannot read is answered as a failed command, not a dropped connection.
             return Error(2, "BadValue", ex.Message);
         }
     }

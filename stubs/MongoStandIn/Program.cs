@@ -28,6 +28,7 @@ var store = new Store(dataFile);
 var commands = new CommandHandler(store, verbose);
 var listener = new TcpListener(IPAddress.Loopback, port);
 listener.Start();
+port = ((IPEndPoint)listener.LocalEndpoint).Port; // --port 0 takes a free port
 Console.WriteLine($"MongoStandIn listening on 127.0.0.1:{port}, data in {Path.GetFullPath(dataFile)}");
 
 var connectionId = 0;

@@ -278,17 +278,22 @@ public static class Query
     /// </summary>
     private static IEnumerable<BsonDocument> Group(IEnumerable<BsonDocument> documents, BsonDocument spec)
     {
-        var groups = new List<(BsonValue Key, List<BsonDocument> Members)>();
+        var groups = new Dictionary<BsonValue, List<BsonDocument>>();
+        var order = new List<BsonValue>();
         foreach (var document in documents)
         {
             var key = Evaluate(document, spec["_id"]) ?? BsonNull.Value;
-            var group = groups.FirstOrDefault(g => g.Key.Equals(key));
-            if (group.Members == null) groups.Add(group = (key, new List<BsonDocument>()));
-            group.Members.Add(document);
+            if (!groups.TryGetValue(key, out var members))
+            {
+                groups[key] = members = new List<BsonDocument>();
+                order.Add(key);
+            }
+            members.Add(document);
         }
 
-        foreach (var (key, members) in groups)
+        foreach (var key in order)
         {
+            var members = groups[key];
             var output = new BsonDocument("_id", key);
             foreach (var field in spec.Where(e => e.Name != "_id"))
             {

@@ -30,6 +30,12 @@ namespace NORRIRA.Forms.UI
                 options.JsonSerializerOptions.Converters.Add(new FormValidationDtoConverter());
                 options.JsonSerializerOptions.Converters.Add(new FormViewItemConverter());
             });
+            // the minimal-API routes bind their bodies with the HTTP JSON options, not the MVC ones
+            builder.Services.ConfigureHttpJsonOptions(options =>
+            {
+                options.SerializerOptions.Converters.Add(new FormValidationDtoConverter());
+                options.SerializerOptions.Converters.Add(new FormViewItemConverter());
+            });
 
             builder.Services.ConfigureOptions(typeof(UiServiceConfigureOptions));
             builder.Services.AddUIRuntimeCompilation(builder.Environment);

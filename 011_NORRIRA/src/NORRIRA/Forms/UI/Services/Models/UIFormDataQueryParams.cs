@@ -32,6 +32,8 @@ namespace NORRIRA.Forms.UI.Services.Models
                     switch (key.ToLower())
                     {
                         case "requestid":
+                            value.RequestId = qParamValue.ToString();
+                            break;
                         case "id":
                             value.Id = qParamValue.ToString();
                             break;

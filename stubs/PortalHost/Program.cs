@@ -1,0 +1,11 @@
+// Stands in for the portal that loads the forms UI part (011): the host's part and no more. The forms web API's
+// address (named client "PortalApi") and this host's address come from appsettings.json (PortalApi:BaseUrl, Urls).
+using NORRIRA.Forms.UI;
+
+var builder = WebApplication.CreateBuilder(args);
+builder.RegisterUI();
+builder.Services.AddHttpClient("PortalApi", client => client.BaseAddress = new Uri(builder.Configuration["PortalApi:BaseUrl"]));
+
+var app = builder.Build();
+app.RegisterApp();
+app.Run();

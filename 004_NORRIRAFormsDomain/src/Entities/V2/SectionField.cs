@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Dynamic;
-using NORRIRA.Forms.Domain.Interfaces;
 
 namespace NORRIRA.Forms.Domain.Entities.V2;
 

@@ -1,5 +1,4 @@
 using System.Dynamic;
-using NORRIRA.Forms.Domain.Interfaces;
 
 namespace NORRIRA.Forms.Domain.Entities.V2;
 

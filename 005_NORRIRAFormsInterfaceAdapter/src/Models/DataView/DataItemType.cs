@@ -1,5 +1,4 @@
 using NORRIRA.Forms.Interface.Adapter.Interfaces;
-using NORRIRA.Forms.Interface.Adapter.Models.Field;
 
 namespace NORRIRA.Forms.Interface.Adapter.Models.DataView
 {

@@ -1,7 +1,7 @@
 using System.Text.Json;
 using System.Text.Json.Serialization;
 
-namespace NORRIRA.Forms.Application.Common.Converters;
+namespace NORRIRA.Forms.Interface.Adapter.Converters;
 
 /// <summary>
 /// Reads untyped JSON into plain CLR values instead of JsonElement, and writes them back.

@@ -7,7 +7,7 @@ using System.Text.RegularExpressions;
 using NORRIRA.Forms.Interface.Adapter.Interfaces;
 
 
-namespace NORRIRA.Forms.Domain.Common.Providers;
+namespace NORRIRA.Forms.Interface.Adapter.Providers;
 
 /// <summary>
 /// Provides an 'IDataSource' implementation for accessing and managing 
@@ -16,12 +16,11 @@ namespace NORRIRA.Forms.Domain.Common.Providers;
 /// Supports nested dictionaries, lists & case-insensitive key operations
 /// </summary>
 
-[Obsolete()]
-public class DictionaryDataSource2 : IDataSource
+public class DictionaryDataSource : IDataSource
 {
     private object _data;
 
-    public DictionaryDataSource2(object data)
+    public DictionaryDataSource(object data)
     {
         if (data is Dictionary<string, object> dictionary)
         {

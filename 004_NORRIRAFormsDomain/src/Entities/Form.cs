@@ -102,6 +102,13 @@ public class Form
             else
             {
                 // imageField is path
+                if (dataSource.GetValue(path) is List<Dictionary<string, object>> images)
+                {
+                    // A multi-image field stores a list of entries, each holding its picture under "image".
+                    foreach (var image in images)
+                        yield return (image.GetValueOrDefault("image") as Dictionary<string, object>)?.GetValueOrDefault("imageUrl") as string;
+                    continue;
+                }
                 var imagePath = dataSource.GetValue(path + ".imageUrl");
                 yield return imagePath as string;
             }

@@ -10,7 +10,7 @@ public static class ActionExpression
     /// <summary>
     /// True for Ignore and Hidden, the two action types that make a filter check fail.
     /// </summary>
-    public static bool ShouldIgnore(ActionType actionType)
+    public static bool ShouldIgnore(this ActionType actionType)
     {
         return actionType == ActionType.Ignore || actionType == ActionType.Hidden;
     }

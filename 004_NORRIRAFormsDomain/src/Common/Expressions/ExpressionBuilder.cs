@@ -23,7 +23,7 @@ public static class ExpressionBuilder
     public static HashSet<Tuple<string, string>> GetFilterItems(string filter)
     {
         HashSet<Tuple<string, string>> filterItems = [];
-        var groups = filter.Split(GroupSeparator, StringSplitOptions.RemoveEmptyEntries);
+        var groups = filter.Split(GroupSeparator, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
         foreach (var group in groups)
         {
             var elements = group.Split(Separator);
@@ -43,7 +43,7 @@ public static class ExpressionBuilder
     public static void BuildQueryExpression(string filter, Form dataForm, IQueryExpressionBuilder queryExpressionBuilder)
     {
         // P.15~eq~IOF / O.6~gt~0 :: 1~P.15~eq~Control Risk Selfassessment
-        var groups = filter.Split(GroupSeparator, StringSplitOptions.RemoveEmptyEntries);
+        var groups = filter.Split(GroupSeparator, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
 
         foreach (var group in groups)
         {
@@ -67,14 +67,14 @@ public static class ExpressionBuilder
     /// Evaluates groups in order: a "1" group that fails returns false at once, and a "2" group
     /// that passes returns true at once. With no groups, the result is false.
     /// </summary>
-    public static async Task<bool> ValidateExpression(
+    public static async Task<bool> ValidateExpressionAsync(
         string filter,
         Form dataForm,
         IDataSource dataSource, 
         Func<string, Task<ActionType>> actionHandler)
     {
         var result = false;
-        var groups = filter.Split(GroupSeparator, StringSplitOptions.RemoveEmptyEntries);
+        var groups = filter.Split(GroupSeparator, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
 
         foreach (var group in groups)
         {
@@ -134,13 +134,13 @@ public static class ExpressionBuilder
     /// field counts as ActionType.None.
     /// </summary>
     public static bool ValidateExpression(
-        string filter,
+        this string filter,
         Form dataForm,
         IDataSource dataSource,
         Func<string, ActionType> actionHandler = null)
     {
         var result = false;
-        var groups = filter.Split(GroupSeparator, StringSplitOptions.RemoveEmptyEntries);
+        var groups = filter.Split(GroupSeparator, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
 
         foreach (var group in groups)
         {

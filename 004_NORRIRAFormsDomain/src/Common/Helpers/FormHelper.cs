@@ -135,7 +135,7 @@ namespace NORRIRA.Forms.Domain.Common.Helpers
         /// <param name="form">Form</param>
         /// <param name="dictionarySource">Dictionary Data Source of values</param>
         /// <param name="complete">Constructor of the validated form</param>
-        private static void VerifyViewItems(IEnumerable<ViewItem> viewItems, Form form, DictionaryDataSource dictionarySource, Action<string, object> complete = null)
+        private static void VerifyViewItems(IEnumerable<ViewItem> viewItems, Form form, DictionaryDataSource dictionarySource, Action<string, object> complete = null, DictionaryDataSource conditionSource = null)
         {
             // Only fields without an active Ignore dependency are reported; a skipped field leaves
             // no key at all.
@@ -143,7 +143,9 @@ namespace NORRIRA.Forms.Domain.Common.Helpers
             {
                 if (viewItem is FormField field)
                 {
-                    if (SkipField(field, form, dictionarySource) is false)
+                    // Conditions address section children as "section.field", so they are read
+                    // from the whole form's data, not from the section's own.
+                    if (SkipField(field, form, conditionSource ?? dictionarySource) is false)
                         complete?.Invoke(field.Id, dictionarySource.GetValue(field.Id));
                     continue;
                 }
@@ -163,13 +165,14 @@ namespace NORRIRA.Forms.Domain.Common.Helpers
                             foreach (var value in listValue)
                             {
                                 Dictionary<string, object> _completedFormData = [];
-                                // Each repeated entry gets its own data source, so field
-                                // conditions are evaluated against that entry's values.
+                                // Each repeated entry gets its own data source for its values.
                                 var childSource = new DictionaryDataSource(data: value);
+                                // Conditions see the form's data with this entry in the section's place.
+                                var entrySource = new DictionaryDataSource(data: new Dictionary<string, object>((Dictionary<string, object>)dictionarySource.GetData(), StringComparer.InvariantCultureIgnoreCase) { [section.Id] = value });
                                 VerifyViewItems(section.Fields, form, childSource, (string fId, object value) =>
                                 {
                                     _completedFormData.TryAdd(fId, value);
-                                });
+                                }, entrySource);
                                 completedValues.Add(_completedFormData);
 
                             }
@@ -187,7 +190,7 @@ namespace NORRIRA.Forms.Domain.Common.Helpers
                             VerifyViewItems(section.Fields, form, sectionSource, (string fId, object value) =>
                             {
                                 _completedFormData.TryAdd(fId, value);
-                            });
+                            }, dictionarySource);
                         }
                         complete?.Invoke(section.Id, _completedFormData);
                     }

@@ -50,6 +50,9 @@ public static class DependencyInjection
                 // defaults.
                 options.JsonSerializerOptions.Converters.Add(new DictionaryObjectConverter());
                 options.JsonSerializerOptions.Converters.Add(new ObjectToTypedConverter());
+                options.JsonSerializerOptions.Converters.Add(new FormViewItemConverter());
+                options.JsonSerializerOptions.Converters.Add(new FormValidationDtoConverter());
+                options.JsonSerializerOptions.Converters.Add(new DataItemConverter());
             });
 
         // Register service classes

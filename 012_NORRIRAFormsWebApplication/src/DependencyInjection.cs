@@ -1,26 +1,18 @@
 using AutoMapper;
 using FluentValidation;
-using FluentValidation.AspNetCore;
-using Selnoza.FormulatorV1.ShareService;
 using MediatR;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 using Newtonsoft.Json;
-using ODataLib.Query;
-using U2A.Domain.Service.Library;
 using System.Linq.Expressions;
 using System.Text.Json.Serialization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Builder;
-using NORRIRA.Forms.Interface.Adapter.Resources;
-using NORRIRA.Forms.Web.Application.Common;
 using NORRIRA.Forms.Web.Application.Common.MiddleWares;
 using NORRIRA.Forms.Web.Application.Common.ModelBinders;
 using Microsoft.Extensions.DependencyInjection;
 using NORRIRA.Forms.Application;
-using Microsoft.AspNetCore.Mvc.Versioning;
 using Microsoft.Extensions.Options;
-using U2A.Domain.Web.Registration;
 
 namespace NORRIRA.Forms.Web.Application
 {

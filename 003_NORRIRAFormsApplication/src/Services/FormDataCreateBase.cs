@@ -37,7 +37,7 @@ public abstract class FormDataCreateBase
             // An exception from the pre-hook skips the store entirely.
             await PreCreateFormData(formDataSubmit, formDataSubmit.FormId, formDataSubmit.RequestId);
             var id = await CreateFormDataAsync(formDataSubmit);
-            submitResponse.Id = id;
+            submitResponse.Id = id?.ToString();
             // The post-hook receives the whole response object, whose Id is already set, rather
             // than the raw id.
             await PostCreateFormData(submitResponse, formDataSubmit);

@@ -7,10 +7,8 @@ using LANBERO.Shared.Models;
 
 using NORRIRA.Forms.Application.Common.Interfaces;
 using NORRIRA.Forms.Interface.Adapter.DTO.FormsDataDTO;
-using Application.Common.Extensions;
 using NORRIRA.Forms.Mongo.Domain.Common.Converters;
 using NORRIRA.Forms.Mongo.Domain.Common.Extensions;
-using NORRIRA.Forms.Mongo.Domain.Common.Models;
 
 using MongoEntities = NORRIRA.Forms.Mongo.Domain.Entities;
 

@@ -8,13 +8,10 @@ using System.Dynamic;
 using System.Threading.Tasks;
 using NORRIRA.Forms.Interface.Adapter.DTO.FormsDataDTO;
 using NORRIRA.Forms.Interface.Adapter.Models.DataView;
-using NORRIRA.Forms.Application.Models.WebClient;
 using NORRIRA.Forms.Shared;
 using NORRIRA.Forms.Shared.Constants;
 using NORRIRA.Forms.Shared.Models;
 using NORRIRA.Forms.Application.Services;
-using Shared.Models.Enums;
-using Shared.DTOs;
 using LANBERO.Domain.Service.Providers.Http;
 
 namespace NORRIRA.Forms.Web.Application.Controllers;

@@ -65,7 +65,7 @@ public class FormsController : ControllerBase
     [ProducesResponseType(401)]
     public async Task<IActionResult> Get([FromQuery] SearchQueryStringParams queryStringParams)
     {
-        var query = new FormAutoComplete
+        var query = new GetAllForms
         {
             Filter = queryStringParams.Filter ?? string.Empty,
             PageNumber = queryStringParams.Page,

@@ -11,7 +11,7 @@ namespace NORRIRA.Forms.Mongo.Domain.Common.Extensions
         /// Always emits a $match stage; a $project stage is added only when resultPart is not
         /// blank.
         /// </summary>
-        public static PipelineDefinition<T, T> BuildPipeline<T>(string filterString, string resultPart)
+        public static PipelineDefinition<T, T> BuildPipeline<T>(this string filterString, string? resultPart = null)
         {
             var matchStage = BuildMatchStage<T>(filterString);
             var stages = new List<BsonDocument> { matchStage };

@@ -1,4 +1,5 @@
 using MediatR;
+using NORRIRA.Forms.Shared.Constants;
 using NORRIRA.Forms.Application.UseCases.FormRecords.Queries;
 using NORRIRA.Forms.Domain.Entities;
 using NORRIRA.Forms.Web.Application.Common.Services.OData;

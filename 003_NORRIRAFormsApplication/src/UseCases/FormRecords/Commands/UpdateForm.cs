@@ -12,6 +12,8 @@ using NORRIRA.Forms.Mongo.Domain.Entities;
 using MongoDB.Bson;
 using NORRIRA.Forms.Domain.Common.Helpers;
 using NORRIRA.Forms.Interface.Adapter.DTO.FormsDTO;
+using NORRIRA.Forms.Application.Common.Events;
+using LANBERO.Domain.Service.Providers.Http;
 
 namespace NORRIRA.Forms.Application.UseCases.FormRecords.Commands;
 
@@ -104,6 +106,12 @@ public partial class UpdateForm : IRequest
                     if (transaction is not null)
                         await transaction.DisposeAsync();
                 }
+
+                // The new version is saved, so the apps are told of the change.
+                var organisation = string.Empty;
+                try { organisation = HttpContextProvider.GetOrganisationId().ToString(); } catch { /* anonymous caller */ }
+                await _eventManager.Publish(new SendFormUpdateNotificationEvent(currentForm.FormName, currentForm.CurrentVersionNumber - 1,
+                    currentForm.CurrentVersionNumber, currentForm.Id, organisation), cancellationToken);
             }
             catch
             {

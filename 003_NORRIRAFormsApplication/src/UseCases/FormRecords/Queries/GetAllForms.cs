@@ -7,6 +7,7 @@ using MongoDB.Driver;
 using Newtonsoft.Json;
 using NORRIRA.Forms.Domain.Entities;
 using NORRIRA.Forms.Domain.Common.Converters;
+using NORRIRA.Forms.Interface.Adapter.Converters;
 using NORRIRA.Forms.Domain.Common.Helpers;
 using LANBERO.Application.Common;
 using LANBERO.Application.Common.Extensions;
@@ -34,6 +35,7 @@ public class GetAllForms : PaginatedRequest, IRequest<PaginatedList<FormRecord>>
                                     x => true,
                                     request.Filter)
                                 .AddIncludes(nameof(FormRecord.CurrentVersion))
+                                .AddIncludes(nameof(FormRecord.FormVersions))
                                 .AddOrderByDesc(x => x.CreatedOn);
 
             // The repository and serializer settings are created once per request and shared by

@@ -1,8 +1,10 @@
 using LANBERO.Application.Common;
+using LANBERO.Application.Common.Exceptions;
 using LANBERO.Application.Common.Extensions;
 using NORRIRA.Forms.Application.Common.Converters;
 using NORRIRA.Forms.Application.UseCases.FormRecords.Queries;
 using NORRIRA.Forms.Domain.Common.Converters;
+using NORRIRA.Forms.Interface.Adapter.Converters;
 using NORRIRA.Forms.Domain.Common.Helpers;
 using NORRIRA.Forms.Domain.Entities;
 using NORRIRA.Forms.Mongo.Domain.Entities;
@@ -33,11 +35,11 @@ public class GetFormById : OrganisationRequest, IRequest<FormRecord>
                                 .Build(x => x.Id == request.Id)
                                 .AddIncludes(nameof(FormRecord.CurrentVersion));
 
-            // The null fallback throws a generic Exception when nothing is found. The outcome for
+            // The null fallback throws NotFoundException when nothing is found. The outcome for
             // duplicate matches depends on SingleAsync.
             var formRecord = await repository
                                    .SingleAsync(specification) ??
-                             throw new Exception("No form record found");
+                             throw new NotFoundException();
 
             // A record without a current version is returned as is, so the block below only runs
             // when CurrentVersion is set.

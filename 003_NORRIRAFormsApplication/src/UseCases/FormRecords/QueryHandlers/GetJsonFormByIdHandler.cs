@@ -2,6 +2,7 @@ using MediatR;
 using NORRIRA.Forms.Application.Common.Converters;
 using NORRIRA.Forms.Application.UseCases.FormRecords.Queries;
 using NORRIRA.Forms.Domain.Common.Converters;
+using NORRIRA.Forms.Interface.Adapter.Converters;
 using NORRIRA.Forms.Domain.Common.Helpers;
 using NORRIRA.Forms.Domain.Entities;
 using NORRIRA.Forms.Mongo.Domain.Entities;

@@ -16,7 +16,7 @@ public class ObjectToTypedConverter : JsonConverter<object>
         return (reader.TokenType switch
         {
             JsonTokenType.String => ParseDateTime(reader.GetString()) ?? reader.GetString(),
-            JsonTokenType.Number => reader.TryGetInt64(out var l) ? l : reader.GetDouble(),
+            JsonTokenType.Number => reader.TryGetInt64(out var l) ? (object)l : reader.GetDouble(),
             JsonTokenType.True => true,
             JsonTokenType.False => false,
             JsonTokenType.Null => null,

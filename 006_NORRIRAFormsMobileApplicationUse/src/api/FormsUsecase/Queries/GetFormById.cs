@@ -1,7 +1,7 @@
 using MediatR;
 using System.Text.Json.Serialization;
 using NORRIRA.Forms.Interface.Adapter.DTO.FormsDTO;
-using NORRIRA.Forms.Mobile.Application.Common.Converters;
+using NORRIRA.Forms.Interface.Adapter.Converters;
 
 namespace NORRIRA.Forms.Mobile.Application.UseCases.api.FormsUsecase.Queries
 {

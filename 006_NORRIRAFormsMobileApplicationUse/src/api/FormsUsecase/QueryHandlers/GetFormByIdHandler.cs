@@ -1,7 +1,7 @@
 using MediatR;
 using System.Text.Json.Serialization;
 using NORRIRA.Forms.Interface.Adapter.DTO.FormsDTO;
-using NORRIRA.Forms.Mobile.Application.Common.Converters;
+using NORRIRA.Forms.Interface.Adapter.Converters;
 using NORRIRA.Forms.Mobile.Application.UseCases.api.FormsUsecase.Queries;
 using LANBERO.Http;
 using LANBERO.Http.Common.Extensions;
@@ -22,7 +22,7 @@ namespace NORRIRA.Forms.Mobile.Application.UseCases.api.FormsUsecase.QueryHandle
         {
             // The converter is added to the shared client service on every call, before the GET,
             // so FormResponseDto is deserialized with it.
-            httpClientService.AddConverters(new FormResponseConverter());
+            httpClientService.AddConverters(new FormViewItemConverter());
             var requestContext = LANBERO.Http.Common.Contexts.HttpRequestContext.Builder
                 .SetUrl($"api/v1/forms/{request.FormId}")
                 .SetClientKey("maui-client");

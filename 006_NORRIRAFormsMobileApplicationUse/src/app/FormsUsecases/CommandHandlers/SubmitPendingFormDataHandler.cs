@@ -158,7 +158,7 @@ namespace NORRIRA.Forms.Mobile.Application.UseCases.app.FormsUsecases.CommandHan
                     // The server's result and cloud id are copied onto the record; the finally
                     // block persists them whether or not the status report succeeds.
                     data.SubmissionResult = submitResult.SubmissionResult;
-                    data.CloudId = submitResult.Id?.ToString();
+                    data.CloudId = submitResult.Id;
                     if (submitResult.SubmissionResult == SubmissionResultType.Completed)
                     {
                         // SubmittedOn is set only on a Completed result; other results leave it as

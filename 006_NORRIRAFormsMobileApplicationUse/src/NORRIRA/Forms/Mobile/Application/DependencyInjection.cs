@@ -6,7 +6,6 @@ using NORRIRA.Forms.Mobile.Application.Repository;
 using NORRIRA.Forms.Mobile.Application.Mapping;
 using AutoMapper;
 using FluentValidation;
-using NORRIRA.Forms.Interface.Adapter.Services;
 using NORRIRA.Forms.Domain;
 
 namespace NORRIRA.Forms.Mobile.Application

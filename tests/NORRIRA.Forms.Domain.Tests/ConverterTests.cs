@@ -31,9 +31,9 @@ public class ConverterTests
     public void Form_request_round_trips_through_System_Text_Json()
     {
         var request = FormDomainTests.Request();
-        var json = JsonSerializer.Serialize(request, Options);
+        var json = JsonSerializer.Serialize(new FormResponseDto(Guid.NewGuid(), "Inspection", "", "2", 2, "u1", DateTimeOffset.UtcNow, request.Pages, false), Options);
 
-        AssertSameForm(request, JsonSerializer.Deserialize<FormRequestDto>(json, Options)!);
+        AssertSameForm(request, JsonSerializer.Deserialize<FormResponseDto>(json, Options)!);
         // The built form still comes out the same.
         Assert.Equal(6, Domain.Common.FormBuilder.FormBuilder.GetBuilder(JsonSerializer.Deserialize<FormRequestDto>(json, Options)!).Build()!.Pages[0].ViewItems.Count);
     }

@@ -1,5 +1,4 @@
 using System.Linq.Expressions;
-using CommunityToolkit.Maui.Core;
 namespace NORRIRA.Forms.Mobile.Infrastructure.Controls
 {
 

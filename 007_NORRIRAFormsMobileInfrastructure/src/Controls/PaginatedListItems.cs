@@ -125,7 +125,7 @@ public partial class PaginatedListItems : ObservableObject
     private static Color GetAppThemeColor(Color light, Color dark)
     {
         // Any theme other than Light, including Unspecified, gets the dark colour.
-        return Application.Current.RequestedTheme == AppTheme.Light ? light : dark;
+        return Microsoft.Maui.Controls.Application.Current.RequestedTheme == AppTheme.Light ? light : dark;
     }
 
     public Func<View> ItemTemplate { get; set; }

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using MediatR;
-using Microsoft.EntityFrameworkCore.ChangeTracking;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.ApplicationModel;
 using NORRIRA.Forms.Mobile.Application.UseCases.app.FormsUsecases.Commands;
@@ -28,7 +27,7 @@ public partial class FormsViewModel : ObservableObject
         _serviceProvider = serviceProvider;
         // The collection is assigned before LoadForms runs so the main-thread refresh has a
         // collection to clear.
-        Forms = new ObservableCollectionListSource<AppForm>();
+        Forms = new ObservableCollection<AppForm>();
         // Not awaited: the constructor returns while local forms are still loading, and exceptions
         // from the load are not observed here.
         LoadForms();

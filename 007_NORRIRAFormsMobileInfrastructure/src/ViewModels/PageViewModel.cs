@@ -10,16 +10,12 @@ using NORRIRA.Forms.Domain.Entities;
 using NORRIRA.Forms.Shared.Enums;
 using NORRIRA.Forms.Mobile.Infrastructure.Common.FormPages;
 using Location = Microsoft.Maui.Devices.Sensors.Location;
-using NORRIRA.Forms.Mobile.Infrastructure.Common.Extensions;
 using NORRIRA.Forms.Mobile.Infrastructure.Controls.FieldHandlers;
 using MediatR;
-using NORRIRA.Forms.Mobile.Infrastructure.Messaging;
 using NORRIRA.Forms.Mobile.Infrastructure.Events;
 using Microsoft.Extensions.Logging;
 using NORRIRA.Forms.Mobile.Infrastructure.Common;
-using NORRIRA.Forms.Mobile.Infrastructure.Common.Providers;
 using NORRIRA.Forms.Mobile.Application.Common.Extensions;
-using NORRIRA.Forms.Mobile.Application.UseCases.app.FormsUsecases.Events;
 
 namespace NORRIRA.Forms.Mobile.Infrastructure.ViewModels;
 

@@ -7,7 +7,7 @@ using Microsoft.Maui.Platform;
 using System.Threading.Tasks;
 using System;
 using System.Linq;
-using static NORRIRA.Forms.Mobile.Application.Common.Contexts.GoogleApi;
+using NORRIRA.Forms.Mobile.Application.Common.Contexts.GoogleApi;
 using System.Collections;
 
 namespace NORRIRA.Forms.Mobile.Infrastructure.Views;

@@ -129,12 +129,12 @@ public partial class FormPageView : ContentPage
     {
         headerTitle = new Label
         {
-            Style = Application.Current?.Resources[StyleKeys.H4Style] as Style,
-            TextColor = Application.Current?.Resources[StyleKeys.PrimaryColor] as Color ?? Colors.Black,
+            Style = Microsoft.Maui.Controls.Application.Current?.Resources[StyleKeys.H4Style] as Style,
+            TextColor = Microsoft.Maui.Controls.Application.Current?.Resources[StyleKeys.PrimaryColor] as Color ?? Colors.Black,
         };
         headerDescription = new Label
         {
-            Style = Application.Current?.Resources[StyleKeys.BodyStyle] as Style,
+            Style = Microsoft.Maui.Controls.Application.Current?.Resources[StyleKeys.BodyStyle] as Style,
         };
         // HeaderInfo rows are title (0), description (1) and the page indicator (2, added in
         // InitializeIndicator).
@@ -152,7 +152,7 @@ public partial class FormPageView : ContentPage
             MaxLines = 2,
             LineBreakMode = LineBreakMode.TailTruncation,
             VerticalOptions = LayoutOptions.Start,
-            Style = Application.Current?.Resources[StyleKeys.H4Style] as Style,
+            Style = Microsoft.Maui.Controls.Application.Current?.Resources[StyleKeys.H4Style] as Style,
         };
 
         var closeButton = new LANBEROIcon

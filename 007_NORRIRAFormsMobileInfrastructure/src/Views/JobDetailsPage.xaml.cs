@@ -57,7 +57,7 @@ public partial class JobDetailsPage : ContentPage
             Text = job.State switch
             {
                 JobState.InProgress => "In Progress ⌛",
-                JobState.Active => "Completed ✓",
+                JobState.Completed => "Completed ✓",
                 _ => "Pending !"
             }
         };

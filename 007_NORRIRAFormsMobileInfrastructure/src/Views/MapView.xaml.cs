@@ -1,17 +1,16 @@
 using System.Net.Http.Json;
 using System.ComponentModel;
 using Microsoft.Maui.Controls.Maps;
+using Map = Microsoft.Maui.Controls.Maps.Map;
 using Microsoft.Maui.Maps;
 using NORRIRA.Forms.Mobile.Infrastructure.Common;
 using NORRIRA.Forms.Mobile.Infrastructure.Controls;
 using NORRIRA.Forms.Mobile.Infrastructure.Services;
 using NORRIRA.Forms.Mobile.Infrastructure.Views;
-using CommunityToolkit.Maui.Core;
 using NORRIRA.Forms.Mobile.Application.Common.Contexts.GoogleApi;
 using NORRIRA.Forms.Mobile.Infrastructure.ViewModels;
 using NORRIRA.Forms.Mobile.Domain.Entities;
 using LANBERO.Mobile.Infrastructure.Common.Enums;
-using LANBERO.Mobile.Infrastructure.Common.Models;
 using LANBERO.Mobile.Infrastructure.Controls;
 using LANBERO.Shared.Models;
 using Microsoft.Maui.Graphics;
@@ -797,8 +796,8 @@ public partial class MapView : ContentPage, ITabItemPage
                         new ColumnDefinition(GridLength.Star)
                     }
                 };
-                Grid.SetColumn(checkBox, 0);
-                Grid.SetColumn(nameLabel, 1);
+                Microsoft.Maui.Controls.Grid.SetColumn(checkBox, 0);
+                Microsoft.Maui.Controls.Grid.SetColumn(nameLabel, 1);
                 
                 return grid;
             })

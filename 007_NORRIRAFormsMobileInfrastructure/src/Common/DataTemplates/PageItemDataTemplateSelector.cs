@@ -24,9 +24,9 @@ public class PageItemDataTemplateSelector : DataTemplateSelector
             var frame = new Microsoft.Maui.Controls.Border()
             {
                 HeightRequest = 50,
-                Stroke = (Brush)Application.Current.Resources["SecondaryBrush"],
+                Stroke = (Brush)Microsoft.Maui.Controls.Application.Current.Resources["SecondaryBrush"],
                 StrokeThickness = 2,
-                BackgroundColor = (Color)Application.Current.Resources["Black"],
+                BackgroundColor = (Color)Microsoft.Maui.Controls.Application.Current.Resources["Black"],
                 StrokeShape = new RoundRectangle() { CornerRadius = new CornerRadius(20) },
                 Padding = new Thickness(10),
                 HorizontalOptions = LayoutOptions.FillAndExpand,

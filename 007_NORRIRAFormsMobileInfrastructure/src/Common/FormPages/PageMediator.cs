@@ -2,7 +2,7 @@ using NORRIRA.Forms.Mobile.Infrastructure.Events;
 
 namespace NORRIRA.Forms.Mobile.Infrastructure.Common.FormPages;
 
-public class PageMediator
+public class PageMediator : IPageMediator
 {		
 	public List<PageItem> PageItems { get; } = [];
 

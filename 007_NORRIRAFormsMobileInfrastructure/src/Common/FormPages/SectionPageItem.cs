@@ -4,7 +4,6 @@ using NORRIRA.Forms.Domain.Entities;
 using NORRIRA.Forms.Domain.Common.Expressions;
 using NORRIRA.Forms.Interface.Adapter.Interfaces;
 using NORRIRA.Forms.Interface.Adapter.Providers;
-using NORRIRA.Forms.Mobile.Infrastructure.Common.CaptureMedia;
 using NORRIRA.Forms.Mobile.Infrastructure.Controls.FieldHandlers;
 using NORRIRA.Forms.Shared.Enums;
 

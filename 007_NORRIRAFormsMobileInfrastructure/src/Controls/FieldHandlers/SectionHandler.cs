@@ -61,7 +61,7 @@ public class SectionHandler : BaseFieldHandler
                 var incomingDataIndex = multiSectionPageItem.Children.IndexOf(sectionPageItem);
                 if (incomingDataIndex < 0)
                 {
-                    await Application.Current?.MainPage?.DisplayAlert("Section error", "Unable to find child view for this section.", "Close");
+                    await Microsoft.Maui.Controls.Application.Current?.MainPage?.DisplayAlert("Section error", "Unable to find child view for this section.", "Close");
                     return;
                 }
                 // The first edit on an empty multi-section starts a list and rebinds the shared

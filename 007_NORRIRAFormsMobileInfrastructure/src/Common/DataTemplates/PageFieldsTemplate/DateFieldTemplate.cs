@@ -1,4 +1,3 @@
-using NORRIRA.Forms.Mobile.Infrastructure.Common.Helpers;
 using NORRIRA.Forms.Mobile.Infrastructure.Common.FormPages;
 
 namespace NORRIRA.Forms.Mobile.Infrastructure.Common.DataTemplates.PageFieldsTemplate;

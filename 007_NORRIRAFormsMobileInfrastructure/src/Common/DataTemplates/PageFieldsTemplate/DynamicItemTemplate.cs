@@ -1,5 +1,4 @@
 using NORRIRA.Forms.Mobile.Infrastructure.Common.Converters;
-using NORRIRA.Forms.Mobile.Infrastructure.Common.Helpers;
 
 namespace NORRIRA.Forms.Mobile.Infrastructure.Common.DataTemplates.PageFieldsTemplate;
 

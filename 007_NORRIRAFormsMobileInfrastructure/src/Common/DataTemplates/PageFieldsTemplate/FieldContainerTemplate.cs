@@ -2,7 +2,6 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Shapes;
 using NORRIRA.Forms.Mobile.Infrastructure.Common.Converters;
 using NORRIRA.Forms.Mobile.Infrastructure.Common.DataTemplates;
-using NORRIRA.Forms.Mobile.Infrastructure.Common.Helpers;
 using NORRIRA.Forms.Mobile.Infrastructure.Common.FormPages;
 using LANBERO.Mobile.Infrastructure.Common.Helpers;
 
@@ -37,7 +36,7 @@ public static class FieldContainerTemplate
     {
 
 // If Application.Current or the "Black" resource is missing, the null-forgiving use below throws.
-var colorValue = (Application.Current?.Resources["Black"] as Color);
+var colorValue = (Microsoft.Maui.Controls.Application.Current?.Resources["Black"] as Color);
 
 // 1) Create a border to visually frame label + field
 var borderContainer = new Microsoft.Maui.Controls.Border
@@ -61,7 +60,7 @@ var label = new Label
     VerticalOptions = LayoutOptions.Center,
     HorizontalTextAlignment = TextAlignment.Start,
     FontAttributes = FontAttributes.Bold,
-    Style = Application.Current?.Resources[isSectionHeader ? StyleKeys.H3Style : StyleKeys.H5Style] as Style,
+    Style = Microsoft.Maui.Controls.Application.Current?.Resources[isSectionHeader ? StyleKeys.H3Style : StyleKeys.H5Style] as Style,
     Padding = new Thickness(5,10,10,5),
 };
 

@@ -33,9 +33,8 @@ public static class ImageFieldTemplate
             return FieldContainerTemplate.CreateFieldContainer(
                 "Label",
                 new DataTemplate(() => grid),
-                isValueOptional: false,
-                canShowRequireStarOnLabel: true,
-                canExpandVertically: false
+                isContainer: false,
+                showError: true
             );
         });
     }
@@ -72,7 +71,7 @@ public static class ImageFieldTemplate
             VerticalOptions = LayoutOptions.Center,
             Margin = 10
         };
-        previewImage.SetBinding(Image.SourceProperty, "SelectedImage", converter: new ImageSourceConverter());
+        previewImage.SetBinding(Image.SourceProperty, "SelectedImage", converter: new Converters.ImageSourceConverter());
         // Proportional bounds (0,0,1,1) make the preview fill the whole layout whatever its size.
         AbsoluteLayout.SetLayoutBounds(previewImage, new Rect(0, 0, 1, 1));
         AbsoluteLayout.SetLayoutFlags(previewImage, AbsoluteLayoutFlags.All);
@@ -199,7 +198,7 @@ public static class ImageFieldTemplate
 
             // Each item is bound directly as the image source, so Thumbnails is expected to hold
             // values the converter accepts.
-            border.Content.SetBinding(Image.SourceProperty, new Binding(".", converter: new ImageSourceConverter()));
+            border.Content.SetBinding(Image.SourceProperty, new Binding(".", converter: new Converters.ImageSourceConverter()));
 
             // The "Selected" state is applied by CollectionView to the selected item's root
             // element, here the border, giving it a thicker blue outline.

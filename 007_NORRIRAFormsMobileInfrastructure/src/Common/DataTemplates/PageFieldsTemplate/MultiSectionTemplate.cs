@@ -1,4 +1,3 @@
-using NORRIRA.Forms.Mobile.Infrastructure.Common.Helpers;
 using LANBERO.Mobile.Infrastructure.Common.Helpers;
 using LANBERO.Mobile.Infrastructure.Controls;
 
@@ -88,11 +87,10 @@ public static class MultiSectionTemplate
 
             // Container template for each child
             return FieldContainerTemplate.CreateFieldContainer(
-                labelText: null,
+                labelBindingPath: null,
                 template,
-                isValueOptional: true,
-                canShowRequireStarOnLabel: false,
-                canExpandVertically: true
+                isContainer: true,
+                showError: false
             );
         });
     }

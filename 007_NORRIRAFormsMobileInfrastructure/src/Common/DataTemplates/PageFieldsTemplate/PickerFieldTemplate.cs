@@ -69,9 +69,8 @@ public static class PickerFieldTemplate
             return FieldContainerTemplate.CreateFieldContainer(
                 "Label",
                 template,
-                isValueOptional: false,
-                canShowRequireStarOnLabel: true,
-                canExpandVertically: false
+                isContainer: false,
+                showError: true
             );
         });
     }

@@ -1,4 +1,3 @@
-using NORRIRA.Forms.Mobile.Infrastructure.Common.Helpers;
 
 namespace NORRIRA.Forms.Mobile.Infrastructure.Common.DataTemplates.PageFieldsTemplate;
 
@@ -59,11 +58,11 @@ public static class SectionTemplate
 
             // Container template for each child
             return FieldContainerTemplate.CreateFieldContainer(
-                labelText: "Label",
+                labelBindingPath: "Label",
                 template,
-                isValueOptional: true, 
-                canShowRequireStarOnLabel: false,
-                canExpandVertically: true
+                isContainer: true, 
+                showError: false,
+                isSectionHeader: true
             );
         });
     }

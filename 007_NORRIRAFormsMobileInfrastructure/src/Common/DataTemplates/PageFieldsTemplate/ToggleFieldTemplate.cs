@@ -1,5 +1,4 @@
 using Microsoft.Maui.Controls;
-using NORRIRA.Forms.Mobile.Infrastructure.Common.Helpers;
 using NORRIRA.Forms.Mobile.Infrastructure.Common.FormPages;
 
 namespace NORRIRA.Forms.Mobile.Infrastructure.Common.DataTemplates.PageFieldsTemplate;

@@ -17,8 +17,8 @@ namespace NORRIRA.Forms.Application;
 public static class DependencyInjection
 {
     /// <summary>
-    /// Builds an entity set named "AssetData" over DataItem. Only GetDynamicEdmModel is passed to
-    /// the route registration below, so this model is not served by any route configured here.
+    /// Builds an entity set named "AssetData" over DataItem. No OData route components are
+    /// registered below, so this model is not served by any route configured here.
     /// </summary>
     private static IEdmModel GetEdmModel()
     {
@@ -39,10 +39,12 @@ public static class DependencyInjection
 
     public static IServiceCollection AddApplicationServices(this IServiceCollection services)
     {
-        // OData query options ($select, $filter, $orderby, $expand, $count) are enabled for routes
-        // under api/v1/odata, and a single request may return at most 1000 items with $top.
+        // OData query options ($select, $filter, $orderby, $expand, $count) are enabled for
+        // [EnableQuery] actions, and a single request may return at most 1000 items with $top. The
+        // api/v1/odata metadata is written by ODataMiddleware, so no OData route components are
+        // added: they would register a second $metadata and AssetData route.
         services.AddControllers()
-            .AddOData(static opt => opt.Select().Filter().OrderBy().Expand().Count().EnableQueryFeatures().SetMaxTop(1000).AddRouteComponents("api/v1/odata", GetDynamicEdmModel()))
+            .AddOData(static opt => opt.Select().Filter().OrderBy().Expand().Count().EnableQueryFeatures().SetMaxTop(1000))
             .AddJsonOptions(static options =>
             {
                 // Custom converters are added to System.Text.Json so that dictionary and

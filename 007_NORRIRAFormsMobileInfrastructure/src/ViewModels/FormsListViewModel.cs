@@ -10,6 +10,8 @@ using Microsoft.Extensions.DependencyInjection;
 using NORRIRA.Forms.Interface.Adapter.DTO.FormsDTO;
 using NORRIRA.Forms.Mobile.Application.UseCases.api.FormsUsecase.Queries;
 using NORRIRA.Forms.Mobile.Application.UseCases.app.FormsUsecases.Commands;
+using NORRIRA.Forms.Mobile.Application.UseCases.app.FormsUsecases.Queries;
+using NORRIRA.Forms.Mobile.Domain.Entities;
 using NORRIRA.Forms.Mobile.Infrastructure.Views;
 using LANBERO.Shared.Models;
 
@@ -91,17 +93,23 @@ public partial class FormsListViewModel : ObservableObject
             return;
         }
         
+        // The form is kept on the device (once per form), so the fill-in is keyed and submitted as
+        // one opened from the device's list.
+        var appForm = await _mediator.Send(new GetAppFormByFormId { FormId = selectedForm.Id });
+        if (appForm is null)
+        {
+            appForm = _mapper.Map<AppForm>(form);
+            await _mediator.Send(new StoreForms { Forms = [appForm] });
+        }
+
         var page = _serviceProvider.GetService<FormPageView>();
-        // The submission record is created before the page is set up and pushed, keyed by the form
-        // id as a string.
+        // The submission record is created before the page is set up and pushed, keyed by the
+        // stored form's id as a string.
         await _mediator.Send(new CreateFormData()
         {
-            RequestId = selectedForm.Id.ToString()
+            RequestId = appForm.Id.ToString()
         }); 
-        page.SetAppForm(mappedForm, selectedForm.Id.ToString(), "This is a test data collection form. Headings is displayed here.", new Dictionary<string, object>()
-        {
-            { "test_type", "Advanced" }
-        });
+        page.SetAppForm(mappedForm, appForm.Id.ToString(), selectedForm.Name, new Dictionary<string, object>());
         await Microsoft.Maui.Controls.Application.Current?.MainPage?.NavigationProxy.PushAsync(page, false);
     }
 }

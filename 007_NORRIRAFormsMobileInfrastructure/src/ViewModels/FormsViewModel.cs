@@ -46,10 +46,7 @@ public partial class FormsViewModel : ObservableObject
             Latitude = location?.Latitude,
             Longitude = location?.Longitude
         });
-        page.SetFormId(form.Id.ToString(), "This is a test data collection form. Headings is displayed here.", new Dictionary<string, object>()
-        {
-            { "test_type", "Advanced" }
-        });
+        page.SetFormId(form.Id.ToString(), form.FormName, new Dictionary<string, object>());
         await Microsoft.Maui.Controls.Application.Current?.MainPage?.NavigationProxy.PushAsync(page, false);
     }
     

@@ -70,6 +70,7 @@ public partial class PageViewModel : ObservableObject
         TotalPages = form.Pages.Count;
         await RefreshData();
         await GoToPage(1);
+        HasNextPage = CurrentPage < TotalPages;
     }
 
     private bool ValidatePage()

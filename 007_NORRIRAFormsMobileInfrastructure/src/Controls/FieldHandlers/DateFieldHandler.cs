@@ -6,8 +6,7 @@ using NORRIRA.Forms.Mobile.Infrastructure.Common.FormPages;
 namespace NORRIRA.Forms.Mobile.Infrastructure.Controls.FieldHandlers;
 
 /// <summary>
-/// Handles Date fields. The definition is read through the toggle field type to get Placeholder,
-/// and it must be that type.
+/// Handles Date fields. The definition is read as a form field to get Placeholder.
 /// </summary>
 public class DateFieldHandler : BaseFieldHandler
 {
@@ -15,7 +14,7 @@ public class DateFieldHandler : BaseFieldHandler
     {
         if (formField.FieldType == Shared.Enums.FieldType.Date)
         {
-            var field = formField as FormToggleField;
+            var field = formField as FormField;
             return new PageItem(field.Id, field.Element)
             {
                 DependencyCondition = field.Dependency?.Condition,

@@ -33,7 +33,12 @@ var configuration = builder.Configuration;
 
 // Application: controllers with OData and JSON converters, MediatR handlers, validators, form data services.
 services.AddApplicationServices();
-services.Configure<MvcOptions>(o => o.Conventions.Add(new ApiPrefixConvention("api/v1")));
+services.Configure<MvcOptions>(o =>
+{
+    o.Conventions.Add(new ApiPrefixConvention("api/v1"));
+    // The code is written without nullable reference types: an unset string query value is optional.
+    o.SuppressImplicitRequiredAttributeForNonNullableReferenceTypes = true;
+});
 services.AddTransient(typeof(IPipelineBehavior<,>), typeof(ValidationBehaviour<,>));
 services.AddAutoMapper(cfg => { }, typeof(MappingProfiles));
 

@@ -160,7 +160,7 @@ public class FormDataStorageService : IFormDataStorageService
         var filterString = string.Empty;
         // A null request id adds no request term, so the owner term alone starts with "+1|".
         if (requestId != null)
-            filterString = $"requestId|eq|{requestId}";
+            filterString = $"ReferenceId|eq|{requestId}";
 
         if (ownerId != Guid.Empty)
             filterString += $"+1|ownerId|eq|{ownerId}";

@@ -153,8 +153,8 @@ public abstract class FormViewDataFetchBase : FormDataFetchBase
 
         ProcessViewItems(section.Fields, form, dictionarySource, f =>
         {
-            // Items that are not FieldDataItem, such as nested sections, are added here as null.
-            sectionDataItem.Items.Add(f as FieldDataItem);
+            // Fields and images are added with their own item type.
+            sectionDataItem.Items.Add(f as DataItem);
         });
         action?.Invoke(sectionDataItem);
     }

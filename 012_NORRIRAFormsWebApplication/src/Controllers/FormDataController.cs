@@ -230,6 +230,9 @@ public class FormDataController : ControllerBase
 			_logger.LogInformation(Newtonsoft.Json.JsonConvert.SerializeObject(requestBody.FormData.FormData));
 			//process the form data
 			var response = await _formDataCreateBase.ProcessFormData(requestBody.FormData);
+			// A failed store comes back as a result, not an exception; it takes the failure path below.
+			if (response.SubmissionResult != Shared.Enums.SubmissionResultType.Created)
+				throw new InvalidOperationException($"Form data not stored: {response.SubmissionResult}");
 			return CreatedAtRoute(new
 			{
 				id = response.Id

@@ -34,20 +34,20 @@ public class JsonAndFileUploadOperationFilter : IOperationFilter
                         Type = "object",
                         Properties = new Dictionary<string, OpenApiSchema>
                         {
-                            ["json"] = new OpenApiSchema
+                            ["FormData"] = new OpenApiSchema
                             {
                                 Type = "string",
                                 Description = "Form data json string",
                                 Example = new OpenApiString("{  }"),
                             },
-                            ["files"] = new OpenApiSchema
+                            ["Files"] = new OpenApiSchema
                             {
                                 Type = "array",
                                 Items = new OpenApiSchema { Type = "string", Format = "binary" },
                                 Description = "Files to upload"
                             }
                         },
-                        Required = new HashSet<string> { "json" }
+                        Required = new HashSet<string> { "FormData" }
                     }
                 }
             }

@@ -16,7 +16,9 @@ namespace NORRIRA.Forms.Mobile.LiteDB.Persistence
         /// </summary>
         public static IServiceCollection AddMobileLiteDbPersistence(this IServiceCollection services, string databasePath)
         {
-            services.AddSingleton<ILiteDatabase>(_ => new LiteDatabase(databasePath));
+            // Enums are kept as numbers: the shared enums give one value several names, and LiteDB
+            // would write one name and query another.
+            services.AddSingleton<ILiteDatabase>(_ => new LiteDatabase(databasePath, new BsonMapper { EnumAsInteger = true }));
             services.AddScoped<IUnitOfWork, UnitOfWork>();
             services.AddSingleton<IRoutePolylineRepository, RoutePolylineRepository>();
             services.AddSingleton<RoutePolylineService>();

@@ -13,6 +13,7 @@ public class SharedEnumTests
         Assert.Equal(ActionType.Show, ActionType.Visible);
         Assert.Equal(PageDirection.Forward, PageDirection.Next);
         Assert.Equal(3, (int)ActionType.Required);
+        Assert.NotEqual(ActionType.Required, ActionType.Visible);
         Assert.Equal(19, (int)FieldType.Section);
     }
 }

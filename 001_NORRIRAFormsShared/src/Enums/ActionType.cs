@@ -10,12 +10,12 @@ public enum ActionType
     Hide,
     Required,
     Hidden = Hide,
-    Visible,
+    Visible = 4,
     Show = Visible,
-    Ignore,
-    Stop,
-    SetValue,
-    Enable,
-    Disable,
-    Submit
+    Ignore = 5,
+    Stop = 6,
+    SetValue = 7,
+    Enable = 8,
+    Disable = 9,
+    Submit = 10
 }

@@ -1,5 +1,4 @@
 // Stands in for the maker's LANBERO.Shared.Models.PaginatedList<T> (one page of items with its paging figures).
-using System.Collections.ObjectModel;
 using System.Text.Json.Serialization;
 
 namespace LANBERO.Shared.Models;
@@ -7,7 +6,7 @@ namespace LANBERO.Shared.Models;
 public class PaginatedList<T>
 {
     [JsonConstructor]
-    public PaginatedList(ReadOnlyCollection<T> items, int totalCount, int pageNumber, int pageSize)
+    public PaginatedList(IReadOnlyList<T> items, int totalCount, int pageNumber, int pageSize)
     {
         Items = items ?? new List<T>().AsReadOnly();
         TotalCount = totalCount;
@@ -15,7 +14,7 @@ public class PaginatedList<T>
         PageSize = pageSize;
     }
 
-    public ReadOnlyCollection<T> Items { get; }
+    public IReadOnlyList<T> Items { get; }
     public int TotalCount { get; }
     public int PageNumber { get; }
     public int PageSize { get; }

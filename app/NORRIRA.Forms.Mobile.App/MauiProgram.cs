@@ -23,7 +23,7 @@ public static class MauiProgram
             fonts.AddFont("FontAwesomeRegular.otf", "FontAwesomeRegular");
         });
 
-        var apiUrl = builder.Configuration["Api:BaseUrl"] ?? "http://127.0.0.1:5000/";
+        var apiUrl = builder.Configuration["Api:BaseUrl"] ?? "http://127.0.0.1:5080/";
         InfrastructureRegistration.Register(builder, new ApiHttpClientContext(new Uri(apiUrl)), typeof(HomePage));
         builder.Services.AddMobileLiteDbPersistence(FileService.GetDatabasePath);
 

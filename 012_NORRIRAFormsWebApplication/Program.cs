@@ -13,12 +13,14 @@ using Microsoft.AspNetCore.Diagnostics;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.ApplicationModels;
 using Microsoft.EntityFrameworkCore;
+using MongoDB.Bson.Serialization;
 using MongoDB.Driver;
 using NORRIRA.Forms.Application;
 using NORRIRA.Forms.Application.Common.EventHandlers;
 using NORRIRA.Forms.Application.Common.Events;
 using NORRIRA.Forms.Application.Services;
 using NORRIRA.Forms.Application.Services.Implementations;
+using NORRIRA.Forms.Mongo.Domain.Common.Converters;
 using NORRIRA.Forms.Web.Application;
 using NORRIRA.Forms.Web.Application.Common.MiddleWares;
 using NORRIRA.Forms.Web.Application.Common.Services;
@@ -58,6 +60,8 @@ services.AddScoped<IUnitOfWork, UnitOfWork>();
 services.AddSingleton<IMongoClient>(_ => new MongoClient(configuration.GetConnectionString("MongoConnection")));
 services.AddSingleton(sp => sp.GetRequiredService<IMongoClient>().GetDatabase(configuration["Mongo:Database"]));
 services.AddScoped<IMongoUnitOfWork, MongoUnitOfWork>();
+// Stored answers read back as dictionaries and lists at every depth (ArrayDictionarySerializer counts on it).
+BsonSerializer.TryRegisterSerializer(new DictionarySerializer());
 
 // Services the code injects.
 services.AddSingleton<RouteMemory>();

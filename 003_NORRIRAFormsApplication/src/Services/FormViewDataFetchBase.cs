@@ -94,13 +94,13 @@ public abstract class FormViewDataFetchBase : FormDataFetchBase
         return formView;
     }
 
-    private void ProcessViewItems(List<ViewItem> viewItems, Form form, DictionaryDataSource dictionarySource, Action<object?>? action = null)
+    private void ProcessViewItems(List<ViewItem> viewItems, Form form, DictionaryDataSource dictionarySource, Action<object?>? action = null, DictionaryDataSource? conditionSource = null)
     {
         foreach (var viewItem in viewItems)
         {
             if (viewItem is FormField field)
             {
-                ProcessField(field, form, dictionarySource, action);
+                ProcessField(field, form, dictionarySource, action, conditionSource);
             }
             else if (viewItem is Section section)
             {
@@ -116,15 +116,15 @@ public abstract class FormViewDataFetchBase : FormDataFetchBase
                         var data = multipleData[i];
 
                         // Each entry is shown as its own section, with its fields read from that
-                        // entry only.
-                        ProcessSection(section, form, new DictionaryDataSource(data), action);
+                        // entry only; conditions see the form's data with this entry in the section's place.
+                        ProcessSection(section, form, new DictionaryDataSource(data), action, EntrySource(dictionarySource, section.Id, data));
                     }
                 }
                 else
                 {
                     if (sectionData is Dictionary<string, object?> singleData)
                     {
-                        ProcessSection(section, form, new DictionaryDataSource(singleData), action);
+                        ProcessSection(section, form, new DictionaryDataSource(singleData), action, dictionarySource);
                         continue;
                     }
                     // A non-repeating section whose stored data is a list still shows one section
@@ -134,7 +134,7 @@ public abstract class FormViewDataFetchBase : FormDataFetchBase
                         for (var i = 0; i < multipleData.Count; i++)
                         {
                             var data = multipleData[i];
-                            ProcessSection(section, form, new DictionaryDataSource(data), action);
+                            ProcessSection(section, form, new DictionaryDataSource(data), action, EntrySource(dictionarySource, section.Id, data));
                         }
                     }
                 }
@@ -143,7 +143,10 @@ public abstract class FormViewDataFetchBase : FormDataFetchBase
         }
     }
 
-    private void ProcessSection(Section section, Form form, DictionaryDataSource dictionarySource, Action<object?>? action = null)
+    private static DictionaryDataSource EntrySource(DictionaryDataSource formSource, string sectionId, Dictionary<string, object?> entry)
+        => new(data: new Dictionary<string, object>((Dictionary<string, object>)formSource.GetData(), StringComparer.InvariantCultureIgnoreCase) { [sectionId] = entry });
+
+    private void ProcessSection(Section section, Form form, DictionaryDataSource dictionarySource, Action<object?>? action = null, DictionaryDataSource? conditionSource = null)
     {
         var sectionDataItem = new SectionDataItem
         {
@@ -155,17 +158,18 @@ public abstract class FormViewDataFetchBase : FormDataFetchBase
         {
             // Fields and images are added with their own item type.
             sectionDataItem.Items.Add(f as DataItem);
-        });
+        }, conditionSource);
         action?.Invoke(sectionDataItem);
     }
 
-    private void ProcessField(FormField field, Form form, DictionaryDataSource dictionarySource, Action<object?>? action = null)
+    private void ProcessField(FormField field, Form form, DictionaryDataSource dictionarySource, Action<object?>? action = null, DictionaryDataSource? conditionSource = null)
     {
         if (field.Dependency != null)
         {
             // A field is hidden only when its condition holds and its action says to ignore; a
-            // missing condition is evaluated as an empty expression.
-            if ((field.Dependency.Condition ?? "").ValidateExpression(form, dictionarySource))
+            // missing condition is evaluated as an empty expression. Conditions address section
+            // children as "section.field", so they are read from the whole form's data.
+            if ((field.Dependency.Condition ?? "").ValidateExpression(form, conditionSource ?? dictionarySource))
             {
                 if (field.Dependency.Action.ShouldIgnore())
                     return;

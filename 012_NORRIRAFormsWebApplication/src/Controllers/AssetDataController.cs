@@ -39,7 +39,7 @@ public class AssetDataController : ControllerBase
             {
                 new DynamicEntity
                 {
-                    Id = Guid.NewGuid(),
+                    Id = Guid.NewGuid().ToString(),
                     Properties = new Dictionary<string, object?>
                     {
                         { "Name", "Laptop" },
@@ -49,7 +49,7 @@ public class AssetDataController : ControllerBase
                 },
                 new DynamicEntity
                 {
-                    Id = Guid.NewGuid(),
+                    Id = Guid.NewGuid().ToString(),
                     Properties = new Dictionary<string, object?>
                     {
                         { "Name", "Book" },
@@ -59,7 +59,7 @@ public class AssetDataController : ControllerBase
                 },
                 new DynamicEntity
                 {
-                    Id = Guid.NewGuid(),
+                    Id = Guid.NewGuid().ToString(),
                     Properties = new Dictionary<string, object?>
                     {
                         { "Name", "Phone" },

@@ -45,9 +45,9 @@ public class ODataController : ControllerBase
     }
 
     // GET /odata/{dynamicName}
-    [EnableQuery]
+    // The query options apply to the rows inside the OData envelope ([EnableQuery] would apply them to the envelope).
     [HttpGet("{*route}")]
-    public async Task<IActionResult> Get()
+    public async Task<IActionResult> Get(ODataQueryOptions<DynamicEntity> queryOptions)
     {
         if (HttpContext.Items.TryGetValue("DynamicRoute", out object routeNameObj))
         {
@@ -60,8 +60,8 @@ public class ODataController : ControllerBase
                     var metadataFields = Request.Query.ToDictionary(k => k.Key, v => v.Value.ToString());
                     var documentHeaders = routeItems as IList<ODataDocumentItem>;
 
-                    // Create List<Dictionary> from List<T>
-                    var odataList = new List<Dictionary<string, object>>();
+                    // One open entity per record
+                    var odataList = new List<DynamicEntity>();
 
                     var formRecords = await _sender.Send(new FetchAllFormData { FormId = formId, MetaData = metadataFields });
                     var items = formRecords.Items;
@@ -71,18 +71,18 @@ public class ODataController : ControllerBase
                     {
                         dictReader.UpdateSource(record.FormData);
                         // Convert object properties to dictionary
-                        var obj = new Dictionary<string, object> { { "Id", record.Id ?? "" } };
+                        var obj = new DynamicEntity { Id = record.Id ?? "" };
 
                         foreach (var item in documentHeaders)
                         {
                             if (string.IsNullOrWhiteSpace(item.Key))
                             {
-                                obj[item.Name] = string.Empty;
+                                obj.Properties[item.Name] = string.Empty;
                                 continue;
                             }
                             
                             var value = dictReader.GetValue(item.Key);
-                            obj[item.Name]  = value != null ? $"{item.Prefix}{value}" ?? string.Empty : string.Empty;
+                            obj.Properties[item.Name]  = value != null ? $"{item.Prefix}{value}" ?? string.Empty : string.Empty;
                         }
 
                         // Add the record to the final odata list
@@ -92,7 +92,8 @@ public class ODataController : ControllerBase
                     var odataResponse = new ODataResponse<IEnumerable<object>>
                     {
                         ODataContext = $"{Request.Scheme}://{Request.Host}/api/v1/odata/{routeNameObj}/$metadata#AssetData",
-                        Value = odataList
+                        Value = queryOptions.ApplyTo(odataList.AsQueryable(), AllowedQueryOptions.Select).Cast<DynamicEntity>().AsEnumerable()
+                            .Select(row => Row(row, queryOptions.SelectExpand?.RawSelect?.Split(',', StringSplitOptions.TrimEntries)))
                     };
                     
                     Response.Headers.Add("OData-Version", "4.0");
@@ -104,7 +105,7 @@ public class ODataController : ControllerBase
                 {
                     new DynamicEntity
                     {
-                        Id = Guid.NewGuid(),
+                        Id = Guid.NewGuid().ToString(),
                         Properties = new Dictionary<string, object>{
                             {"Name", "Laptop"},
                             {"Category", "Electronics"},
@@ -113,7 +114,7 @@ public class ODataController : ControllerBase
                     },
                     new DynamicEntity
                     {
-                        Id = Guid.NewGuid(),
+                        Id = Guid.NewGuid().ToString(),
                         Properties = new Dictionary<string, object>{
                             {"Name", "Book"},
                             {"Category", "Books"},
@@ -122,7 +123,7 @@ public class ODataController : ControllerBase
                     },
                     new DynamicEntity
                     {
-                        Id = Guid.NewGuid(),
+                        Id = Guid.NewGuid().ToString(),
                         Properties = new Dictionary<string, object>{
                             {"Name", "Phone"},
                             {"Category", "Electronics"},
@@ -150,6 +151,10 @@ public class ODataController : ControllerBase
 
         return NotFound();
     }
+
+    // A row is written flat: its Id and its columns, or only the $select-ed ones.
+    private static IDictionary<string, object?> Row(DynamicEntity row, string[]? selected) => new Dictionary<string, object?>(
+        row.Properties.Prepend(new("Id", row.Id)).Where(p => selected == null || selected.Contains("*") || selected.Contains(p.Key)));
 
     private static Dictionary<string, object> FlattenDictionary(
         Dictionary<string, object> dict,

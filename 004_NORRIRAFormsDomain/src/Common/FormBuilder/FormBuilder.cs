@@ -60,6 +60,7 @@ public class FormBuilder
         Id = $"{form.Pages.Count + 1}",
         Title = page.Title, 
         Description = page.Description,
+        Order = page.Order,
         Dependency = page.Dependency == null ? null : new Dependency()
         {
             Action = page.Dependency.Action,

@@ -15,8 +15,8 @@ namespace NORRIRA.Forms.Interface.Adapter.DTO.FormsDataDTO
 		public string FormUniqueId { get; init; }
 		public object RequestId { get; set; }
 		public Guid? OwnerId { get; set; }
-		public Dictionary<string, string> FormTags { get; init; } = new();
-		public Dictionary<string, object> Metadata { get; init; } = new();
+		public Dictionary<string, string> FormTags { get; init => field = value ?? new(); } = new();
+		public Dictionary<string, object> Metadata { get; init => field = value ?? new(); } = new();
 		public DateTimeOffset? StartedOn { get; init; }
 		public DateTimeOffset? CompletedOn { get; init; }
 		public DateTimeOffset? LastModifiedOn { get; init; }

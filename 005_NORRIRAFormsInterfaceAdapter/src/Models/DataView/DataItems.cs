@@ -45,7 +45,8 @@ namespace NORRIRA.Forms.Interface.Adapter.Models.DataView
 	/// </summary>
 	public class DynamicEntity
 	{
-		public Guid Id { get; set; }
+		// A string, as the metadata says: a submission's id is a document id.
+		public string Id { get; set; }
 		public Dictionary<string, object?> Properties { get; set; } = new();
 	}
 }

@@ -117,17 +117,17 @@ namespace NORRIRA.Forms.Mongo.Domain.Common.Converters
                     return DeserializeBsonDocument(nestedBsonDocument);
                 
                 case BsonType.Array:
-                    // Top-level arrays become dictionary lists; a non-document element becomes a
-                    // null entry because of the as cast.
-                    var list = new List<Dictionary<string, object>>();
+                    // Arrays of documents become dictionary lists; arrays of plain values keep
+                    // their values.
+                    var list = new List<object>();
                     context.Reader.ReadStartArray(); // 🔥 Read opening `[`
 
                     while (context.Reader.ReadBsonType() != BsonType.EndOfDocument)
                     {
-                        list.Add(DeserializeValue(context) as Dictionary<string, object>); // 🔥 Handle nested dictionaries
+                        list.Add(DeserializeValue(context)); // 🔥 Handle nested dictionaries
                     }
                     context.Reader.ReadEndArray(); // 🔥 Read closing `]`
-                    return list;
+                    return list.All(x => x is Dictionary<string, object>) ? list.Cast<Dictionary<string, object>>().ToList() : list;
                 
                 default:
                     var bsonValue = BsonValueSerializer.Instance.Deserialize(context);

@@ -35,6 +35,8 @@ namespace NORRIRA.Forms.Web.Application.Common.MiddleWares
         public async Task<ODataDocument> GetDocumentAsync(string routeName)
         {
             var routeForm = await GetRouteForm(routeName);
+            // A route that names no form (AssetData, $metadata), or a form without its layout, has no columns.
+            if (routeForm?.CurrentVersion?.Form == null) return new ODataDocument();
             var fields = routeForm.CurrentVersion.Form.GetFields();
 
             var items = new List<ODataDocumentItem>() {

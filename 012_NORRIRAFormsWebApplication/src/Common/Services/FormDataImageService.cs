@@ -10,10 +10,11 @@ public class FormDataImageService : IFormDataImageService
     private readonly string imagePath;
     private readonly string noImagePath;
 
-    public FormDataImageService(IConfiguration configuration)
+    public FormDataImageService(IConfiguration configuration, Microsoft.AspNetCore.Hosting.IWebHostEnvironment environment)
     {
         imagePath = configuration["NorriraForm:ImageDirectoryPath"];
-        noImagePath = configuration["NorriraForm:NoImagePath"];
+        // A relative placeholder path is read from the API's content root, whatever the working directory.
+        noImagePath = Path.Combine(environment.ContentRootPath, configuration["NorriraForm:NoImagePath"]);
 
     }
     public async Task<byte[]> FetchImageAsync(string fileName)

@@ -2,6 +2,8 @@ using LANBERO.Mobile.Infrastructure.Common.Interfaces;
 using Microsoft.Extensions.Configuration;
 using NORRIRA.Forms.Mobile.Infrastructure;
 using NORRIRA.Forms.Mobile.Infrastructure.Common;
+using NORRIRA.Forms.Mobile.Infrastructure.Controls;
+using NORRIRA.Forms.Mobile.Infrastructure.Views;
 using NORRIRA.Forms.Mobile.LiteDB.Persistence;
 
 namespace NORRIRA.Forms.Mobile.App;
@@ -26,6 +28,13 @@ public static class MauiProgram
         var apiUrl = builder.Configuration["Api:BaseUrl"] ?? "http://127.0.0.1:5080/";
         InfrastructureRegistration.Register(builder, new ApiHttpClientContext(new Uri(apiUrl)), typeof(HomePage));
         builder.Services.AddMobileLiteDbPersistence(FileService.GetDatabasePath);
+        // The map tab is handed its context (route planner, place search, directions key) where it is made.
+        builder.Services.AddTransient(services =>
+        {
+            var mapView = ActivatorUtilities.CreateInstance<MapView>(services);
+            mapView.ConfigureMapContext(new MapViewContext());
+            return mapView;
+        });
 
         return builder.Build();
     }

@@ -1,8 +1,9 @@
-// Stands in for the Google Directions and Place Details web services (maps.googleapis.com) that the
-// mobile map screen calls. Directions keeps the stops in the order given (waypoint_order 0..n-1) and
+// Stands in for the Google Directions, Place Autocomplete and Place Details web services (maps.googleapis.com)
+// that the mobile map screen calls. Directions keeps the stops in the order given (waypoint_order 0..n-1) and
 // answers with straight-line legs: distance by the haversine formula, duration at a fixed speed, and
-// the straight segments as an encoded polyline (Google's polyline format). Place Details looks the
-// place up by place_id in a JSON file of places. The key parameter is accepted and ignored.
+// the straight segments as an encoded polyline (Google's polyline format). Place Autocomplete answers
+// the places of a JSON file whose description holds the input (any case); Place Details looks the
+// place up there by place_id. The key (and the components filter) are accepted and ignored.
 // Usage: GoogleMapsStandIn [--port 5095] [--places places.json] [--speedKmh 50]   (0 takes a free port)
 using System.Globalization;
 using System.Text;
@@ -16,6 +17,16 @@ builder.WebHost.UseUrls($"http://127.0.0.1:{port}");
 
 var places = JsonNode.Parse(File.ReadAllText(placesFile))!.AsArray();
 var app = builder.Build();
+
+app.MapGet("/maps/api/place/autocomplete/json", (string? input) =>
+{
+    if (string.IsNullOrWhiteSpace(input))
+        return Results.Json(new { predictions = Array.Empty<object>(), status = "INVALID_REQUEST" });
+    var predictions = places.Where(p => ((string?)p!["description"] ?? "").Contains(input.Trim(), StringComparison.OrdinalIgnoreCase))
+        .Select(p => new { description = (string?)p!["description"], place_id = (string?)p["place_id"], reference = (string?)p["place_id"] })
+        .ToList();
+    return Results.Json(new { predictions, status = predictions.Count == 0 ? "ZERO_RESULTS" : "OK" });
+});
 
 app.MapGet("/maps/api/place/details/json", (string? place_id) =>
 {

@@ -5,6 +5,7 @@ using Microsoft.Maui.Controls.Shapes;
 using Microsoft.Maui.Devices;
 using NORRIRA.Forms.Mobile.Application.Common.Contexts.GoogleApi;
 using NORRIRA.Forms.Mobile.Domain.Entities;
+using NORRIRA.Forms.Mobile.Infrastructure.Services;
 using NORRIRA.Forms.Mobile.Infrastructure.Views;
 using LANBERO.Mobile.Infrastructure.Common.Helpers;
 using LANBERO.Shared.Models;
@@ -18,7 +19,7 @@ namespace NORRIRA.Forms.Mobile.Infrastructure.Controls;
 public class MapViewContext
 {
     private const string ApiKey = "YOUR_GOOGLE_API_KEY";
-    protected const string GooglePlacesUrl =  "https://maps.googleapis.com/maps/api/place/autocomplete/json";
+    protected static string GooglePlacesUrl => $"{GoogleMapsDirectionsHelper.BaseUrl}/maps/api/place/autocomplete/json";
     public event Func<Prediction, Task>? ItemSelected;
     public event Func<Prediction, Task>? ItemUnSelected;
     public Func<View> ListItemView { get; set; }
@@ -66,7 +67,7 @@ public class MapViewContext
         var urlBuilder = new StringBuilder();
         urlBuilder.Append(GooglePlacesUrl);
         urlBuilder.Append("?input=");
-        urlBuilder.Append(query);
+        urlBuilder.Append(Uri.EscapeDataString(query ?? ""));
         urlBuilder.Append("&key=");
         urlBuilder.Append(ApiKey);
         urlBuilder.Append("&components=country:GB");
@@ -74,7 +75,7 @@ public class MapViewContext
         var constructedUrl = urlBuilder.ToString();
        
 
-        var result = await GoogleResponseHelper.GetResponse();
+        var result = await client.GetStringAsync(constructedUrl);
 
         var response = System.Text.Json.JsonSerializer.Deserialize<Root>(result, new JsonSerializerOptions()
         {
@@ -93,7 +94,7 @@ public class MapViewContext
     /// </summary>
     public async Task<PlaceDetailsResponse?> GetPlaceLocation(string placeId)
     {
-        var url = $"https://maps.googleapis.com/maps/api/place/details/json?place_id={placeId}&key={GetApiKey()}";
+        var url = $"{GoogleMapsDirectionsHelper.BaseUrl}/maps/api/place/details/json?place_id={placeId}&key={GetApiKey()}";
         var json = await client.GetStringAsync(url);
         return JsonSerializer.Deserialize<PlaceDetailsResponse>(json, new JsonSerializerOptions
         {

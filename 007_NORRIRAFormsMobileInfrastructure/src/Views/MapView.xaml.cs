@@ -472,6 +472,7 @@ public partial class MapView : ContentPage, ITabItemPage
         stack.Add(_newRouteBtn);
         stack.Add(_editRouteBtn);
         stack.Add(_resetMap);
+        stack.Add(_closeBtn);
 
         // Waits until the native map handler exists before moving the region. A handler set to
         // null is ignored.
@@ -834,11 +835,13 @@ public partial class MapView : ContentPage, ITabItemPage
     public string SelectedItem { get; set; }
 
     /// <summary>
+    /// The device's jobs are pinned first, so the user's position sets the region last.
     /// Only an exception thrown before LoadUserLocation's first await reaches this catch. Later
     /// failures are handled inside LoadUserLocation.
     /// </summary>
     public void TriggerOnAppearing()
     {
+        mapViewModel.LoadJobs();
         try
         {
             LoadUserLocation();

@@ -11,7 +11,7 @@ using MobileHost;
 namespace NORRIRA.Forms.Mobile.App.Tests;
 
 /// <summary>Issue 8 jobs, run from the app's start on the device host, against the running API.</summary>
-public class MobileAppJobsTests(AppFixture app) : IClassFixture<AppFixture>
+public partial class MobileAppJobsTests(AppFixture app) : IClassFixture<AppFixture>
 {
     private T Get<T>() where T : notnull => app.Device.Services.GetRequiredService<T>();
 

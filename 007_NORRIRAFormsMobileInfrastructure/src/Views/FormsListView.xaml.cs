@@ -80,8 +80,9 @@ public partial class FormsListView : ContentPage, ITabItemPage
     protected override void OnAppearing()
     {
         base.OnAppearing();
-        // Loading runs off the UI thread so the page can appear before the command starts.
-        _ = Task.Run(async () =>
+        // Loading starts on the UI thread, as the bound list is filled where the command resumes;
+        // the command does not hold up the page appearing.
+        _ = MainThread.InvokeOnMainThreadAsync(async () =>
         {
             await GetAllForms();  
         });

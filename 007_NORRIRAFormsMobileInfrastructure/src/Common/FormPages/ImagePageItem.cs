@@ -137,8 +137,10 @@ public sealed class ImagePageItem : PageItem
             if (Value is IList<Dictionary<string, object>> multipleImages &&
                 SelectedIndex >= 0 && SelectedIndex < multipleImages.Count)
             {
-                // Removes only the list entry; the image file on disk stays where it is.
+                // Removes only the list entry; the image file on disk stays where it is. The list is
+                // set again so the removal is saved.
                 multipleImages.RemoveAt(SelectedIndex);
+                this.SetValue(multipleImages);
 
                 // Moves the selection back to the new last item, or to -1 once the list is empty.
                 if (SelectedIndex >= multipleImages.Count)

@@ -9,7 +9,7 @@ using NORRIRA.Forms.Shared.Enums;
 namespace NORRIRA.Forms.Mobile.Infrastructure.Controls.FieldHandlers;
 
 /// <summary>
-/// Head of the factory chain; handles Input and TextArea fields.
+/// Head of the factory chain; handles Input, TextArea and Number fields (the text template gives numbers the numeric keyboard).
 /// </summary>
 public class TextFieldHandler : BaseFieldHandler
 {
@@ -19,6 +19,7 @@ public class TextFieldHandler : BaseFieldHandler
         {
             FieldType.Input,
             FieldType.TextArea,
+            FieldType.Number,
         };
 
         if (supportedTextFields.Any(x => x == formField.FieldType))

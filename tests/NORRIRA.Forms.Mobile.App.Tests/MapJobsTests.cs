@@ -90,6 +90,10 @@ public class MapJobsTests(MapFixture app) : IClassFixture<MapFixture>
             var map = ShowMap().MapControl;
 
             Assert.Equal(["Boiler service [⌛]", "Roof repair [!]"], map.Pins.Select(x => x.Label).Order());
+            var completed = Descendants(app.Device.CurrentPage).OfType<Microsoft.Maui.Controls.Switch>().Single();
+            completed.IsToggled = true;
+            Assert.Contains("Gutter clean [✓]", map.Pins.Select(x => x.Label));
+            completed.IsToggled = false;
             var roof = map.Pins.Single(x => x.Label.StartsWith("Roof"));
 
             DeviceServices.Answers.Enqueue("View Job Details");

@@ -459,6 +459,7 @@ public partial class MapView : ContentPage, ITabItemPage
             HorizontalOptions = LayoutOptions.End
         };
 
+        Grid.Add(showCompletedSwitch, 0, 0);
         // All three views share row 1. Views added later draw above earlier ones, so the sheets
         // sit over the button stack.
         Grid.Add(stack, 0, 1);

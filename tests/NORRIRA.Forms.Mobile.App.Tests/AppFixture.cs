@@ -27,6 +27,7 @@ public class AppFixture : WebApplicationFactory<api::Program>
         {"type":"FormOptionsFieldRequestDto","id":"size","label":"Size","element":"radio","fieldType":16,"listType":3,"options":["S","L"],"visibility":0},
         {"type":"FormToggleFieldRequestDto","id":"agree","label":"Agree","element":"toggle","fieldType":17,"onBadge":{"name":"Yes"},"offBadge":{"name":"No"},"visibility":0},
         {"type":"FormSegmentFieldRequestDto","id":"level","label":"Level","element":"segment","fieldType":13,"options":["Low","High"],"visibility":0},
+        {"type":"FormOptionsFieldRequestDto","id":"ticks","label":"Ticks","element":"checkbox","fieldType":15,"listType":2,"options":["a","b"],"visibility":0},
         {"type":"FormFieldRequestDto","id":"why","label":"Why blue","element":"input","fieldType":1,"visibility":2,"dependency":{"action":4,"condition":"colour~eq~blue"}}
         """;
 

@@ -22,6 +22,7 @@ public partial class MobileAppJobsTests
         {
             var page = await OpenFromServer(app.Forms["Fill"]);
             Assert.False(Item(page, "why").IsVisible);
+            Assert.DoesNotContain(nameof(PageItem), DeviceHost.TextsOf(app.Device.CurrentPage));
 
             DeviceServices.Dialogs.Clear();
             await page.GoToNextPageCommand.ExecuteAsync(null);

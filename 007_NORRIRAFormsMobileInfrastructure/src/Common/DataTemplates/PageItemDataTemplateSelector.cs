@@ -17,8 +17,8 @@ public class PageItemDataTemplateSelector : DataTemplateSelector
 
     private void BuildTemplates()
     {
-        // This template is built once per selector and reused, but OnSelectTemplate never returns
-        // it.
+        // This template is built once per selector and reused for items that bring no template of
+        // their own (bare check box and file items).
         defaultTemplate = new DataTemplate(() =>
         {
             var frame = new Microsoft.Maui.Controls.Border()
@@ -45,7 +45,7 @@ public class PageItemDataTemplateSelector : DataTemplateSelector
         if (item is PageItem pageItem)
         {
             // A PageItem supplies its own template, so its field type decides the layout.
-            return pageItem.DataTemplate;
+            return pageItem.DataTemplate ?? defaultTemplate;
         }
 
         // Anything that is not a PageItem gets a newly built text template on every call.

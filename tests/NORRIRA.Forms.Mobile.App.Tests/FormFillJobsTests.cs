@@ -47,7 +47,6 @@ public partial class MobileAppJobsTests
             await page.ExitFormCommand.ExecuteAsync(null);
 
             var list = Get<FormsViewModel>();
-            await list.GetFormsCommand.ExecuteAsync(null);
             app.Wait(() => list.Forms.Any(x => x.FormName == page.Title));
             await list.TapCommand.ExecuteAsync(list.Forms.First(x => x.FormName == page.Title));
             var reopened = (PageViewModel)app.Device.CurrentPage.BindingContext;
@@ -124,7 +123,6 @@ public partial class MobileAppJobsTests
             await ((PageViewModel)app.Device.CurrentPage.BindingContext).ExitFormCommand.ExecuteAsync(null);
             app.Device.ShowTab(0);
             var list = (FormsViewModel)app.Device.CurrentPage.BindingContext;
-            await list.GetFormsCommand.ExecuteAsync(null);
             app.Wait(() => DeviceHost.TextsOf(app.Device.CurrentPage).Contains(name));
 
             await list.TapCommand.ExecuteAsync(list.Forms.First(x => x.FormName == name));

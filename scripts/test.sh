@@ -4,4 +4,5 @@
 set -euo pipefail
 cd "$(dirname "$0")/.."
 bash scripts/start-stores.sh
-dotnet test NORRIRA.Forms.sln
+dotnet build NORRIRA.Forms.sln
+dotnet test NORRIRA.Forms.sln --no-build

@@ -43,7 +43,8 @@ public class AppFormData
     public object? CloudId { get; set; }
 
     /// <summary>
-    /// Stores the enum by name rather than number, so renaming a member changes what is written.
+    /// The MongoDB attribute asks for the name; the device's LiteDB store keeps the number (its mapper
+    /// is set to EnumAsInteger, since several names share one value).
     /// </summary>
     [BsonField("submissionResult")]
     [MongoDB.Bson.Serialization.Attributes.BsonRepresentation(MongoDB.Bson.BsonType.String)]

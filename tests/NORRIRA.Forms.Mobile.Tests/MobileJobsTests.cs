@@ -139,7 +139,7 @@ public class MobileJobsTests(MobileApiFactory api) : IClassFixture<MobileApiFact
     }
 
     [Fact]
-    public async Task Failed_upload_is_left_pending_and_sent_on_the_next_run()
+    public async Task Failed_upload_is_sent_again_on_the_next_run()
     {
         var formId = await CreateServerForm($"Retry {Guid.NewGuid():N}");
         var requestId = formId.ToString();

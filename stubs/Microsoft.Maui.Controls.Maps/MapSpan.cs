@@ -12,7 +12,7 @@ namespace Microsoft.Maui.Maps
 
     public readonly struct Distance
     {
-        private const double MetersPerDegree = 111_320;
+        internal const double MetersPerDegree = 111_320;
 
         private Distance(double meters) => Meters = meters;
 
@@ -37,7 +37,7 @@ namespace Microsoft.Maui.Maps
         public Location Center { get; }
         public double LatitudeDegrees { get; }
         public double LongitudeDegrees { get; }
-        public Distance Radius => Distance.FromMeters(LatitudeDegrees / 2 * 111_320);
+        public Distance Radius => Distance.FromMeters(LatitudeDegrees / 2 * Distance.MetersPerDegree);
 
         public static MapSpan FromCenterAndRadius(Location center, Distance radius)
         {

@@ -130,7 +130,7 @@ public static class DeviceServices
         public Task<bool> AppPackageFileExistsAsync(string filename) => Task.FromResult(File.Exists(filename));
     }
 
-    /// <summary>Camera and gallery both give the newest image file of the photos folder not given before.</summary>
+    /// <summary>Camera and gallery both give the first image file (by name) of the photos folder not given before, else the first one.</summary>
     private sealed class FolderMediaPicker : IMediaPicker
     {
         private readonly HashSet<string> _given = new();
@@ -145,8 +145,8 @@ public static class DeviceServices
 
         private FileResult Next()
         {
-            var file = Directory.GetFiles(Settings.PhotosDirectory).Order().FirstOrDefault(x => !_given.Contains(x))
-                       ?? Directory.GetFiles(Settings.PhotosDirectory).Order().FirstOrDefault();
+            var files = Directory.GetFiles(Settings.PhotosDirectory).Order().ToList();
+            var file = files.FirstOrDefault(x => !_given.Contains(x)) ?? files.FirstOrDefault();
             if (file == null)
             {
                 return null;

@@ -89,11 +89,12 @@ public class ODataController : ControllerBase
                         odataList.Add(obj);
                     }
 
+                    var selected = queryOptions.SelectExpand?.RawSelect?.Split(',', StringSplitOptions.TrimEntries);
                     var odataResponse = new ODataResponse<IEnumerable<object>>
                     {
                         ODataContext = $"{Request.Scheme}://{Request.Host}/api/v1/odata/{routeNameObj}/$metadata#AssetData",
                         Value = queryOptions.ApplyTo(odataList.AsQueryable(), AllowedQueryOptions.Select).Cast<DynamicEntity>().AsEnumerable()
-                            .Select(row => Row(row, queryOptions.SelectExpand?.RawSelect?.Split(',', StringSplitOptions.TrimEntries)))
+                            .Select(row => Row(row, selected))
                     };
                     
                     Response.Headers.Add("OData-Version", "4.0");

@@ -13,6 +13,8 @@ namespace LANBERO.Http
     {
         private readonly IHttpClientFactory _httpClientFactory;
         private readonly List<JsonConverter> _converters = new();
+        // Built once and reused (STJ caches type metadata per options instance); dropped when a converter is added.
+        private JsonSerializerOptions _options;
 
         public HttpClientService(IHttpClientFactory httpClientFactory)
         {
@@ -28,6 +30,7 @@ namespace LANBERO.Http
                     if (!_converters.Any(c => c.GetType() == converter.GetType()))
                     {
                         _converters.Add(converter);
+                        _options = null;
                     }
                 }
             }
@@ -39,22 +42,26 @@ namespace LANBERO.Http
 
         public Task<HttpResponseContext<T>> PutAsync<T>(HttpRequestContext context) => SendAsync<T>(HttpMethod.Put, context);
 
-        private JsonSerializerOptions CreateOptions()
+        private JsonSerializerOptions GetOptions()
         {
-            var options = new JsonSerializerOptions(JsonSerializerDefaults.Web);
             lock (_converters)
             {
+                if (_options != null)
+                {
+                    return _options;
+                }
+                var options = new JsonSerializerOptions(JsonSerializerDefaults.Web);
                 foreach (var converter in _converters)
                 {
                     options.Converters.Add(converter);
                 }
+                return _options = options;
             }
-            return options;
         }
 
         private async Task<HttpResponseContext<T>> SendAsync<T>(HttpMethod method, HttpRequestContext context)
         {
-            var options = CreateOptions();
+            var options = GetOptions();
             var client = _httpClientFactory.CreateClient(context.ClientKey ?? string.Empty);
             using var request = new HttpRequestMessage(method, context.Url);
 

@@ -1,6 +1,11 @@
 // Stands in for the phone running the app (the platform head MAUI starts from): it starts the app's MauiProgram,
 // creates its window, makes the shown page appear as a device would, and prints the texts of the page.
+using System.Globalization;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text;
+using Microsoft.Maui.Controls.Maps;
+using Map = Microsoft.Maui.Controls.Maps.Map;
 using Microsoft.Maui.Dispatching;
 using NORRIRA.Forms.Mobile.App;
 
@@ -83,55 +88,207 @@ public sealed class DeviceHost
         }
     }
 
-    /// <summary>The texts the page shows: titles, labels, entries, buttons and pickers, in layout order, visible ones only.</summary>
+    /// <summary>A finger on the first thing shown with this text (else containing it): its button, tap gesture, row or pin.</summary>
+    public bool Tap(string text)
+    {
+        var screen = Screen(CurrentPage).Where(x => x.Tap != null).ToList();
+        var shown = screen.FirstOrDefault(x => string.Equals(x.Text, text, StringComparison.OrdinalIgnoreCase))
+                    ?? screen.FirstOrDefault(x => x.Text?.Contains(text, StringComparison.OrdinalIgnoreCase) == true);
+        shown?.Tap();
+        return shown != null;
+    }
+
+    /// <summary>
+    /// Input number N gets the value as a user gives it: focused first, then typed (entry, editor, search bar), picked
+    /// (picker: an item's text; date picker: yyyy-MM-dd) or toggled (switch, check box: on/off), then left.
+    /// </summary>
+    public bool Set(int input, string value)
+    {
+        var element = Screen(CurrentPage).FirstOrDefault(x => x.Input == input)?.Element;
+        if (element == null)
+        {
+            return false;
+        }
+        ((IView)element).IsFocused = true;
+        switch (element)
+        {
+            case InputView view:
+                view.Text = value;
+                break;
+            case Picker picker:
+                picker.SelectedIndex = picker.Items.IndexOf(value);
+                break;
+            case DatePicker datePicker:
+                datePicker.Date = DateTime.ParseExact(value, "yyyy-MM-dd", CultureInfo.InvariantCulture);
+                break;
+            case Switch toggle:
+                toggle.IsToggled = value == "on";
+                break;
+            case CheckBox box:
+                box.IsChecked = value == "on";
+                break;
+        }
+        ((IView)element).IsFocused = false;
+        return true;
+    }
+
+    /// <summary>The first list shown is scrolled to its end: each of its rows appears, as the platform raises it.</summary>
+    public bool Scroll()
+    {
+        switch (FirstList(CurrentPage))
+        {
+            case ListView listView:
+                foreach (var cell in listView.TemplatedItems.ToList())
+                {
+                    listView.SendCellAppearing(cell);
+                }
+                return true;
+            case CollectionView list:
+                list.SendScrolled(new ItemsViewScrolledEventArgs { LastVisibleItemIndex = list.ItemsSource.Cast<object>().Count() - 1 });
+                list.SendRemainingItemsThresholdReached();
+                return true;
+        }
+        return false;
+    }
+
+    private static Element FirstList(Element element) => element switch
+    {
+        VisualElement { IsVisible: false } => null,
+        ListView or CollectionView => element,
+        _ => ((IElementController)element).LogicalChildren.Select(FirstList).FirstOrDefault(x => x != null)
+    };
+
+    /// <summary>The texts the page shows, in layout order, visible ones only: one line per thing shown (see <see cref="Screen"/>).</summary>
     public static string TextsOf(Element element)
     {
         var text = new StringBuilder();
-        Collect(element, text);
+        foreach (var shown in Screen(element))
+        {
+            text.AppendLine(shown.Line);
+        }
         return text.ToString();
     }
 
-    private static void Collect(Element element, StringBuilder text)
+    /// <summary>
+    /// What the page shows, as the lines printed: titles, labels, buttons ([text], or [image file name] for an icon),
+    /// inputs numbered in order ("N &lt;text or placeholder&gt;", "N &lt;choice v&gt;", "N (on)", "N [x]"), list rows
+    /// (ListView cells and CollectionView items, made from their templates as the platform would), and the map's pins and lines.
+    /// Each line keeps what a finger on it does: the innermost button, tap gesture, row or pin it stands in.
+    /// </summary>
+    public static List<Shown> Screen(Element element)
+    {
+        var screen = new List<Shown>();
+        Walk(element, null, screen);
+        return screen;
+    }
+
+    public sealed record Shown(Element Element, string Line, string Text, Action Tap, int Input);
+
+    private static void Walk(Element element, Action tap, List<Shown> screen)
     {
         if (element is VisualElement { IsVisible: false })
         {
             return;
         }
-        var line = element switch
+        tap = element switch
         {
-            Page page when !string.IsNullOrEmpty(page.Title) => "# " + page.Title,
+            Button button => button.SendClicked,
+            ImageButton button => button.SendClicked,
+            CheckBox box => () => box.IsChecked = !box.IsChecked,
+            View view when view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is { } gesture =>
+                () => SendTapped.Invoke(gesture, [view, null]),
+            InputView or Picker or DatePicker => () => ((IView)element).IsFocused = true,
+            _ => tap
+        };
+        var input = element is InputView or SearchBar or Picker or DatePicker or Switch or CheckBox ? screen.Count(x => x.Input > 0) + 1 : 0;
+        var text = element switch
+        {
+            Page page => page.Title,
             Label label => label.Text,
-            Button button => "[" + button.Text + "]",
-            Entry entry => "<" + (string.IsNullOrEmpty(entry.Text) ? entry.Placeholder : entry.Text) + ">",
-            Editor editor => "<" + (string.IsNullOrEmpty(editor.Text) ? editor.Placeholder : editor.Text) + ">",
-            Picker picker => "<" + (picker.SelectedItem ?? picker.Title) + " v>",
-            DatePicker datePicker => "<" + datePicker.Date?.ToString("yyyy-MM-dd") + ">",
-            Switch toggle => toggle.IsToggled ? "(on)" : "(off)",
+            Button button => string.IsNullOrEmpty(button.Text) ? FileName(button.ImageSource) : button.Text,
+            ImageButton button => FileName(button.Source),
+            Image image => FileName(image.Source),
+            InputView view => string.IsNullOrEmpty(view.Text) ? view.Placeholder : view.Text,
+            Picker picker => (picker.SelectedItem ?? picker.Title) + " v",
+            DatePicker datePicker => datePicker.Date?.ToString("yyyy-MM-dd"),
+            Switch toggle => toggle.IsToggled ? "on" : "off",
+            CheckBox box => box.IsChecked ? "x" : " ",
+            Map map => map.VisibleRegion == null ? "map" : $"map at {map.VisibleRegion.Center.Latitude:0.#####}, {map.VisibleRegion.Center.Longitude:0.#####}",
             _ => null
         };
-        if (!string.IsNullOrWhiteSpace(line))
+        if (!string.IsNullOrWhiteSpace(text) || input > 0)
         {
-            text.AppendLine(line);
-        }
-        if (element is ListView listView && listView.ItemsSource != null)
-        {
-            foreach (var item in listView.ItemsSource)
+            var line = element switch
             {
-                var cell = listView.ItemTemplate?.CreateContent() as ViewCell;
-                if (cell != null)
+                Page => "# " + text,
+                Button or ImageButton or Image => "[" + text + "]",
+                Map => "(" + text + ")",
+                Switch => $"{input} ({text})",
+                CheckBox => $"{input} [{text}]",
+                _ when input > 0 => $"{input} <{text}>",
+                _ => text
+            };
+            screen.Add(new Shown(element, line, text, tap, input));
+        }
+        switch (element)
+        {
+            case ListView listView:
+                foreach (var (cell, index) in listView.TemplatedItems.Select((cell, index) => (cell, index)))
                 {
-                    cell.BindingContext = item;
-                    Collect(cell.View, text);
+                    Action row = () => listView.NotifyRowTapped(index, cell);
+                    if (cell is ViewCell viewCell)
+                    {
+                        Walk(viewCell.View, row, screen);
+                    }
+                    else
+                    {
+                        screen.Add(new Shown(cell, "- " + cell.BindingContext, cell.BindingContext?.ToString(), row, 0));
+                    }
                 }
-                else
+                return;
+            case CollectionView list:
+                foreach (var item in list.ItemsSource?.Cast<object>() ?? [])
                 {
-                    text.AppendLine("- " + item);
+                    Walk(RowOf(list, item), () => list.SelectedItem = item, screen);
                 }
-            }
+                return;
+            case Map map:
+                foreach (var pin in map.Pins.ToList())
+                {
+                    screen.Add(new Shown(pin, "(pin) " + pin.Label, pin.Label, () => pin.SendMarkerClick(), 0));
+                }
+                foreach (var polyline in map.MapElements.OfType<Polyline>())
+                {
+                    screen.Add(new Shown(polyline, $"(line) {polyline.Geopath.Count} points", null, null, 0));
+                }
+                return;
         }
         foreach (var child in ((IElementController)element).LogicalChildren)
         {
-            Collect(child, text);
+            Walk(child, tap, screen);
         }
     }
+
+    private static readonly MethodInfo SendTapped =
+        typeof(TapGestureRecognizer).GetMethod("SendTapped", BindingFlags.Instance | BindingFlags.NonPublic);
+
+    private static readonly ConditionalWeakTable<CollectionView, Dictionary<object, View>> Rows = new();
+
+    /// <summary>The view a CollectionView shows for an item: made once from its template, bound to the item, under the list.</summary>
+    private static View RowOf(CollectionView list, object item)
+    {
+        var rows = Rows.GetOrCreateValue(list);
+        if (!rows.TryGetValue(item, out var row))
+        {
+            var template = list.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, list) : list.ItemTemplate;
+            row = template?.CreateContent() as View ?? new Label { Text = item?.ToString() };
+            row.BindingContext = item;
+            row.Parent = list;
+            rows[item] = row;
+        }
+        return row;
+    }
+
+    private static string FileName(ImageSource source) =>
+        source is FileImageSource { File: { } file } ? Path.GetFileNameWithoutExtension(file) : null;
 }

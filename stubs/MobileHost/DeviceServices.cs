@@ -26,7 +26,7 @@ public static class DeviceServices
 {
     private static bool _patched;
 
-    /// <summary>Answers for the next dialogs, in order: "true"/"false" for alerts, a button text for choices.</summary>
+    /// <summary>Answers for the next dialogs, in order: the text of the button taken.</summary>
     public static readonly Queue<string> Answers = new();
 
     /// <summary>Every dialog shown, as "title: text".</summary>
@@ -89,26 +89,30 @@ public static class DeviceServices
         return false;
     }
 
+    // Action sheet (title, cancel, destruction, [flow direction,] buttons): the queued answer, else the first button.
     private static bool Choose(object[] __args, ref Task<string> __result)
     {
-        var buttons = (string[])__args[^1] ?? [];
-        var answer = Answers.Count > 0 ? Answers.Dequeue() : buttons.FirstOrDefault() ?? (string)__args[1];
-        Record($"{__args[0]}: [{string.Join(" | ", buttons)}] -> {answer}");
+        var choices = ((string[])__args[^1] ?? []).Append((string)__args[2]).Append((string)__args[1]).Where(x => x != null).ToList();
+        var answer = Answers.Count > 0 ? Answers.Dequeue() : choices.FirstOrDefault();
+        Record($"{__args[0]}: [{string.Join(" | ", choices)}] -> {answer}");
         __result = Task.FromResult(answer);
         return false;
     }
 
+    // Alert with accept and cancel: true when the queued answer is the accept button's text, else accept.
     private static bool Confirm(object[] __args, ref Task<bool> __result)
     {
-        var answer = Answers.Count > 0 ? bool.Parse(Answers.Dequeue()) : true;
-        Record($"{__args[0]}: {__args[1]} [{__args[2]} | {__args[3]}] -> {(answer ? __args[2] : __args[3])}");
-        __result = Task.FromResult(answer);
+        var answer = Answers.Count > 0 ? Answers.Dequeue() : (string)__args[2];
+        Record($"{__args[0]}: {__args[1]} [{__args[2]} | {__args[3]}] -> {answer}");
+        __result = Task.FromResult(answer == (string)__args[2]);
         return false;
     }
 
+    // Alert with one button: a queued answer is taken by it.
     private static bool Notify(object[] __args, ref Task __result)
     {
-        Record($"{__args[0]}: {__args[1]} [{__args[2]}]");
+        var answer = Answers.Count > 0 ? Answers.Dequeue() : (string)__args[2];
+        Record($"{__args[0]}: {__args[1]} [{__args[2]}] -> {answer}");
         __result = Task.CompletedTask;
         return false;
     }

@@ -1,5 +1,6 @@
 // Stands in for the phone: starts the mobile app (its own MauiProgram) on this machine against the API, prints the
-// texts of the page shown, and takes the user's taps as lines: "tab N", "print", "push <notice>", "quit".
+// texts of the page shown, and takes the user's fingers as lines: "tab N", "tap <text>", "set <N> <value>",
+// "answer <text>", "scroll", "print", "push <notice>", "quit".
 // Settings (environment): Api__BaseUrl, Device__AppData, Device__Photos, Device__Latitude, Device__Longitude.
 using System.Globalization;
 using Microsoft.Extensions.DependencyInjection;
@@ -43,6 +44,19 @@ host.Dispatcher.Run(async () =>
                 return;
             case "tab":
                 host.ShowTab(int.Parse(parts[1]));
+                break;
+            case "tap":
+                if (!host.Tap(parts[1])) Console.WriteLine("[host] nothing to tap shows " + parts[1]);
+                break;
+            case "set":
+                var input = parts[1].Split(' ', 2);
+                if (!host.Set(int.Parse(input[0]), input.Length > 1 ? input[1] : "")) Console.WriteLine("[host] no input " + input[0]);
+                break;
+            case "answer":
+                DeviceServices.Answers.Enqueue(parts[1]);
+                break;
+            case "scroll":
+                if (!host.Scroll()) Console.WriteLine("[host] no list to scroll");
                 break;
             case "print":
                 shown = "";

@@ -146,7 +146,7 @@ public partial class MobileAppJobsTests
             app.Wait(() => image.Thumbnails.Count == 1);
             var photo = image.Thumbnails[0];
 
-            DeviceServices.Answers.Enqueue("true");
+            DeviceServices.Answers.Enqueue("Yes");
             await page.GoToNextPageCommand.ExecuteAsync(null);
             Assert.IsNotType<PageViewModel>(app.Device.CurrentPage.BindingContext);
             var localForm = (await Get<ISender>().Send(new GetLocalForms())).First(x => x.FormName == page.Title);

@@ -40,6 +40,10 @@ public class PortalFixture : WebApplicationFactory<Program>
         }));
     }
 
+    /// <summary>A client of a second portal, started with EnableFormsAuthorization on.</summary>
+    public HttpClient GatedPortal() => portal.WithWebHostBuilder(b => b.ConfigureAppConfiguration((_, config) =>
+        config.AddInMemoryCollection(new Dictionary<string, string?> { ["EnableFormsAuthorization"] = "true" }))).CreateClient();
+
     public override async ValueTask DisposeAsync()
     {
         await portal.DisposeAsync();

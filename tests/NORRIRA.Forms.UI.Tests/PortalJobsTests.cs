@@ -142,4 +142,20 @@ public class PortalJobsTests(PortalFixture fixture) : IClassFixture<PortalFixtur
         Assert.False(forms.GetProperty("hasNextPage").GetBoolean());
         Assert.Equal(name, resources.GetProperty("items")[0].GetProperty("text").GetString());
     }
+
+    /// <summary>Issue 13: the UI part's access gate as the example host joins it (EnableFormsAuthorization).</summary>
+    [Fact]
+    public async Task Gate_answers_401_to_anonymous_form_and_resource_calls_only_when_on_and_leaves_the_data_view_open()
+    {
+        var (id, _, _) = await Submit();
+        var gated = fixture.GatedPortal();
+        string[] gatedRoutes = ["api/form-service/auto-complete?term=x&page=1", "api/form-resource-service/auto-complete?term=x&page=1"];
+
+        foreach (var route in gatedRoutes)
+        {
+            Assert.Equal(HttpStatusCode.Unauthorized, (await gated.GetAsync(route)).StatusCode);
+            Assert.Equal(HttpStatusCode.OK, (await fixture.Portal.GetAsync(route)).StatusCode);
+        }
+        Assert.Equal(HttpStatusCode.OK, (await gated.GetAsync($"api/form-data-service?id={id}")).StatusCode);
+    }
 }

@@ -6,6 +6,7 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using Microsoft.Maui.Controls.Maps;
 using Map = Microsoft.Maui.Controls.Maps.Map;
+using Microsoft.Maui.Animations;
 using Microsoft.Maui.Dispatching;
 using NORRIRA.Forms.Mobile.App;
 
@@ -57,6 +58,7 @@ public sealed class DeviceHost
             service.Initialize(MauiApp.Services);
         }
         App = MauiApp.Services.GetRequiredService<IApplication>() as Application;
+        App.Handler = new HostHandler(new MauiContext(new HostServices(MauiApp.Services, new AnimationManager(new HostDispatcher.HostTicker(Dispatcher)))));
         Window = (Window)((IApplication)App).CreateWindow(null);
         var navigationPage = (NavigationPage)Window.Page;
         navigationPage.Pushed += (_, e) => Appear(e.Page);
@@ -67,6 +69,24 @@ public sealed class DeviceHost
         };
         Appear(navigationPage);
         Appear(navigationPage.CurrentPage);
+    }
+
+    /// <summary>The platform's part of the application: the context its elements find, with the animations of the display.</summary>
+    private sealed class HostHandler(IMauiContext context) : IElementHandler
+    {
+        public object PlatformView => null;
+        public IElement VirtualView { get; private set; }
+        public IMauiContext MauiContext => context;
+        public void SetMauiContext(IMauiContext mauiContext) { }
+        public void SetVirtualView(IElement view) => VirtualView = view;
+        public void UpdateValue(string property) { }
+        public void Invoke(string command, object args = null) { }
+        public void DisconnectHandler() { }
+    }
+
+    private sealed class HostServices(IServiceProvider app, IAnimationManager animations) : IServiceProvider
+    {
+        public object GetService(Type type) => type == typeof(IAnimationManager) ? animations : app.GetService(type);
     }
 
     /// <summary>Shows the tab with this index, as a tap on the tab bar would.</summary>

@@ -1,6 +1,7 @@
 // Stands in for the device's UI thread (the platform dispatcher MAUI gets from a platform head): one loop thread
 // runs everything posted to it; awaits made on it come back to it.
 using System.Collections.Concurrent;
+using Microsoft.Maui.Animations;
 using Microsoft.Maui.Dispatching;
 
 namespace MobileHost;
@@ -95,6 +96,26 @@ public sealed class HostDispatcher : IDispatcher, IDispatcherProvider
         }
 
         public override SynchronizationContext CreateCopy() => this;
+    }
+
+    /// <summary>The display's frame ticker, as the platform gives animations: it fires on the UI thread.</summary>
+    public sealed class HostTicker(HostDispatcher dispatcher) : ITicker
+    {
+        private readonly IDispatcherTimer _timer = dispatcher.CreateTimer();
+
+        public bool IsRunning => _timer.IsRunning;
+        public bool SystemEnabled => true;
+        public int MaxFps { get; set; } = 60;
+        public Action? Fire { get; set; }
+
+        public void Start()
+        {
+            _timer.Interval = TimeSpan.FromMilliseconds(1000.0 / MaxFps);
+            _timer.Tick += (_, _) => Fire?.Invoke();
+            _timer.Start();
+        }
+
+        public void Stop() => _timer.Stop();
     }
 
     private sealed class HostTimer(HostDispatcher dispatcher) : IDispatcherTimer

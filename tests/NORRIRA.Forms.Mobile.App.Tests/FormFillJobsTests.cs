@@ -8,6 +8,10 @@ using System.Text.Json;
 using MobileHost;
 using NORRIRA.Forms.Mobile.Domain.Entities;
 using NORRIRA.Forms.Mobile.Application.Common.Extensions;
+using NORRIRA.Forms.Mobile.Application.Common;
+using NORRIRA.Forms.Mobile.Application.UseCases.app.FormsUsecases.Commands;
+using Microsoft.Extensions.Http;
+using Microsoft.Extensions.Options;
 
 namespace NORRIRA.Forms.Mobile.App.Tests;
 
@@ -158,6 +162,33 @@ public partial class MobileAppJobsTests
             var onServer = JsonDocument.Parse(await app.CreateClient().GetStringAsync($"api/v1/form-data?Id={data.CloudId}")).RootElement;
             Assert.Equal("Ann", onServer.GetProperty("formData").GetProperty("name").GetString());
             Assert.True(File.Exists(Path.Combine(AppFixture.ImageDirectory, photo)));
+        });
+    }
+
+    [Fact]
+    public void Failed_upload_is_marked_Failed_then_sent_on_the_next_run()
+    {
+        app.Device.Dispatcher.Run(async () =>
+        {
+            var sender = Get<ISender>();
+            var requestId = (await app.CreateForm($"Retry {Guid.NewGuid():N}", AppFixture.TextField)).ToString();
+            await sender.Send(new CreateFormData { RequestId = requestId });
+            await sender.Send(new PatchFormData { RequestId = requestId, FormData = new() { ["name"] = "Ann" } });
+            await sender.Send(new FormReadyForSubmission { RequestId = requestId });
+            // The phone is offline: the app's API client is pointed where nothing answers.
+            var client = Get<IOptionsMonitor<HttpClientFactoryOptions>>().Get("maui-client");
+            Action<HttpClient> offline = c => c.BaseAddress = new Uri("http://127.0.0.1:9/");
+            client.HttpClientActions.Add(offline);
+            await Get<IFormDataSubmissionService>().RetryUnsentDataAsync();
+            client.HttpClientActions.Remove(offline);
+
+            var failed = await sender.Send(new GetAppFormData { RequestId = requestId });
+            Assert.Equal(SubmissionResultType.Failed, failed.SubmissionResult);
+            Assert.Null(failed.CloudId);
+            await Get<IFormDataSubmissionService>().RetryUnsentDataAsync();
+            var sent = await sender.Send(new GetAppFormData { RequestId = requestId });
+            Assert.Equal(SubmissionResultType.Completed, sent.SubmissionResult);
+            Assert.NotNull(sent.CloudId);
         });
     }
 }

@@ -18,12 +18,10 @@ if ! command -v pg_lsclusters >/dev/null; then echo "PostgreSQL is not installed
 read -r PG_VER PG_CLUSTER PG_CPORT PG_STATUS _ < <(pg_lsclusters -h | head -1)
 if [ "$PG_CPORT" != "$PG_PORT" ]; then echo "PostgreSQL cluster $PG_VER/$PG_CLUSTER listens on $PG_CPORT, settings say $PG_PORT" >&2; exit 1; fi
 if [ "$PG_STATUS" != "online" ]; then pg_ctlcluster "$PG_VER" "$PG_CLUSTER" start; fi
-su postgres -c "psql -q -p $PG_PORT -v ON_ERROR_STOP=1" <<SQL
-DO \$\$ BEGIN
-  IF NOT EXISTS (SELECT FROM pg_roles WHERE rolname = '$PG_USER') THEN
-    CREATE ROLE "$PG_USER" LOGIN CREATEDB PASSWORD '$PG_PASS';
-  END IF;
-END \$\$;
+# The user and password go in as psql variables, quoted by format(); \gexec runs the statement it builds.
+runuser -u postgres -- psql -q -p "$PG_PORT" -v ON_ERROR_STOP=1 -v user="$PG_USER" -v pass="$PG_PASS" <<'SQL'
+SELECT format('CREATE ROLE %I LOGIN CREATEDB PASSWORD %L', :'user', :'pass')
+WHERE NOT EXISTS (SELECT FROM pg_roles WHERE rolname = :'user') \gexec
 SQL
 
 # Mongo stand-in

@@ -1,16 +1,12 @@
 // Stands in for a MongoDB server's command layer: the handshake and the commands MongoDB.Driver sends for
-// the project's calls (insert, find, aggregate, count, getMore, killCursors, endSessions), answered over
-// the documents in Store with the matching and pipeline stages of Query.
-using System.Collections.Concurrent;
+// the project's calls (insert, find with a filter and limit, aggregate), answered over the documents in
+// Store with the matching and pipeline stages of Query, each in one batch (no cursor is left open).
 using MongoDB.Bson;
 
 namespace MongoStandIn;
 
 public class CommandHandler(Store store, bool verbose)
 {
-    private readonly ConcurrentDictionary<long, (string Ns, Queue<BsonDocument> Remaining)> _cursors = new();
-    private long _lastCursorId;
-
     public BsonDocument Run(string database, BsonDocument command, int connection)
     {
         var name = command.GetElement(0).Name;
@@ -19,15 +15,10 @@ public class CommandHandler(Store store, bool verbose)
         {
             return name switch
             {
-                "hello" or "isMaster" or "ismaster" => Hello(connection),
-                "buildInfo" or "buildinfo" => new BsonDocument { { "version", "7.0.0" }, { "versionArray", new BsonArray { 7, 0, 0, 0 } }, { "ok", 1 } },
-                "ping" or "endSessions" => new BsonDocument("ok", 1),
+                "hello" or "isMaster" => Hello(connection),
                 "insert" => Insert(database, command),
                 "find" => Find(database, command),
                 "aggregate" => Aggregate(database, command),
-                "count" => Count(database, command),
-                "getMore" => GetMore(command),
-                "killCursors" => KillCursors(command),
                 _ => Error(59, "CommandNotFound", $"no such command: '{name}'")
             };
         }
@@ -61,13 +52,9 @@ public class CommandHandler(Store store, bool verbose)
         lock (store.Sync)
         {
             var collection = store.GetOrCreate(database, command["insert"].AsString);
+            // The driver gives each document its _id.
             foreach (var value in documents)
-            {
-                var document = value.AsBsonDocument;
-                if (!document.Contains("_id"))
-                    document.InsertAt(0, new BsonElement("_id", ObjectId.GenerateNewId()));
-                collection.Add(document);
-            }
+                collection.Add(value.AsBsonDocument);
             store.Save();
         }
         return new BsonDocument { { "n", documents.Count }, { "ok", 1 } };
@@ -82,13 +69,8 @@ public class CommandHandler(Store store, bool verbose)
 
         var filter = command.GetValue("filter", new BsonDocument()).AsBsonDocument;
         result = result.Where(d => Query.Matches(d, filter));
-        if (command.TryGetValue("sort", out var sort)) result = Query.Sort(result, sort.AsBsonDocument);
-        if (command.TryGetValue("skip", out var skip)) result = result.Skip(skip.ToInt32());
-        if (command.TryGetValue("limit", out var limit) && limit.ToInt32() != 0) result = result.Take(Math.Abs(limit.ToInt32()));
-        if (command.TryGetValue("projection", out var projection)) result = result.Select(d => Query.Project(d, projection.AsBsonDocument));
-
-        var single = command.GetValue("singleBatch", false).ToBoolean();
-        return FirstBatch(database, collection, result, command.GetValue("batchSize", BsonNull.Value), single);
+        if (command.TryGetValue("limit", out var limit)) result = result.Take(limit.ToInt32());
+        return FirstBatch(database, collection, result);
     }
 
     private BsonDocument Aggregate(string database, BsonDocument command)
@@ -98,80 +80,13 @@ public class CommandHandler(Store store, bool verbose)
         lock (store.Sync)
             documents = store.Get(database, collection).ToList();
 
-        var result = Query.RunPipeline(documents, command["pipeline"].AsBsonArray);
-        var batchSize = command.GetValue("cursor", new BsonDocument()).AsBsonDocument.GetValue("batchSize", BsonNull.Value);
-        return FirstBatch(database, collection, result, batchSize, false);
+        return FirstBatch(database, collection, Query.RunPipeline(documents, command["pipeline"].AsBsonArray));
     }
 
-    private BsonDocument Count(string database, BsonDocument command)
+    /// <summary>The whole result as the first batch, with cursor id 0 (exhausted): no batchSize is sent.</summary>
+    private static BsonDocument FirstBatch(string database, string collection, IEnumerable<BsonDocument> result) => new()
     {
-        List<BsonDocument> documents;
-        lock (store.Sync)
-            documents = store.Get(database, command["count"].AsString).ToList();
-        var query = command.GetValue("query", new BsonDocument()).AsBsonDocument;
-        IEnumerable<BsonDocument> result = documents.Where(d => Query.Matches(d, query));
-        if (command.TryGetValue("skip", out var skip)) result = result.Skip(skip.ToInt32());
-        if (command.TryGetValue("limit", out var limit) && limit.ToInt32() != 0) result = result.Take(Math.Abs(limit.ToInt32()));
-        return new BsonDocument { { "n", result.Count() }, { "ok", 1 } };
-    }
-
-    /// <summary>
-    /// Answers the first batch; what does not fit in batchSize stays behind a cursor id for getMore
-    /// (id 0 means the cursor is exhausted).
-    /// </summary>
-    private BsonDocument FirstBatch(string database, string collection, IEnumerable<BsonDocument> result, BsonValue batchSize, bool singleBatch)
-    {
-        var ns = $"{database}.{collection}";
-        var all = new Queue<BsonDocument>(result);
-        var size = batchSize.IsNumeric && batchSize.ToInt32() > 0 ? batchSize.ToInt32() : int.MaxValue;
-        var batch = Take(all, size);
-        long cursorId = 0;
-        if (all.Count > 0 && !singleBatch)
-        {
-            cursorId = Interlocked.Increment(ref _lastCursorId);
-            _cursors[cursorId] = (ns, all);
-        }
-        return CursorReply(cursorId, ns, "firstBatch", batch);
-    }
-
-    private BsonDocument GetMore(BsonDocument command)
-    {
-        var cursorId = command["getMore"].ToInt64();
-        if (!_cursors.TryGetValue(cursorId, out var cursor))
-            return Error(43, "CursorNotFound", $"cursor id {cursorId} not found");
-        var size = command.TryGetValue("batchSize", out var b) && b.ToInt32() > 0 ? b.ToInt32() : int.MaxValue;
-        var batch = Take(cursor.Remaining, size);
-        if (cursor.Remaining.Count == 0)
-        {
-            _cursors.TryRemove(cursorId, out _);
-            cursorId = 0;
-        }
-        return CursorReply(cursorId, cursor.Ns, "nextBatch", batch);
-    }
-
-    private BsonDocument KillCursors(BsonDocument command)
-    {
-        var killed = new BsonArray();
-        var notFound = new BsonArray();
-        foreach (var id in command["cursors"].AsBsonArray)
-            (_cursors.TryRemove(id.ToInt64(), out _) ? killed : notFound).Add(id);
-        return new BsonDocument
-        {
-            { "cursorsKilled", killed }, { "cursorsNotFound", notFound },
-            { "cursorsAlive", new BsonArray() }, { "cursorsUnknown", new BsonArray() }, { "ok", 1 }
-        };
-    }
-
-    private static BsonArray Take(Queue<BsonDocument> queue, int size)
-    {
-        var batch = new BsonArray();
-        while (batch.Count < size && queue.Count > 0) batch.Add(queue.Dequeue());
-        return batch;
-    }
-
-    private static BsonDocument CursorReply(long cursorId, string ns, string batchName, BsonArray batch) => new()
-    {
-        { "cursor", new BsonDocument { { batchName, batch }, { "id", cursorId }, { "ns", ns } } },
+        { "cursor", new BsonDocument { { "firstBatch", new BsonArray(result) }, { "id", 0L }, { "ns", $"{database}.{collection}" } } },
         { "ok", 1 }
     };
 

@@ -1,7 +1,7 @@
 // Stands in for a MongoDB server (mongod), which cannot be had on this machine: a small server of the
 // MongoDB wire protocol (OP_MSG, and the legacy OP_QUERY handshake the driver sends first) over
 // documents kept in memory and saved to a file. It answers only the commands the project's code sends
-// through MongoDB.Driver: the handshake, insert, find, aggregate, count and the cursor commands.
+// through MongoDB.Driver: the handshake, insert, find and aggregate.
 // Usage: MongoStandIn [--port 27017] [--data mongo-standin.json] [--verbose]
 using System.Buffers.Binary;
 using System.Net;
@@ -56,14 +56,13 @@ async Task Serve(TcpClient client, int id)
                 var body = new byte[length - 16];
                 if (!await ReadExactly(stream, body)) return;
 
-                byte[]? reply = opCode switch
+                var reply = opCode switch
                 {
                     2013 => HandleOpMsg(body, requestId, id),
                     2004 => HandleOpQuery(body, requestId, id),
                     _ => throw new NotSupportedException($"opCode {opCode}")
                 };
-                if (reply != null)
-                    await stream.WriteAsync(reply);
+                await stream.WriteAsync(reply);
             }
         }
         catch (Exception ex) when (ex is IOException or SocketException or ObjectDisposedException)
@@ -73,16 +72,15 @@ async Task Serve(TcpClient client, int id)
     }
 }
 
-// OP_MSG: flagBits, then sections; kind 0 is the command document, kind 1 a named document sequence
-// (e.g. the "documents" of an insert) that is folded into the command as an array.
-byte[]? HandleOpMsg(byte[] body, int requestId, int connection)
+// OP_MSG: flagBits (none are sent: no checksum, every command acknowledged), then sections; kind 0 is
+// the command document, kind 1 a named document sequence (the "documents" of an insert) that is folded
+// into the command as an array.
+byte[] HandleOpMsg(byte[] body, int requestId, int connection)
 {
-    var flags = BinaryPrimitives.ReadUInt32LittleEndian(body);
-    var end = body.Length - ((flags & 1) != 0 ? 4 : 0); // checksumPresent
     var pos = 4;
     BsonDocument command = null!;
     var sequences = new List<(string Name, BsonArray Docs)>();
-    while (pos < end)
+    while (pos < body.Length)
     {
         var kind = body[pos++];
         if (kind == 0)
@@ -115,7 +113,6 @@ byte[]? HandleOpMsg(byte[] body, int requestId, int connection)
     var database = command.GetValue("$db", "admin").AsString;
     var response = commands.Run(database, command, connection);
 
-    if ((flags & 2) != 0) return null; // moreToCome: unacknowledged write, no reply
     var payload = response.ToBson();
     var reply = new byte[16 + 4 + 1 + payload.Length];
     WriteHeader(reply, requestId, 2013);
@@ -133,8 +130,6 @@ byte[] HandleOpQuery(byte[] body, int requestId, int connection)
     pos = nameEnd + 1 + 8; // numberToSkip, numberToReturn
     var size = BinaryPrimitives.ReadInt32LittleEndian(body.AsSpan(pos));
     var query = ReadDocument(body, pos, size);
-    // A command may come wrapped as {$query: {...}, $readPreference: ...}.
-    if (query.Contains("$query")) query = query["$query"].AsBsonDocument;
 
     var database = fullName[..fullName.IndexOf('.')];
     var payload = commands.Run(database, query, connection).ToBson();

@@ -1,14 +1,15 @@
 // Stands in for the phone running the app (the platform head MAUI starts from): it starts the app's MauiProgram,
-// creates its window, makes the shown page appear as a device would, and prints the texts of the page.
+// creates its window, makes the shown page appear as a device would, shows what the page shows, and takes a finger on it
+// (tap, input, scroll) through the events and commands the platform raises.
 using System.Globalization;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
-using Microsoft.Maui.Controls.Maps;
-using Map = Microsoft.Maui.Controls.Maps.Map;
 using Microsoft.Maui.Animations;
+using Microsoft.Maui.Controls.Maps;
 using Microsoft.Maui.Dispatching;
 using NORRIRA.Forms.Mobile.App;
+using Map = Microsoft.Maui.Controls.Maps.Map;
 
 namespace MobileHost;
 

@@ -99,9 +99,15 @@ public sealed class HostDispatcher : IDispatcher, IDispatcherProvider
     }
 
     /// <summary>The display's frame ticker, as the platform gives animations: it fires on the UI thread.</summary>
-    public sealed class HostTicker(HostDispatcher dispatcher) : ITicker
+    public sealed class HostTicker : ITicker
     {
-        private readonly IDispatcherTimer _timer = dispatcher.CreateTimer();
+        private readonly IDispatcherTimer _timer;
+
+        public HostTicker(HostDispatcher dispatcher)
+        {
+            _timer = dispatcher.CreateTimer();
+            _timer.Tick += (_, _) => Fire?.Invoke();
+        }
 
         public bool IsRunning => _timer.IsRunning;
         public bool SystemEnabled => true;
@@ -111,7 +117,6 @@ public sealed class HostDispatcher : IDispatcher, IDispatcherProvider
         public void Start()
         {
             _timer.Interval = TimeSpan.FromMilliseconds(1000.0 / MaxFps);
-            _timer.Tick += (_, _) => Fire?.Invoke();
             _timer.Start();
         }
 

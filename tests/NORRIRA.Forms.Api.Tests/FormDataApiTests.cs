@@ -33,9 +33,9 @@ public class FormDataApiTests(ApiFactory factory) : IClassFixture<ApiFactory>
          "sec":[{"note":"one","shot":{"imageUrl":"{{{image}}}","fileName":"{{{image}}}"}},{"note":"two"}]}
         """;
 
-    private async Task<(Guid Id, string UniqueId)> CreateForm()
+    private async Task<(Guid Id, string UniqueId)> CreateForm(string layout = Layout)
     {
-        var body = $$"""{"name":"Data {{Guid.NewGuid():N}}","description":"d","pages":[{"title":"Page 1","order":1,"visibility":0,"viewItems":{{Layout}}}]}""";
+        var body = $$"""{"name":"Data {{Guid.NewGuid():N}}","description":"d","pages":[{"title":"Page 1","order":1,"visibility":0,"viewItems":{{layout}}}]}""";
         var response = await client.PostAsync("api/v1/forms", new StringContent(body, Encoding.UTF8, "application/json"));
         var id = await response.Content.ReadFromJsonAsync<Guid>();
         return (id, (await GetJson($"api/v1/forms/{id}")).GetProperty("uniqueId").GetString()!);
@@ -52,9 +52,9 @@ public class FormDataApiTests(ApiFactory factory) : IClassFixture<ApiFactory>
         return await client.PostAsync("api/v1/form-data", content);
     }
 
-    private async Task<string> SubmitOk((Guid Id, string UniqueId) form, string requestId, string name, string image = "none.png")
+    private async Task<string> SubmitOk((Guid Id, string UniqueId) form, string requestId, string name, string image = "none.png", string? answers = null)
     {
-        var response = await Submit(form, requestId, Answers(name, image));
+        var response = await Submit(form, requestId, answers ?? Answers(name, image));
         Assert.Equal(HttpStatusCode.Created, response.StatusCode);
         return (await response.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("id").GetString()!;
     }
@@ -117,6 +117,29 @@ public class FormDataApiTests(ApiFactory factory) : IClassFixture<ApiFactory>
         Assert.Equal("Site photo", items[2].GetProperty("items")[1].GetProperty("label").GetString());
         Assert.Equal("v.png", items[3].GetProperty("items")[1].GetProperty("url").GetString());
         Assert.Equal("two", items[4].GetProperty("items")[0].GetProperty("value").GetString());
+    }
+
+    [Fact]
+    public async Task A_multi_image_field_shows_each_picture_in_the_view_data_and_the_feed()
+    {
+        // The mobile app's list shape: each picture under "image", at the top level and in a repeated section.
+        var form = await CreateForm("""
+            [{"type":"FormImageFieldRequestDto","id":"pics","label":"Pics","element":"image","fieldType":11,"imageType":0,"imageKey":"pics","maximumImages":3,"visibility":0},
+             {"type":"FormSectionRequestDto","id":"sec","label":"Checks","element":"section","hasMultiple":true,"fieldType":19,"visibility":0,"fields":[
+               {"type":"FormImageFieldRequestDto","id":"shots","label":"Shots","element":"image","fieldType":11,"imageType":0,"imageKey":"shots","maximumImages":2,"visibility":0}]}]
+            """);
+        static string Pictures(params string[] files) => "[" + string.Join(",", files.Select(f => $$$"""{"image":{"fileName":"{{{f}}}","imageUrl":"{{{f}}}"}}""")) + "]";
+        var id = await SubmitOk(form, $"r-{Guid.NewGuid()}", "", answers: $$"""{"pics":{{Pictures("a.png", "b.png")}},"sec":[{"shots":{{Pictures("c.png")}}}]}""");
+
+        var items = (await GetJson($"api/v1/form-data/view?Id={id}")).GetProperty("pages")[0].GetProperty("items");
+        var row = Assert.Single((await GetJson($"api/v1/odata/{form.Id}", basic: true)).GetProperty("value").EnumerateArray());
+
+        Assert.Equal(["a.png", "b.png", null], items.EnumerateArray().Select(x => x.TryGetProperty("url", out var url) ? url.GetString() : null));
+        Assert.Equal("c.png", items[2].GetProperty("items")[0].GetProperty("url").GetString());
+        Assert.EndsWith("fileName=a.png", row.GetProperty("Pics_1").GetString());
+        Assert.EndsWith("fileName=b.png", row.GetProperty("Pics_2").GetString());
+        Assert.Equal("", row.GetProperty("Pics_3").GetString());
+        Assert.EndsWith("fileName=c.png", row.GetProperty("Checks_1_Shots_1").GetString());
     }
 
     [Fact]

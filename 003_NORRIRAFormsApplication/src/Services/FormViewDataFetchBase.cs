@@ -179,17 +179,22 @@ public abstract class FormViewDataFetchBase : FormDataFetchBase
         if (field is ImageField imageField)
         {
             // An image is shown only when its stored value is a dictionary; it gives the URL and
-            // file name.
-            if (dictionarySource.GetValue(field.Id) is not Dictionary<string, object> fieldData) return;
+            // file name. A multi-image field stores a list of entries, each holding that dictionary
+            // under "image", and shows one image per entry.
+            var value = dictionarySource.GetValue(field.Id);
+            var images = value is List<Dictionary<string, object>> entries ? entries.Select(e => e.GetValueOrDefault("image")) : [value];
 
-            action?.Invoke(new ImageDataItem
+            foreach (var fieldData in images.OfType<Dictionary<string, object>>())
             {
-                Label = field.Label,
-                Type = DataItemType.Image,
-                Alt = imageField?.ImageKey,
-                Url = fieldData?.GetValueOrDefault("imageUrl")?.ToString(),
-                Title = fieldData?.GetValueOrDefault("fileName")?.ToString()
-            });
+                action?.Invoke(new ImageDataItem
+                {
+                    Label = field.Label,
+                    Type = DataItemType.Image,
+                    Alt = imageField?.ImageKey,
+                    Url = fieldData?.GetValueOrDefault("imageUrl")?.ToString(),
+                    Title = fieldData?.GetValueOrDefault("fileName")?.ToString()
+                });
+            }
         }
         else
         {

@@ -111,8 +111,7 @@ namespace NORRIRA.Forms.Mongo.Domain.Common.Converters
             switch (context.Reader.GetCurrentBsonType())
             {
                 case BsonType.Document:
-                    // Sub-documents are read whole, then converted, so their arrays become
-                    // List<object> rather than dictionary lists.
+                    // Sub-documents are read whole, then converted.
                     var nestedBsonDocument = BsonDocumentSerializer.Instance.Deserialize(context);
                     return DeserializeBsonDocument(nestedBsonDocument);
                 
@@ -158,7 +157,7 @@ namespace NORRIRA.Forms.Mongo.Domain.Common.Converters
             return dictionary;
         }
 
-        private List<object> DeserializeBsonArray(BsonArray array)
+        private object DeserializeBsonArray(BsonArray array)
         {
             var list = new List<object>();
             foreach (var item in array)
@@ -176,7 +175,8 @@ namespace NORRIRA.Forms.Mongo.Domain.Common.Converters
                     list.Add(BsonTypeMapper.MapToDotNetValue(item));
                 }
             }
-            return list;
+            // As at the top level, arrays of documents become dictionary lists.
+            return list.All(x => x is Dictionary<string, object>) ? list.Cast<Dictionary<string, object>>().ToList() : list;
         }
     }
 }

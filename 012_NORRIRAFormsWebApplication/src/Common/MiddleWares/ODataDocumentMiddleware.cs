@@ -63,7 +63,7 @@ namespace NORRIRA.Forms.Web.Application.Common.MiddleWares
                         {
                             foreach (var subItem in section.Fields)
                             {
-                                items.Add(GetItem(subItem, $"{section.Label}_{i}_", $"{section.Id}[{i - 1}]."));
+                                items.AddRange(GetItems(subItem, $"{section.Label}_{i}_", $"{section.Id}[{i - 1}]."));
                             }
                         }
                     }
@@ -71,13 +71,13 @@ namespace NORRIRA.Forms.Web.Application.Common.MiddleWares
                     {
                         foreach (var subItem in section.Fields)
                         {
-                            items.Add(GetItem(subItem, $"{section.Label}_", $"{section.Id}."));
+                            items.AddRange(GetItems(subItem, $"{section.Label}_", $"{section.Id}."));
                         }
                     }
                     continue;
                 }
 
-                items.Add(GetItem(item));
+                items.AddRange(GetItems(item));
             }
 
             return new ODataDocument()
@@ -86,7 +86,7 @@ namespace NORRIRA.Forms.Web.Application.Common.MiddleWares
             };
         }
 
-        private ODataDocumentItem GetItem(ViewItem field, string namePrefix = null, string keyPrefix = null)
+        private IEnumerable<ODataDocumentItem> GetItems(ViewItem field, string namePrefix = null, string keyPrefix = null)
         {
             if(field is ImageField imageField)
             {
@@ -97,18 +97,27 @@ namespace NORRIRA.Forms.Web.Application.Common.MiddleWares
                     baseUrl = imageDomain + Constants.APIPreFix + "/form-data-service/image?fileName=";
                 }
 
-                return new ODataDocumentItem
+                // A multi-image field (more than one image allowed) stores a list of entries, each
+                // holding its picture under "image": one column per picture, as for a repeated section.
+                var columns = imageField.MaximumImages > 1
+                    ? Enumerable.Range(1, imageField.MaximumImages.Value).Select(i => ($"{imageField.Label}_{i}", $"{field.Id}[{i - 1}].image.imageUrl"))
+                    : [(imageField.Label, field.Id + ".imageUrl")];
+
+                foreach (var (label, key) in columns)
                 {
-                    Type = nameof(String),
-                    IsNullable = true,
-                    Name = (namePrefix + imageField.Label).Replace(".", ""),
-                    Key = keyPrefix + field.Id + ".imageUrl",
-                    Prefix = baseUrl ?? ""
-                };
+                    yield return new ODataDocumentItem
+                    {
+                        Type = nameof(String),
+                        IsNullable = true,
+                        Name = (namePrefix + label).Replace(".", ""),
+                        Key = keyPrefix + key,
+                        Prefix = baseUrl ?? ""
+                    };
+                }
             }
             else if (field is FormField formField)
             {
-                return new ODataDocumentItem
+                yield return new ODataDocumentItem
                 {
                     Type = nameof(String),
                     IsNullable = true,
@@ -116,8 +125,6 @@ namespace NORRIRA.Forms.Web.Application.Common.MiddleWares
                     Key = keyPrefix + field.Id,
                 };
             }
-
-            return null;
         }
 
         private async Task<FormRecord> GetRouteForm(string id)

@@ -116,17 +116,8 @@ namespace NORRIRA.Forms.Mongo.Domain.Common.Converters
                     return DeserializeBsonDocument(nestedBsonDocument);
                 
                 case BsonType.Array:
-                    // Arrays of documents become dictionary lists; arrays of plain values keep
-                    // their values.
-                    var list = new List<object>();
-                    context.Reader.ReadStartArray(); // 🔥 Read opening `[`
-
-                    while (context.Reader.ReadBsonType() != BsonType.EndOfDocument)
-                    {
-                        list.Add(DeserializeValue(context)); // 🔥 Handle nested dictionaries
-                    }
-                    context.Reader.ReadEndArray(); // 🔥 Read closing `]`
-                    return list.All(x => x is Dictionary<string, object>) ? list.Cast<Dictionary<string, object>>().ToList() : list;
+                    // Arrays are read whole too, then converted the same way as nested ones.
+                    return DeserializeBsonArray(BsonArraySerializer.Instance.Deserialize(context));
                 
                 default:
                     var bsonValue = BsonValueSerializer.Instance.Deserialize(context);
@@ -175,7 +166,7 @@ namespace NORRIRA.Forms.Mongo.Domain.Common.Converters
                     list.Add(BsonTypeMapper.MapToDotNetValue(item));
                 }
             }
-            // As at the top level, arrays of documents become dictionary lists.
+            // Arrays of documents become dictionary lists; arrays of plain values keep their values.
             return list.All(x => x is Dictionary<string, object>) ? list.Cast<Dictionary<string, object>>().ToList() : list;
         }
     }

@@ -161,15 +161,19 @@ public class FormDomainTests
     {
         var form = Build();
         ((Section)form.Pages[2].ViewItems[0]).Fields.Add(new ImageField { Id = "p", Label = "P", Order = 1 });
+        ((Section)form.Pages[0].ViewItems[5]).Fields.Add(new ImageField { Id = "k", Label = "K", Order = 4 });
         form.Pages[0].ViewItems.Insert(0, new ImageField { Id = "one", Label = "One", Order = 1 });
         Dictionary<string, object> Image(string url) => new() { ["fileName"] = url, ["imageUrl"] = "/d/" + url };
+        // Multi-image values as the device's store hands them over: lists of entries, each with its picture under "image".
+        List<Dictionary<string, object>> Images(params string[] urls) => urls.Select(url => new Dictionary<string, object> { ["image"] = Image(url) }).ToList();
         var source = new DictionaryDataSource(new Dictionary<string, object>
         {
             ["one"] = Image("1.jpg"),
-            ["img"] = new List<Dictionary<string, object>> { new() { ["image"] = Image("2.jpg") }, new() { ["image"] = Image("3.jpg") } },
-            ["m"] = new List<Dictionary<string, object>> { new() { ["p"] = Image("4.jpg") } },
+            ["img"] = Images("2.jpg", "3.jpg"),
+            ["s"] = new Dictionary<string, object> { ["k"] = Images("4.jpg") },
+            ["m"] = new List<Dictionary<string, object>> { new() { ["p"] = Image("5.jpg") }, new() { ["p"] = Images("6.jpg", "7.jpg") } },
         });
 
-        Assert.Equal(["/d/1.jpg", "/d/2.jpg", "/d/3.jpg", "/d/4.jpg"], form.GetImagePaths(source));
+        Assert.Equal(["/d/1.jpg", "/d/2.jpg", "/d/3.jpg", "/d/4.jpg", "/d/5.jpg", "/d/6.jpg", "/d/7.jpg"], form.GetImagePaths(source));
     }
 }

@@ -94,24 +94,30 @@ public class Form
                     foreach (var item in list)
                     {
                         itemDataSource.UpdateSource(item);
-                        var imagePath = itemDataSource.GetValue(nestedPath + ".imageUrl");
-                        yield return imagePath as string;
+                        foreach (var imagePath in GetImagePaths(itemDataSource, nestedPath))
+                            yield return imagePath;
                     }
                 }
             }
             else
             {
                 // imageField is path
-                if (dataSource.GetValue(path) is List<Dictionary<string, object>> images)
-                {
-                    // A multi-image field stores a list of entries, each holding its picture under "image".
-                    foreach (var image in images)
-                        yield return (image.GetValueOrDefault("image") as Dictionary<string, object>)?.GetValueOrDefault("imageUrl") as string;
-                    continue;
-                }
-                var imagePath = dataSource.GetValue(path + ".imageUrl");
-                yield return imagePath as string;
+                foreach (var imagePath in GetImagePaths(dataSource, path))
+                    yield return imagePath;
             }
         }
+    }
+
+    private static IEnumerable<string> GetImagePaths(DictionaryDataSource dataSource, string path)
+    {
+        if (dataSource.GetValue(path) is List<Dictionary<string, object>> images)
+        {
+            // A multi-image field stores a list of entries, each holding its picture under "image".
+            foreach (var image in images)
+                yield return (image.GetValueOrDefault("image") as Dictionary<string, object>)?.GetValueOrDefault("imageUrl") as string;
+            yield break;
+        }
+        var imagePath = dataSource.GetValue(path + ".imageUrl");
+        yield return imagePath as string;
     }
 }

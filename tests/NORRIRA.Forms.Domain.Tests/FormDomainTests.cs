@@ -66,6 +66,9 @@ public class FormDomainTests
         Assert.Equal("b~eq~hide", section.Fields[1].Dependency!.Condition);
         Assert.Equal(["l", "r"], ((SegmentField)form.Pages[0].ViewItems[2]).Options);
         Assert.True(((Section)form.Pages[2].ViewItems[0]).HasMultiple);
+        // Items without a type name or with an unknown one are read as plain view items; a null item stays null.
+        var items = FormSerializer.FromJson("""{"pages":[{"viewItems":[{"id":"x"},{"type":"Gone","id":"y"},null,{"id":"z"}]}]}""")!.Pages[0].ViewItems;
+        Assert.Equal(["x", "y", null, "z"], items.Select(i => i?.Id));
     }
 
     [Fact]
@@ -80,6 +83,14 @@ public class FormDomainTests
         Assert.True("a~eq~no :: 2~o~any~x[:]y".ValidateExpression(form, source));
         Assert.False("a~eq~no".ValidateExpression(form, source, _ => ActionType.Hidden));
         Assert.True(ActionType.Hide.ShouldIgnore());
+        // Rules on an answer left out of the data give errors, not an exception.
+        ((FormField)form.Pages[0].ViewItems[0]).AddValidationRule(new ValidationRule { Rule = "minlength:2", ErrorMessage = "short" });
+        Assert.Equal(["A is required.", "needed", "short"], FormValidator.CreateValidator(form, new Dictionary<string, string> { ["e"] = "1" }).Validate());
+        // Preloading the dictionary an item already holds keeps its data.
+        var held = new Dictionary<string, object?> { ["a"] = "kept" };
+        form.Pages[0].ViewItems[0].PreloadData(held);
+        form.Pages[0].ViewItems[0].PreloadData(held);
+        Assert.Equal("kept", form.Pages[0].ViewItems[0].GenerateDictionary(null)["a"]);
     }
 
     [Fact]
@@ -130,6 +141,10 @@ public class FormDomainTests
         var entries = (List<Dictionary<string, object>>)result["m"];
         Assert.False(entries[0].ContainsKey("r"));
         Assert.Equal("z", entries[1]["r"]);
+        // A section whose Ignore dependency holds is left out with its answers.
+        var form = Build();
+        form.Pages[0].ViewItems[5].Dependency = new Dependency { Action = ActionType.Ignore, Condition = "a~eq~no" };
+        Assert.False(FormHelper.GetFormData(form, data).ContainsKey("s"));
     }
 
     [Fact]

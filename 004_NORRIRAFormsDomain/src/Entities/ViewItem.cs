@@ -35,7 +35,6 @@ public class ViewItem : ViewItemVisibility
         // not copied.
         if (data.ContainsKey(Id))
         {
-            PreloadedData.Clear();
             PreloadedData = data;
         }
     }

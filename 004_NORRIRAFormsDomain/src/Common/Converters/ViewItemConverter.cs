@@ -17,11 +17,12 @@ public class ViewItemConverter : JsonConverter
 
     public override object? ReadJson(JsonReader reader, Type objectType, object? existingValue, JsonSerializer serializer)
     {
+        if (reader.TokenType == JsonToken.Null) return null;
         var jObject = JObject.Load(reader);
         var typeName = jObject["type"]?.Value<string>() ?? string.Empty;
-        // Type.GetType needs the assembly-qualified name written by WriteJson. Unknown names fall
-        // through to default deserialization.
-        var type = Type.GetType(typeName);
+        // Type.GetType needs the assembly-qualified name written by WriteJson. A missing or unknown
+        // name is read as the declared type.
+        var type = Type.GetType(typeName) ?? objectType;
 
         if (type != null && typeof(ViewItem).IsAssignableFrom(type))
             if (Activator.CreateInstance(type) is ViewItem target)

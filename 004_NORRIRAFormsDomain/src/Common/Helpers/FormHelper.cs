@@ -137,8 +137,8 @@ namespace NORRIRA.Forms.Domain.Common.Helpers
         /// <param name="complete">Constructor of the validated form</param>
         private static void VerifyViewItems(IEnumerable<ViewItem> viewItems, Form form, DictionaryDataSource dictionarySource, Action<string, object> complete = null, DictionaryDataSource conditionSource = null)
         {
-            // Only fields without an active Ignore dependency are reported; a skipped field leaves
-            // no key at all.
+            // Only fields and sections without an active Ignore dependency are reported; a skipped
+            // one leaves no key at all.
             foreach (ViewItem viewItem in viewItems)
             {
                 if (viewItem is FormField field)
@@ -150,7 +150,7 @@ namespace NORRIRA.Forms.Domain.Common.Helpers
                     continue;
                 }
 
-                if (viewItem is Section section)
+                if (viewItem is Section section && SkipField(section, form, conditionSource ?? dictionarySource) is false)
                 {
                     // A repeated section is expected as a list of dictionaries, and a plain
                     // section as one dictionary.

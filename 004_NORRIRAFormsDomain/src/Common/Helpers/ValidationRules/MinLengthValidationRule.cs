@@ -9,7 +9,7 @@ public class MinLengthValidationRule : ValidationRuleHandler
         {
             // Example: "minlength:3" rejects "ab"; a malformed suffix makes int.Parse throw.
             int minLength = int.Parse(rule.Rule.Split(':')[1]);
-            if (formData[key].Length < minLength)
+            if (formData.GetValueOrDefault(key, string.Empty).Length < minLength)
                 return false;
             return true;
         }

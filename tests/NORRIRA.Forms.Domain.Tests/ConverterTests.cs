@@ -49,6 +49,9 @@ public class ConverterTests
         // A bare type name, as a browser would send it.
         var item = JsonSerializer.Deserialize<FormViewItemRequestDto>("""{"type":"FormFieldRequestDto","id":"a","label":"A","validations":[{"title":"t","key":"k","rule":5,"errorMessage":"e"}]}""", Options);
         Assert.Equal("5", Assert.IsType<FormFieldRequestDto>(item).Validations!.Single().Rule);
+        // Without a known type tag an item is read as the declared type, and the items after it still are.
+        var untagged = JsonConvert.DeserializeObject<List<FormViewItemRequestDto>>("""[{"id":"a","element":"input"},{"type":"Gone","id":"b"}]""", settings)!;
+        Assert.Equal(["a", "b"], untagged.Select(i => i.Id));
     }
 
     [Fact]
@@ -76,7 +79,7 @@ public class ConverterTests
             FormId = Guid.NewGuid(), RequestId = "req-1", FormVersionId = 2,
             FormData = new Dictionary<string, object>
             {
-                ["a"] = "text", ["n"] = 5, ["ok"] = true,
+                ["a"] = "text", ["n"] = 5, ["ok"] = true, ["f"] = "1/2", ["d"] = "2024-05-01T10:30:00.123Z",
                 ["m"] = new List<Dictionary<string, object>> { new() { ["q"] = "x" } },
             }
         };
@@ -87,6 +90,8 @@ public class ConverterTests
         Assert.Equal("req-1", read.RequestId);
         Assert.Equal(sent.FormId, read.FormId);
         Assert.Equal("text", read.FormData["a"]);
+        Assert.Equal("1/2", read.FormData["f"]);
+        Assert.Equal(new DateTime(2024, 5, 1, 10, 30, 0, 123, DateTimeKind.Utc), ((DateTime)read.FormData["d"]).ToUniversalTime());
         Assert.Equal(5L, read.FormData["n"]);
         Assert.Equal(true, read.FormData["ok"]);
         var entry = Assert.IsType<Dictionary<string, object>>(Assert.IsType<object[]>(read.FormData["m"])[0]);

@@ -39,9 +39,8 @@ namespace NORRIRA.Forms.Interface.Adapter.Converters
 		{
 			var jo = JObject.Load(reader);
 			var typeName = jo["type"]?.Value<string>() ?? string.Empty;
-			// An empty or unknown type name gives null here and falls through to the default
-			// deserializer.
-			var type = Type.GetType(typeName);
+			// An empty or unknown type name is read as the declared type.
+			var type = Type.GetType(typeName) ?? objectType;
 			if (type != null && typeof(FormViewItemRequestDto).IsAssignableFrom(type))
 			{
 				var props = type.GetProperties(BindingFlags.Public | BindingFlags.Instance);

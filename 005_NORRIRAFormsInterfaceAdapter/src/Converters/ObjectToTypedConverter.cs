@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 
@@ -91,17 +92,20 @@ public class ObjectToTypedConverter : JsonConverter<object>
         }
     }
 
+    private static readonly string[] IsoFormats = ["yyyy-MM-dd", "yyyy-MM-dd'T'HH:mmK", "yyyy-MM-dd'T'HH:mm:ss.FFFFFFFK"];
+
     private static object? ParseDateTime(string? value)
     {
         if (value == null)
             return null;
 
-        // DateTime is tried first and uses the current culture, so most offset strings come back
-        // as DateTime, not DateTimeOffset.
-        if (DateTime.TryParse(value, out var dt))
+        // Only ISO 8601 dates (as written by Write) are taken, so text such as "1/2" or "1.5" stays
+        // text. DateTime is tried first, so offset strings come back as DateTime, not
+        // DateTimeOffset.
+        if (DateTime.TryParseExact(value, IsoFormats, CultureInfo.InvariantCulture, DateTimeStyles.None, out var dt))
             return dt;
 
-        if (DateTimeOffset.TryParse(value, out var dto))
+        if (DateTimeOffset.TryParseExact(value, IsoFormats, CultureInfo.InvariantCulture, DateTimeStyles.None, out var dto))
             return dto;
 
         return null;

@@ -76,7 +76,7 @@ public class FormDataApiTests(ApiFactory factory) : IClassFixture<ApiFactory>
         var form = await CreateForm();
         var file = $"{Guid.NewGuid():N}.png";
 
-        var response = await Submit(form, $"r-{Guid.NewGuid()}", Answers("Alice", file), file);
+        var response = await Submit(form, $"r-{Guid.NewGuid()}", Answers("Alice", file)[..^1] + ",\"when\":\"2024-05-01T10:30:00.123Z\"}", file);
 
         Assert.Equal(HttpStatusCode.Created, response.StatusCode);
         var result = await response.Content.ReadFromJsonAsync<JsonElement>();
@@ -84,6 +84,7 @@ public class FormDataApiTests(ApiFactory factory) : IClassFixture<ApiFactory>
         Assert.True(File.Exists(Path.Combine(ApiFactory.ImageDirectory, file)));
         var data = (await GetJson($"api/v1/form-data?Id={result.GetProperty("id").GetString()}")).GetProperty("formData");
         Assert.Equal("Alice", data.GetProperty("name").GetString());
+        Assert.Equal(new DateTimeOffset(2024, 5, 1, 10, 30, 0, 123, TimeSpan.Zero), data.GetProperty("when").GetDateTimeOffset());
         Assert.Equal(["a", "b"], Values(data.GetProperty("choices")));
         Assert.Equal(["x", "y"], Values(data.GetProperty("site").GetProperty("tags")));
         Assert.Equal(file, data.GetProperty("sec")[0].GetProperty("shot").GetProperty("imageUrl").GetString());

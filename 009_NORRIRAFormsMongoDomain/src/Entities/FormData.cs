@@ -39,6 +39,7 @@ namespace NORRIRA.Forms.Mongo.Domain.Entities
         [BsonElement("data")]
         public BsonDocument Data { get; set; }
 
+        [BsonRepresentation(BsonType.DateTime)]
         public DateTimeOffset CreatedOn { get; set; }
 
         [BsonElement("formUniqueId")]

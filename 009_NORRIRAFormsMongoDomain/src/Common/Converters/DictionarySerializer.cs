@@ -75,9 +75,9 @@ namespace NORRIRA.Forms.Mongo.Domain.Common.Converters
                     context.Writer.WriteString(value.ToString());
                     break;
                 case "DateTime":
-                    // The value is round-tripped through text and stored as UTC milliseconds;
+                    // The value is turned to UTC (by its Kind) and stored as UTC milliseconds;
                     // precision below a millisecond is lost.
-                    context.Writer.WriteDateTime(DateTimeOffset.Parse(value.ToString() ?? string.Empty).ToUniversalTime().ToUnixTimeMilliseconds());
+                    context.Writer.WriteDateTime(new DateTimeOffset(((DateTime)value).ToUniversalTime()).ToUnixTimeMilliseconds());
                     break;
                 case "Boolean":
                     context.Writer.WriteBoolean((bool)value);

@@ -1,6 +1,7 @@
 using MongoDB.Bson;
 using MongoDB.Bson.Serialization;
 using MongoDB.Driver;
+using System.Globalization;
 using System.Text.RegularExpressions;
 
 namespace NORRIRA.Forms.Mongo.Domain.Common.Extensions
@@ -8,8 +9,8 @@ namespace NORRIRA.Forms.Mongo.Domain.Common.Extensions
     public static class MongoQueryParser
     {
         /// <summary>
-        /// Always emits a $match stage; a $project stage is added only when resultPart is not
-        /// blank.
+        /// Always emits a $match stage; a $project stage is added only when resultPart names a
+        /// field of T.
         /// </summary>
         public static PipelineDefinition<T, T> BuildPipeline<T>(this string filterString, string? resultPart = null)
         {
@@ -19,7 +20,8 @@ namespace NORRIRA.Forms.Mongo.Domain.Common.Extensions
             if (!string.IsNullOrWhiteSpace(resultPart))
             {
                 var projectStage = BuildProjectStage<T>(resultPart);
-                stages.Add(projectStage);
+                if (projectStage.ElementCount > 0)
+                    stages.Add(projectStage);
             }
 
             return PipelineDefinition<T, T>.Create(stages);
@@ -74,7 +76,8 @@ namespace NORRIRA.Forms.Mongo.Domain.Common.Extensions
                                 // and LTE, add no filter.
                                 if (DateTimeOffset.TryParse(value, out DateTimeOffset dateTimeOffsetValue))
                                 {
-                                    var bsonValue = BsonValue.Create(dateTimeOffsetValue);
+                                    // Compared as a BSON date, the form the entity stores it in.
+                                    var bsonValue = new BsonDateTime(dateTimeOffsetValue.UtcDateTime);
                                     var dateFilter = operatorId switch
                                     {
                                         "GTE" => new BsonDocument(fieldId, new BsonDocument("$gte", bsonValue)),
@@ -110,8 +113,12 @@ namespace NORRIRA.Forms.Mongo.Domain.Common.Extensions
                             }
                             else
                             {
+                                // EQ on a number or bool property compares the value itself; a regex
+                                // matches only strings.
+                                var valueType = Nullable.GetUnderlyingType(propertyType) ?? propertyType;
                                 var filter = operatorId switch
                                 {
+                                    "EQ" when valueType.IsPrimitive => new BsonDocument(fieldId, BsonValue.Create(Convert.ChangeType(value, valueType, CultureInfo.InvariantCulture))),
                                     "EQ" => new BsonDocument(fieldId, new BsonRegularExpression("^" + Regex.Escape(value) + "$", "i")),
                                     "CNT" => new BsonDocument(fieldId, new BsonRegularExpression(Regex.Escape(value), "i")),
                                     _ => null
@@ -147,7 +154,7 @@ namespace NORRIRA.Forms.Mongo.Domain.Common.Extensions
 
         /// <summary>
         /// Only fields resolving on T are projected; if none do, an empty document is returned and
-        /// added as a stage as-is.
+        /// no stage is added.
         /// </summary>
         private static BsonDocument BuildProjectStage<T>(string resultPart)
         {

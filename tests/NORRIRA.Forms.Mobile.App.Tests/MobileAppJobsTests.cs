@@ -1,11 +1,13 @@
 using MediatR;
 using Microsoft.Extensions.DependencyInjection;
 using NORRIRA.Forms.Mobile.Application.Common;
+using NORRIRA.Forms.Mobile.Application.UseCases.app.FormsUsecases.Commands;
 using NORRIRA.Forms.Mobile.Application.UseCases.app.FormsUsecases.Queries;
 using NORRIRA.Forms.Mobile.Application.UseCases.app.PushNotifications.Queries;
 using NORRIRA.Forms.Mobile.Infrastructure.Common.FormPages;
 using NORRIRA.Forms.Mobile.Infrastructure.ViewModels;
 using NORRIRA.Forms.Mobile.Infrastructure.Views;
+using NORRIRA.Forms.Mobile.Domain.Entities;
 using MobileHost;
 
 namespace NORRIRA.Forms.Mobile.App.Tests;
@@ -47,6 +49,11 @@ public partial class MobileAppJobsTests(AppFixture app) : IClassFixture<AppFixtu
             Assert.Contains(local, x => x.FormId == formId);
             Assert.Contains(Get<FormsViewModel>().Forms, x => x.FormId == formId);
             await page.ExitFormCommand.ExecuteAsync(null);
+
+            // Two versions of one form kept on the device: the lookup by form id alone gives the latest.
+            var versioned = Guid.NewGuid();
+            await Get<ISender>().Send(new StoreForms { Forms = [new AppForm { FormId = versioned, FormName = "v1", FormVersionId = 1 }, new AppForm { FormId = versioned, FormName = "v2", FormVersionId = 2 }] });
+            Assert.Equal(2, (await Get<ISender>().Send(new GetAppFormByFormId { FormId = versioned })).FormVersionId);
         });
     }
 

@@ -38,9 +38,9 @@ namespace NORRIRA.Forms.Mobile.Application.UseCases.app.FormsUsecases.QueryHandl
                 expression = Query.And(expression, Query.EQ(BsonFieldHelper.GetBsonFieldName<AppForm>(x => x.FormVersionId), request.VersionId));
             }
 
-            // With no version filters, several versions of the same form can match this single
-            // lookup.
-            return Task.FromResult(repository.Single(expression));
+            // With no version filters, several versions of the same form can match; the latest
+            // (highest version id) is given.
+            return Task.FromResult(repository.Fetch(expression).OrderByDescending(x => x.FormVersionId).FirstOrDefault());
         }
     }
 }

@@ -91,24 +91,6 @@ public class MappingProfiles : Profile
         });
 
 
-        // Order is fixed at 1 and Placeholder at an empty string, so neither value comes from the
-        // request. Item order relies on list position.
-        CreateMap<FormFieldRequestDto, FormField>()
-        .IncludeBase<FormViewItemRequestDto, ViewItem>()
-          .ConstructUsing((s, c) => new FormField
-          {
-              Id = s.Id,
-              Label = s.Label,
-              Order = 1,
-              Placeholder = "",
-              Element = s.Element,
-              FieldType = s.FieldType,
-              Visibility = s.Visibility,
-              IsRequired = s.IsRequired,
-              Validations = c.Mapper.Map<List<ValidationRule>>(s.Validations),
-              Dependency = c.Mapper.Map<Dependency>(s.Dependency)
-          });
-
         // Only Action and Condition are copied. A null Dependency on the request follows
         // AutoMapper's null handling for the target.
         CreateMap<FormDependencyDto, NORRIRA.Forms.Domain.Entities.Dependency>()

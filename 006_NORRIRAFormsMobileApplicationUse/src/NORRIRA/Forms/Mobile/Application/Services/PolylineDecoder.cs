@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Text.RegularExpressions;
 
 namespace NORRIRA.Forms.Mobile.Application.Services;
 
@@ -60,9 +59,6 @@ public class PolylineDecoder
             return decodedPoints;
         }
 
-        // Unescapes sequences such as \\ that JSON-escaped input can contain before decoding.
-        encodedPolyline = Regex.Unescape(encodedPolyline);
-    
         int index = 0;
         int lat = 0, lng = 0;
         int length = encodedPolyline.Length;

@@ -21,10 +21,10 @@ namespace NORRIRA.Forms.Mobile.Application.UseCases.api.FormsUsecase.Queries
 
             public async Task<IEnumerable<Form>> Handle(GetAllForms request, CancellationToken cancellationToken)
             {
-                // Relative url without the api version prefix the other form queries use, and with
-                // the same client key.
+                // Relative url with the api version prefix and the client key the other form queries
+                // use.
                 var requestContext = LANBERO.Http.Common.Contexts.HttpRequestContext.Builder
-                    .SetUrl("forms")
+                    .SetUrl("api/v1/forms")
                     .SetClientKey("maui-client");
                 var response =
                     await httpClientService.GetAsync<IEnumerable<Form>>(requestContext);

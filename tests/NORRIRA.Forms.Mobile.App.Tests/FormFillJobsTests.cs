@@ -80,6 +80,10 @@ public partial class MobileAppJobsTests
             File.WriteAllBytes(Path.Combine(DeviceServices.Settings.PhotosDirectory, $"{Guid.NewGuid():N}.jpg"), [0xFF, 0xD8, 0xFF, 0xD9]);
             File.WriteAllBytes(Path.Combine(DeviceServices.Settings.PhotosDirectory, $"{Guid.NewGuid():N}.jpg"), [0xFF, 0xD8, 0xFF, 0xD9]);
 
+            var application = Microsoft.Maui.Controls.Application.Current;
+            Microsoft.Maui.Controls.Application.Current = null;
+            image.UploadCommand.Execute(null);
+            Microsoft.Maui.Controls.Application.Current = application;
             DeviceServices.Answers.Enqueue("Camera");
             image.UploadCommand.Execute(null);
             app.Wait(() => image.Thumbnails.Count == 1);

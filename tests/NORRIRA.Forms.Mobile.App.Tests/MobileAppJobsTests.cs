@@ -43,6 +43,10 @@ public partial class MobileAppJobsTests(AppFixture app) : IClassFixture<AppFixtu
 
             Assert.Contains("Your name", DeviceHost.TextsOf(app.Device.CurrentPage));
             Assert.False(page.HasNextPage);
+            var application = Microsoft.Maui.Controls.Application.Current;
+            Microsoft.Maui.Controls.Application.Current = null;
+            try { await page.GoToNextPageCommand.ExecuteAsync(null); }
+            finally { Microsoft.Maui.Controls.Application.Current = application; }
             var local = await Get<ISender>().Send(new GetLocalForms());
             Assert.Contains(local, x => x.FormId == formId);
             Assert.Contains(Get<FormsViewModel>().Forms, x => x.FormId == formId);

@@ -179,9 +179,9 @@ public partial class PageViewModel : ObservableObject
     {
         if (!HasNextPage)
         {
-            if (await GetCurrentPage()?.DisplayAlert("Submit Form",
+            if (await (GetCurrentPage()?.DisplayAlert("Submit Form",
                     "Do you want to submit this form?",
-                    "Yes", "No")!)
+                    "Yes", "No") ?? Task.FromResult(false)))
             {
                 await SubmitForm();
             }
@@ -203,8 +203,8 @@ public partial class PageViewModel : ObservableObject
 
             if (valid && currentForm!.Dependency!.Action == ActionType.Submit)
             {
-                if (await GetCurrentPage()?.DisplayAlert("Submit Form", "Do you want to submit this form",
-                        "Yes", "No")!)
+                if (await (GetCurrentPage()?.DisplayAlert("Submit Form", "Do you want to submit this form",
+                        "Yes", "No") ?? Task.FromResult(false)))
                 {
                     await SubmitForm();
                 }
@@ -222,9 +222,9 @@ public partial class PageViewModel : ObservableObject
         // the user is offered submission instead.
         if (nextPageNumber is null || nextPageNumber == currentPage)
         {
-            if (await GetCurrentPage()?.DisplayAlert("Submit Form",
+            if (await (GetCurrentPage()?.DisplayAlert("Submit Form",
                     "Do you want to submit this form?",
-                    "Yes", "No")!)
+                    "Yes", "No") ?? Task.FromResult(false)))
             {
                 await SubmitForm();
             }
@@ -242,7 +242,7 @@ public partial class PageViewModel : ObservableObject
     [RelayCommand]
     private async Task ExitForm()
     {
-        await GetCurrentPage()?.NavigationProxy.PopAsync();
+        await (GetCurrentPage()?.NavigationProxy.PopAsync() ?? Task.FromResult<Microsoft.Maui.Controls.Page?>(null));
     }
 
     [RelayCommand]
@@ -273,8 +273,8 @@ public partial class PageViewModel : ObservableObject
         {
             // Any failure while building a page becomes an alert rather than an exception thrown
             // back into the command.
-            await GetCurrentPage()?.DisplayAlert("Page Load error", "There seems to be an issue loading this page.",
-                "Close")!;
+            await (GetCurrentPage()?.DisplayAlert("Page Load error", "There seems to be an issue loading this page.",
+                "Close") ?? Task.CompletedTask);
         }
     }
 

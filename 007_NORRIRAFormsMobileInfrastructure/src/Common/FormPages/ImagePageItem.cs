@@ -176,7 +176,7 @@ public sealed class ImagePageItem : PageItem
     private async void OnUploadImage()
     {
         var action = "Camera";
-        action = await Microsoft.Maui.Controls.Application.Current?.MainPage?.DisplayActionSheet("Select Image Source", "Cancel", null, "Camera", "Photos");
+        action = await (Microsoft.Maui.Controls.Application.Current?.MainPage?.DisplayActionSheet("Select Image Source", "Cancel", null, "Camera", "Photos") ?? Task.FromResult<string>(null));
 
         if (!string.IsNullOrEmpty(action) && action != "Cancel")
         {

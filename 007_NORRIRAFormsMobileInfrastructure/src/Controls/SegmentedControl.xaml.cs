@@ -16,13 +16,16 @@ public partial class SegmentedControl : ContentView
                               if (bindable is SegmentedControl control)
                               {
                                   // A null list keeps the existing segments. A new list rebuilds
-                                  // every segment as unselected.
+                                  // the segments and selects the one matching SelectedValue, if any.
                                   if (newValue != null)
                                   {
                                       control.SegmentItems = new ObservableCollection<SegmentItem>(control.Items.Select(x => new SegmentItem()
                                       {
                                           Label = x
                                       }));
+                                      control.SelectedItem = null;
+                                      if (control.SelectedValue != null)
+                                          control.ItemTappedCommand.Execute(control.SegmentItems.FirstOrDefault(x => x.Label == control.SelectedValue.ToString()));
 
                                       // With more than two options, segments keep their natural
                                       // width and wrap onto new lines. With one or two, each grows

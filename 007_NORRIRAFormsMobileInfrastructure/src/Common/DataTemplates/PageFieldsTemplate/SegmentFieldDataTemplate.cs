@@ -15,7 +15,7 @@ public static class SegmentFieldDataTemplate
             var inputTemplate = new DataTemplate(() =>
             {
                 var segment = new SegmentedControl();
-                // Items first: the control ignores a selected value that arrives before its items.
+                // Items first; a selected value that arrives before the items is selected once they arrive.
                 segment.SetBinding(SegmentedControl.ItemsProperty, nameof(SingleChoicePageItem.Options));
                 segment.SetBinding(SegmentedControl.SelectedValueProperty, new Binding(nameof(PageItem.Value), BindingMode.TwoWay));
                 return segment;

@@ -19,33 +19,33 @@ namespace NORRIRA.Forms.Mobile.Infrastructure.Controls
         private readonly ImageButton _imageButton;
         
         // Define bindable properties for state-specific backgrounds
-        private static readonly BindableProperty NormalBackgroundColorProperty = 
+        public static readonly BindableProperty NormalBackgroundColorProperty = 
             BindableProperty.Create(nameof(NormalBackgroundColor), typeof(Color), typeof(RoundedButton), null);
         
         /// <summary>
         /// Never read by the shown code, so no hover colour is applied.
         /// </summary>
-        private static readonly BindableProperty HoverBackgroundColorProperty = 
+        public static readonly BindableProperty HoverBackgroundColorProperty = 
             BindableProperty.Create(nameof(HoverBackgroundColor), typeof(Color), typeof(RoundedButton), 
                 Colors.Purple.WithLuminosity(0.8f));
         
-        private static readonly BindableProperty DisabledBackgroundColorProperty = 
+        public static readonly BindableProperty DisabledBackgroundColorProperty = 
             BindableProperty.Create(nameof(DisabledBackgroundColor), typeof(Color), typeof(RoundedButton), 
                 Colors.Gray);
 
-        private static readonly BindableProperty PressedBackgroundColorProperty = 
+        public static readonly BindableProperty PressedBackgroundColorProperty = 
              BindableProperty.Create(nameof(PressedBackgroundColor), typeof(Color), typeof(RoundedButton),
                 Colors.Purple.WithLuminosity(0.6f));
 
-        private static readonly BindableProperty ImageSourceProperty = 
+        public static readonly BindableProperty ImageSourceProperty = 
             BindableProperty.Create(nameof(ImageSource), typeof(ImageSource), typeof(RoundedButton), null);
         
         // Command property
-        private static readonly BindableProperty CommandProperty = 
+        public static readonly BindableProperty CommandProperty = 
             BindableProperty.Create(nameof(Command), typeof(System.Windows.Input.ICommand), typeof(RoundedButton), null);
         
         // CommandParameter property
-        private static readonly BindableProperty CommandParameterProperty = 
+        public static readonly BindableProperty CommandParameterProperty = 
             BindableProperty.Create(nameof(CommandParameter), typeof(object), typeof(RoundedButton), null);
 
         public Color NormalBackgroundColor

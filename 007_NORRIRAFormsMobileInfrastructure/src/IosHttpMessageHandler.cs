@@ -10,15 +10,15 @@ namespace NORRIRA.Forms.Mobile.Infrastructure
     public class IosHttpMessageHandler : IPlatformHttpMessageHandler
     {
         /// <summary>
-        /// Development hosts are trusted outright; any other host falls back to the trust object's
-        /// network fetch setting.
+        /// Development hosts are trusted outright; any other host is trusted only when the system's
+        /// evaluation of its certificate chain passes.
         /// </summary>
         public static bool IsSafeUrl(NSUrlSessionHandler sender, string url, SecTrust trust)
         {
             if (IsDevelopmentUrl(url))
                 return true;
 
-            return trust.NetworkFetchAllowed;
+            return trust.Evaluate(out _);
         }
 
         private static bool IsDevelopmentUrl(string? url)

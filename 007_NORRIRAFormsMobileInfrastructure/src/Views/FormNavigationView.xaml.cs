@@ -10,6 +10,8 @@ namespace NORRIRA.Forms.Mobile.Infrastructure.Views;
 
 public partial class FormNavigationView : ContentPage
 {
+	bool _pagesAdded;
+
 	public FormNavigationView(NavigatorViewModel viewModel)
 	{
 		InitializeComponent();
@@ -58,7 +60,10 @@ public partial class FormNavigationView : ContentPage
         MainThread.BeginInvokeOnMainThread(() =>
         {
             NavigationControl.FormTitle = vm.Form.FormName;
-            NavigationControl.AddChildren(formPageControls.ToArray());
+            // The page appears again after a pushed or modal page closes; its form pages are added once.
+            if (!_pagesAdded)
+                NavigationControl.AddChildren(formPageControls.ToArray());
+            _pagesAdded = true;
             ActivityIndicator.IsRunning = ActivityIndicator.IsVisible = false;
 		});
 		return Task.CompletedTask;
@@ -147,7 +152,7 @@ public partial class FormNavigationView : ContentPage
 			{
 				new RequiredValidation { ErrorMessage = "Please select your employment status" }
 			},
-			Options = ["Employed", "Unemployed", "Self-employed", "Student", "Student"]
+			Options = ["Employed", "Unemployed", "Self-employed", "Student"]
 		};
 
 		var page2 = new Page

@@ -251,16 +251,18 @@ public partial class FormPageView : ContentPage
     private Task AnimateLabelHeight(Label label, double startHeight, double endHeight, uint duration = 250)
     {
         // The callback writes HeightRequest on every animation frame. The final frame leaves it at
-        // endHeight.
+        // endHeight, and the task ends only then.
+        var finished = new TaskCompletionSource();
         label.Animate("LabelHeightAnimation",
             height => label.HeightRequest = height,
             startHeight,
             endHeight,
             length: duration,
-            easing: Easing.Linear
+            easing: Easing.Linear,
+            finished: (_, _) => finished.TrySetResult()
         );
 
-        return Task.CompletedTask;
+        return finished.Task;
     }
 
     async void Execute()

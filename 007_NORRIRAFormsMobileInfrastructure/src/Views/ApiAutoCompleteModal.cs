@@ -106,6 +106,8 @@ public class ApiAutoCompleteModal<T> : ContentPage, IDisposable
     }
 
     private readonly ObservableCollection<T> _suggestions = [];
+    // Counts the searches started and the clearings, so only the latest one's answer fills the list.
+    private int _fetches;
    
     /// <summary>
     /// Children pick up Placeholder, FooterText and DataTemplate defaults here, and later sets go
@@ -173,8 +175,8 @@ public class ApiAutoCompleteModal<T> : ContentPage, IDisposable
             }
         };
 
-        // The first three rows size to their content and the list takes the remaining height, so
-        // it scrolls instead of pushing the header off screen.
+        // The first three rows and the footer row size to their content and the list takes the
+        // remaining height, so it scrolls instead of pushing the header or footer off screen.
         Grid content = new()
         {
             RowDefinitions =
@@ -182,7 +184,8 @@ public class ApiAutoCompleteModal<T> : ContentPage, IDisposable
                 new RowDefinition { Height = GridLength.Auto },
                 new RowDefinition { Height = GridLength.Auto },
                 new RowDefinition { Height = GridLength.Auto },
-                new RowDefinition { Height = GridLength.Star }
+                new RowDefinition { Height = GridLength.Star },
+                new RowDefinition { Height = GridLength.Auto }
             }
         };
 
@@ -194,6 +197,7 @@ public class ApiAutoCompleteModal<T> : ContentPage, IDisposable
             BackgroundColor = Colors.Gray
         }, 0, 2);
         content.Add(_suggestionsList, 0, 3);        
+        content.Add(footerStack, 0, 4);
 
         Content = content;
     }
@@ -232,6 +236,7 @@ public class ApiAutoCompleteModal<T> : ContentPage, IDisposable
         }
         else
         {
+            this._fetches++;
             this._suggestions.Clear();
         }
     }
@@ -243,9 +248,12 @@ public class ApiAutoCompleteModal<T> : ContentPage, IDisposable
             // With no handler attached the current list is left as it is.
             if (this.SuggestionsRequested is null) { return; }
 
-            // Responses can finish out of order while typing, so the last one to complete is the
-            // one shown; a null result throws inside the try and leaves the list unchanged.
+            // Responses can finish out of order while typing, so an answer is dropped once a later
+            // search or clearing has started; a null result throws inside the try and leaves the
+            // list unchanged.
+            var fetch = ++this._fetches;
             var results = await this.SuggestionsRequested(query);
+            if (fetch != this._fetches) { return; }
             // Cleared only after the await so the old items stay on screen until new results
             // arrive.
             this._suggestions.Clear();
@@ -280,8 +288,9 @@ public class ApiAutoCompleteModal<T> : ContentPage, IDisposable
                 this.CloseModal();
             }
         }
-        catch
+        catch (Exception ex)
         {
+            Console.WriteLine($"Error selecting suggestion: {ex.Message}");
         }
     }
 

@@ -31,7 +31,8 @@ public class AutocompleteModal : ContentPage
     public static readonly BindableProperty PlaceholderProperty =
         BindableProperty.Create(
             nameof(Placeholder), typeof(string), typeof(AutocompleteModal),
-            "Search...", BindingMode.OneWay);
+            "Search...", BindingMode.OneWay,
+            propertyChanged: (bindable, _, newValue) => ((AutocompleteModal)bindable)._searchBar.Placeholder = (string)newValue);
 
     public event Func<string, Task<Prediction[]>> SuggestionsRequested;
 
@@ -56,6 +57,8 @@ public class AutocompleteModal : ContentPage
     private SearchBar _searchBar;
     private CollectionView _suggestionsList;
     private ObservableCollection<string> _suggestions;
+    // Counts the searches started and the clearings, so only the latest one's answer fills the list.
+    private int _fetches;
 
     public AutocompleteModal()
     {
@@ -128,6 +131,7 @@ public class AutocompleteModal : ContentPage
         // Empty or whitespace text clears the list without calling the handler.
         if (string.IsNullOrWhiteSpace(e.NewTextValue))
         {
+            _fetches++;
             _suggestions.Clear();
             return;
         }
@@ -139,9 +143,12 @@ public class AutocompleteModal : ContentPage
     {
         try
         {
+            var fetch = ++_fetches;
             // With no handler attached, the null-conditional call yields null and awaiting it
             // throws, which the catch below logs.
             var results = await this.SuggestionsRequested?.Invoke(query);
+            // An answer that a later search or clearing has overtaken is dropped.
+            if (fetch != _fetches) return;
             _suggestions.Clear();
             // A handler returning null leaves the list empty rather than throwing.
             if (results is not null)

@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Globalization;
 using LANBERO.Mobile.Infrastructure.Controls;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.Controls.Maps;
@@ -107,8 +108,15 @@ public class MapJobsTests(MapFixture app) : IClassFixture<MapFixture>
 
             DeviceServices.Answers.Enqueue("Navigate");
             DeviceServices.Answers.Enqueue("Google Maps");
-            roof.SendMarkerClick();
-            Wait(() => DeviceServices.Launched.Any(x => x.StartsWith("comgooglemaps://") && x.EndsWith("daddr=52.19,0.1")));
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // a comma decimal separator on the device
+            try
+            {
+                roof.SendMarkerClick();
+                Wait(() => DeviceServices.Launched.Any(x => x.StartsWith("comgooglemaps://")));
+            }
+            finally { CultureInfo.CurrentCulture = culture; }
+            Assert.EndsWith("daddr=52.19,0.1", DeviceServices.Launched.Last(x => x.StartsWith("comgooglemaps://")));
             return Task.CompletedTask;
         });
     }
@@ -169,10 +177,15 @@ public class MapJobsTests(MapFixture app) : IClassFixture<MapFixture>
             Wait(() => app.Device.CurrentPage is ApiAutoCompleteModal<Prediction>);
 
             var modal = (ApiAutoCompleteModal<Prediction>)app.Device.CurrentPage;
+            Assert.Contains("Powered by Google", DeviceHost.TextsOf(modal));
             app.Device.Dispatcher.PumpUntil(() => false, TimeSpan.FromSeconds(1)); // the user types once the modal's first (empty) search is answered
-            modal.GetSearchEntry().Text = "luton";
             var list = Descendants(modal).OfType<CollectionView>().Single();
             var found = (IList<Prediction>)list.ItemsSource;
+            modal.GetSearchEntry().Text = "luton";
+            modal.GetSearchEntry().Text = ""; // cleared before the answer came: it must not fill the list
+            app.Device.Dispatcher.PumpUntil(() => found.Count > 0, TimeSpan.FromSeconds(1));
+            Assert.Empty(found);
+            modal.GetSearchEntry().Text = "luton";
             Wait(() => found.Count > 0);
             Assert.Equal(["London Luton Airport (LTN), Airport Way, Luton, UK"], found.Select(x => x.Description));
             list.SelectedItem = found[0];
@@ -181,6 +194,12 @@ public class MapJobsTests(MapFixture app) : IClassFixture<MapFixture>
             var pin = view.MapControl.Pins.Single(x => x.Label == found[0].Description);
             Assert.Equal("near", Close(new Location(51.8746915, -0.3683203), pin.Location));
             Assert.Equal(found[0].Description, start.DefaultText);
+
+            var completed = Descendants(view).OfType<Microsoft.Maui.Controls.Switch>().Single();
+            completed.IsToggled = true; // the jobs are pinned again; the place chosen stays
+            completed.IsToggled = false;
+            Assert.Contains(view.MapControl.Pins, x => x.Label == found[0].Description);
+            Tap(view, "restart.png");
             return Task.CompletedTask;
         });
     }

@@ -169,12 +169,12 @@ public partial class MapView : ContentPage, ITabItemPage
     }
     
     /// <summary>
-    /// Replaces every job pin but keeps _centerPin. The list is copied first so that Map.Pins is
-    /// not changed while it is being enumerated.
+    /// Replaces every job pin but keeps _centerPin and the address and route pins. The list is
+    /// copied first so that Map.Pins is not changed while it is being enumerated.
     /// </summary>
     private void OnJobsUpdated(IEnumerable<Job> jobs)
     {
-        var pins = Map.Pins.Where(p => p != _centerPin).ToList();
+        var pins = Map.Pins.Where(p => p != _centerPin && p.BindingContext is Job).ToList();
         foreach (var pin in pins)
         {
             Map.Pins.Remove(pin);
@@ -237,13 +237,13 @@ public partial class MapView : ContentPage, ITabItemPage
                             {
                                 case "Apple Maps":
                                     await Microsoft.Maui.ApplicationModel.Launcher.OpenAsync(
-                                        $"http://maps.apple.com/?daddr={jobDetails.Latitude},{jobDetails.Longitude}"
+                                        FormattableString.Invariant($"http://maps.apple.com/?daddr={jobDetails.Latitude},{jobDetails.Longitude}")
                                     );
                                     break;
 
                                 case "Google Maps":
                                     await Microsoft.Maui.ApplicationModel.Launcher.OpenAsync(
-                                        $"comgooglemaps://?daddr={jobDetails.Latitude},{jobDetails.Longitude}"
+                                        FormattableString.Invariant($"comgooglemaps://?daddr={jobDetails.Latitude},{jobDetails.Longitude}")
                                     );
                                     break;
                             }
@@ -501,9 +501,9 @@ public partial class MapView : ContentPage, ITabItemPage
         };
         
         _locationsItems = new PaginatedListItems();
-        // Does nothing while _mapViewContext is null.
+        // Gives an empty page while _mapViewContext is null.
         _locationsItems.FetchItemsEvent +=async query => 
-            await _mapViewContext?.RunQuery(query);
+            await (_mapViewContext?.RunQuery(query) ?? Task.FromResult(new PaginatedList<object>([], 0, 1, 10)));
         _locationsItems.ItemView.ItemsLayout = new LinearItemsLayout(ItemsLayoutOrientation.Vertical)
         {
             ItemSpacing = 15,

@@ -7,6 +7,8 @@ using NORRIRA.Forms.Mobile.Infrastructure.Common.FormPages;
 using NORRIRA.Forms.Mobile.Infrastructure.ViewModels;
 using NORRIRA.Forms.Mobile.Infrastructure.Views;
 using MobileHost;
+using Microsoft.Extensions.Http;
+using Microsoft.Extensions.Options;
 
 namespace NORRIRA.Forms.Mobile.App.Tests;
 
@@ -47,6 +49,17 @@ public partial class MobileAppJobsTests(AppFixture app) : IClassFixture<AppFixtu
             Assert.Contains(local, x => x.FormId == formId);
             Assert.Contains(Get<FormsViewModel>().Forms, x => x.FormId == formId);
             await page.ExitFormCommand.ExecuteAsync(null);
+
+            // A page that fails to load (the phone offline) is loaded on the next try.
+            var list = Get<FormsListViewModel>();
+            var client = Get<IOptionsMonitor<HttpClientFactoryOptions>>().Get("maui-client");
+            Action<HttpClient> offline = c => c.BaseAddress = new Uri("http://127.0.0.1:9/");
+            client.HttpClientActions.Add(offline);
+            await list.GetAllFormsCommand.ExecuteAsync(null);
+            client.HttpClientActions.Remove(offline);
+            Assert.StartsWith("Forms load error", DeviceServices.Dialogs[^1]);
+            await list.GetAllFormsCommand.ExecuteAsync(null);
+            Assert.NotEmpty(list.Forms);
         });
     }
 

@@ -54,25 +54,35 @@ public partial class FormsListViewModel : ObservableObject
 
         IsLoading = true;
 
-        // Pages hold 8 forms, so the third successful call requests items 17 to 24.
-        var result = await _mediator.Send(new GetForms(_currentPage, 8));
-        if (result.Items.Count > 0)
+        try
         {
-            foreach (var form in result.Items)
+            // Pages hold 8 forms, so the third successful call requests items 17 to 24.
+            var result = await _mediator.Send(new GetForms(_currentPage, 8));
+            if (result.Items.Count > 0)
             {
-                Forms.Add(form);
+                foreach (var form in result.Items)
+                {
+                    Forms.Add(form);
+                }
+                _currentPage++;
+                HasMoreItems = result.HasNextPage;
             }
-            _currentPage++;
-            HasMoreItems = result.HasNextPage;
+            else
+            {
+                // An empty page ends paging even if the server still reported a next page.
+                HasMoreItems = false;
+            }
         }
-        else
+        catch (Exception)
         {
-            // An empty page ends paging even if the server still reported a next page.
-            HasMoreItems = false;
+            // A failed fetch (the phone offline, the server down) is told to the user instead of
+            // ending the app; the page is asked for again on the next load.
+            await Microsoft.Maui.Controls.Application.Current?.MainPage?.DisplayAlert("Forms load error", "The forms could not be loaded.", "Close");
         }
-
-        // IsLoading is not reset if Send throws, which leaves later calls returning early.
-        IsLoading = false;
+        finally
+        {
+            IsLoading = false;
+        }
     }
     
     [RelayCommand]

@@ -23,6 +23,8 @@ public partial class PaginatedListItems : ObservableObject
     private int _pageSize = 10;
     private readonly Border border;
     private bool _isLoading;
+    // Counts the refreshes, so a fetch started before the latest one does not touch the list.
+    private int _refreshes;
 
     /// <summary>
     /// Attach a handler before Refresh or paging runs, because it is invoked without a null check.
@@ -162,26 +164,40 @@ public partial class PaginatedListItems : ObservableObject
     }
 
     /// <summary>
-    /// This returns at once, and the fetch runs on a worker thread.
+    /// This returns at once, and the fetch runs on a worker thread. A failed fetch is written to
+    /// the console and paging can go on; a page fetched before a later Refresh is dropped.
     /// </summary>
     private void LoadData(int page)
     {
         Console.WriteLine($"Threshold reached hasNextPage: {_hasNextPage} is loading: {_isLoading}");
+        var refresh = _refreshes;
         _ = Task.Run(async () =>
         {
             _isLoading = true;
-            var result = await FetchItemsEvent.Invoke(new FetchQuery { Page = page, PageSize = _pageSize });
-            _currentPage = page;
-            _hasNextPage = result.HasNextPage;
-            // Items are added on the main thread because the collection is bound to the view.
-            MainThread.BeginInvokeOnMainThread(() =>
+            try
             {
-                foreach (var item in result.Items)
+                var result = await FetchItemsEvent.Invoke(new FetchQuery { Page = page, PageSize = _pageSize });
+                if (refresh != _refreshes) return;
+                _currentPage = page;
+                _hasNextPage = result.HasNextPage;
+                // Items are added on the main thread because the collection is bound to the view.
+                MainThread.BeginInvokeOnMainThread(() =>
                 {
-                    FilteredItems.Add(item);
-                }
-            });
-            _isLoading = false;
+                    if (refresh != _refreshes) return;
+                    foreach (var item in result.Items)
+                    {
+                        FilteredItems.Add(item);
+                    }
+                });
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e);
+            }
+            finally
+            {
+                _isLoading = false;
+            }
         });
     }
 
@@ -191,6 +207,7 @@ public partial class PaginatedListItems : ObservableObject
         // LoadData only starts the fetch, so IsRefreshing is false again before the first page
         // arrives.
         IsRefreshing = true;
+        _refreshes++;
         FilteredItems.Clear();
         LoadData(1);
         IsRefreshing = false;

@@ -152,14 +152,12 @@ public class MapViewContext
             IsChecked = false
         };
          
-        // Both checking and unchecking raise ItemSelected; handlers tell them apart by Selected.
+        // The row's item is sent: checking raises ItemSelected, unchecking ItemUnSelected.
         checkBox.CheckedChanged += async (sender, args) =>
         {
-            await SendItemSelected( new Prediction()
-            {
-                Selected = ((CheckBox)sender).IsChecked,
-                Description = "This is a test checked item"
-            });
+            if (((CheckBox)sender).BindingContext is not Prediction prediction) return;
+            prediction.Selected = args.Value;
+            await (args.Value ? SendItemSelected(prediction) : SendItemDeSelected(prediction));
         };
 
         grid.Add(checkBox, 0,1);

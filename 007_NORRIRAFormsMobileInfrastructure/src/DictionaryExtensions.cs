@@ -1,3 +1,4 @@
+using System.Globalization;
 using Foundation;
 
 namespace NORRIRA.Forms.Mobile.Infrastructure;
@@ -26,9 +27,10 @@ public static class DictionaryExtensions
         }
         else if(value is NSNumber)
         {
-            // Every NSNumber, including booleans and integers, comes back as a float parsed from
-            // its text form.
-            return float.Parse(value.ToString());
+            // Parsed from its text form, which is culture-free: whole numbers, booleans included,
+            // come back as long, any other number as double.
+            var text = value.ToString();
+            return long.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out var whole) ? whole : (object)double.Parse(text, CultureInfo.InvariantCulture);
         }
         else if(value is NSDate date)
         {

@@ -9,6 +9,8 @@ using NORRIRA.Forms.Mobile.Infrastructure.ViewModels;
 using NORRIRA.Forms.Mobile.Infrastructure.Views;
 using NORRIRA.Forms.Mobile.Domain.Entities;
 using MobileHost;
+using Microsoft.Extensions.Http;
+using Microsoft.Extensions.Options;
 
 namespace NORRIRA.Forms.Mobile.App.Tests;
 
@@ -58,6 +60,17 @@ public partial class MobileAppJobsTests(AppFixture app) : IClassFixture<AppFixtu
             var versioned = Guid.NewGuid();
             await Get<ISender>().Send(new StoreForms { Forms = [new AppForm { FormId = versioned, FormName = "v1", FormVersionId = 1 }, new AppForm { FormId = versioned, FormName = "v2", FormVersionId = 2 }] });
             Assert.Equal(2, (await Get<ISender>().Send(new GetAppFormByFormId { FormId = versioned })).FormVersionId);
+
+            // A page that fails to load (the phone offline) is loaded on the next try.
+            var list = Get<FormsListViewModel>();
+            var client = Get<IOptionsMonitor<HttpClientFactoryOptions>>().Get("maui-client");
+            Action<HttpClient> offline = c => c.BaseAddress = new Uri("http://127.0.0.1:9/");
+            client.HttpClientActions.Add(offline);
+            await list.GetAllFormsCommand.ExecuteAsync(null);
+            client.HttpClientActions.Remove(offline);
+            Assert.StartsWith("Forms load error", DeviceServices.Dialogs[^1]);
+            await list.GetAllFormsCommand.ExecuteAsync(null);
+            Assert.NotEmpty(list.Forms);
         });
     }
 

@@ -3,7 +3,9 @@ using System.Net.Http.Json;
 using System.Text;
 using System.Text.Json;
 using LANBERO.Infrastructure.PushNotification;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
+using SQL.Persistence;
 
 namespace NORRIRA.Forms.Api.Tests;
 
@@ -75,6 +77,12 @@ public class FormsApiTests(ApiFactory factory) : IClassFixture<ApiFactory>
         var layout = JsonDocument.Parse(form.GetProperty("json").GetString()!).RootElement;
         Assert.Equal(name, layout.GetProperty("title").GetString());
         Assert.Equal(3, layout.GetProperty("pages")[0].GetProperty("viewItems").GetArrayLength());
+
+        // A record whose current version is not set answers with an empty layout.
+        using (var scope = factory.Services.CreateScope())
+            await scope.ServiceProvider.GetRequiredService<DbContextBase>().Database.ExecuteSqlAsync($"UPDATE dbo.\"FormRecord\" SET \"CurrentVersionId\" = NULL WHERE \"Id\" = {id}");
+        Assert.Equal("", (await GetJson($"api/v1/forms/{id}/json")).GetProperty("json").GetString());
+        Assert.Empty((await GetJson($"api/v1/forms/{id}")).GetProperty("pages").EnumerateArray());
     }
 
     [Fact]

@@ -59,9 +59,8 @@ public class MappingProfiles : Profile {
                 false
             ));
 
-        // Unlike the JSON map, this reads s.CurrentVersion.FormJsonId directly, so a record with
-        // no current version throws here even though GetDescription and MapPages accept a null
-        // version.
+        // A record with no current version maps with no form JSON id, as GetDescription and
+        // MapPages accept a null version.
         CreateMap<FormRecord, FormResponseDto>()
             .ConstructUsing((s, c) => new FormResponseDto(
                 s.Id,
@@ -69,7 +68,7 @@ public class MappingProfiles : Profile {
                 GetDescription(s.CurrentVersion) ?? "",
                 $"{s.CurrentVersionNumber}",
                 s.CurrentVersionNumber,
-                s.CurrentVersion.FormJsonId,
+                s.CurrentVersion?.FormJsonId,
                 s.CreatedOn,
                 MapPages(s.CurrentVersion, c),
                 false
@@ -84,7 +83,7 @@ public class MappingProfiles : Profile {
                 string.Format("{0}", GetDescription(s.CurrentVersion)),
                 string.Format("{0}", s.CurrentVersionNumber),
                 s.CurrentVersionNumber,
-                s.CurrentVersion.FormJsonId,
+                s.CurrentVersion == null ? null : s.CurrentVersion.FormJsonId,
                 GetFormJson(s.CurrentVersion)));
 
         CreateMap<Page, FormPageRequestDto>()

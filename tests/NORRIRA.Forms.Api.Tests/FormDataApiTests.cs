@@ -4,6 +4,7 @@ using System.Net.Http.Json;
 using System.Text;
 using System.Text.Json;
 using Microsoft.AspNetCore.Hosting;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using NORRIRA.Forms.Shared.Enums;
 
@@ -166,6 +167,11 @@ public class FormDataApiTests(ApiFactory factory) : IClassFixture<ApiFactory>
         var metadata = await client.GetStringAsync($"api/v1/odata/{form.Id}/$metadata");
         Assert.Contains("<Property Name=\"Checks_1_Shot\" Type=\"Edm.String\"", metadata);
         Assert.Equal(HttpStatusCode.Unauthorized, (await client.GetAsync($"api/v1/odata/{form.Id}")).StatusCode);
+        // The account is the one in the settings.
+        var other = factory.WithWebHostBuilder(b => b.ConfigureAppConfiguration((_, c) => c.AddInMemoryCollection(new Dictionary<string, string?> { ["BasicAuthorization:Password"] = "changed" }))).CreateClient();
+        HttpRequestMessage Feed(string account) => new(HttpMethod.Get, $"api/v1/odata/{form.Id}") { Headers = { Authorization = new("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes(account))) } };
+        Assert.Equal(HttpStatusCode.Unauthorized, (await other.SendAsync(Feed("admin:password"))).StatusCode);
+        Assert.Equal(HttpStatusCode.OK, (await other.SendAsync(Feed("admin:changed"))).StatusCode);
         var row = Assert.Single((await GetJson($"api/v1/odata/{form.Id}", basic: true)).GetProperty("value").EnumerateArray());
         Assert.Equal(id, row.GetProperty("Id").GetString());
         Assert.Equal("New", row.GetProperty("Name").GetString());

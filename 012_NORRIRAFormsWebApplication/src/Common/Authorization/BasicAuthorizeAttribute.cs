@@ -18,7 +18,7 @@ namespace NORRIRA.Forms.Web.Application.Common.Authorization
 
                 // Exactly two parts are required; a decoded value without a colon yields one part
                 // and is rejected.
-                if (credentials != null && credentials.Length == 2 && ValidateCredentials(credentials[0], credentials[1]))
+                if (credentials != null && credentials.Length == 2 && ValidateCredentials(context.HttpContext.RequestServices.GetRequiredService<IConfiguration>(), credentials[0], credentials[1]))
                 {
                     return;
                 }
@@ -44,9 +44,10 @@ namespace NORRIRA.Forms.Web.Application.Common.Authorization
             }
         }
 
-        private bool ValidateCredentials(string username, string password)
+        // The account is the one set in the BasicAuthorization settings (appsettings.json).
+        private bool ValidateCredentials(IConfiguration configuration, string username, string password)
         {
-            return username == "admin" && password == "password";
+            return username == configuration["BasicAuthorization:Username"] && password == configuration["BasicAuthorization:Password"];
         }
     }
 }

@@ -1,5 +1,6 @@
 using MongoDB.Bson;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace NORRIRA.Forms.Application.Common.Converters;
 
@@ -10,8 +11,9 @@ public class BsonToJsonConverter : JsonConverter<BsonDocument>
 {
     public override BsonDocument ReadJson(JsonReader reader, Type objectType, BsonDocument existingValue, bool hasExistingValue, Newtonsoft.Json.JsonSerializer serializer)
     {
-        // Expects the document as a JSON string token holding BSON-compatible JSON.
-        var bsonString = reader.ReadAsString();
+        // Reads the token the reader is at: the document as WriteJson writes it (a JSON object),
+        // or a JSON string token holding BSON-compatible JSON.
+        var bsonString = JToken.ReadFrom(reader).ToString();
         return BsonDocument.Parse(bsonString);
     }
 

@@ -10,15 +10,15 @@ public class ReadOnlyCollectionConverter<T> : JsonConverter<ReadOnlyCollection<T
 {
     public override void WriteJson(JsonWriter writer, ReadOnlyCollection<T>? value, JsonSerializer serializer)
     {
-        // Passes the collection back to the same serializer, which must not pick this converter
+        // Passes the items back to the serializer as a list, so it does not pick this converter
         // again for the same value.
-        serializer.Serialize(writer, value);
+        serializer.Serialize(writer, value?.ToList());
     }
 
     public override ReadOnlyCollection<T> ReadJson(JsonReader reader, Type objectType, ReadOnlyCollection<T>? existingValue, bool hasExistingValue, JsonSerializer serializer)
     {
-        // A JSON null gives a null list, and the ReadOnlyCollection constructor throws on it.
+        // A JSON null gives a null list, and so a null collection.
         var list = serializer.Deserialize<List<T>>(reader);
-        return new ReadOnlyCollection<T>(list!);
+        return list == null ? null : new ReadOnlyCollection<T>(list);
     }
 }

@@ -39,7 +39,7 @@ namespace NORRIRA.Forms.Web.Application.Common.MiddleWares
                         routeName = nodes.FirstOrDefault();
                         var routeForm = await routeService.GetRouteForm(routeName);
 
-                        if (routeForm != null)
+                        if (routeForm?.CurrentVersion?.Form != null)
                         {
                             var elements = new List<XElement>();
                             XNamespace nsEdm = "http://docs.oasis-open.org/odata/ns/edm";
@@ -58,7 +58,10 @@ namespace NORRIRA.Forms.Web.Application.Common.MiddleWares
                         }
                     }
                 }
-                else
+
+                // A path that names no form (the odata root, an unknown route) or a form without its
+                // layout gets the document without form properties.
+                if (!context.Response.HasStarted)
                 {
                     await context.Response.WriteAsync(Generatev2([]));
                 }

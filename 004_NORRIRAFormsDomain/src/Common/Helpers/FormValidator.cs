@@ -97,11 +97,14 @@ namespace NORRIRA.Forms.Domain.Common.Helpers
                 }
 
 
+                // The rules index the answer by key, so one absent from the data is given to them as
+                // an empty answer.
+                var answers = _formData.ContainsKey(formField.Id) ? _formData : new Dictionary<string, string>(_formData) { [formField.Id] = string.Empty };
                 foreach (var validation in formField.Validations)
                 {
                     // The handler returns false for a rule no link recognises, so an unknown rule
                     // string always adds its error.
-                    if (validationRuleHandler.Validate(validation, _formData, formField.Id))
+                    if (validationRuleHandler.Validate(validation, answers, formField.Id))
                     {
                         continue;
                     }

@@ -9,7 +9,7 @@ public partial class AlphaValidationRule : ValidationRuleHandler
         {
             // Only ASCII letters pass; spaces, accented letters and an empty value are all
             // rejected.
-            if (!MyRegex().IsMatch(formData.GetValueOrDefault(key, string.Empty)))
+            if (!MyRegex().IsMatch(formData[key]))
                 return false;
             return true;
         }

@@ -10,8 +10,8 @@ public class MaxLengthValidationRule : ValidationRuleHandler
             // Example: "maxlength:10" gives 10; a suffix that is not a number makes int.Parse
             // throw.
             int maxLength = int.Parse(rule.Rule.Split(':')[1]);
-            // An answer key absent from the data is read as an empty answer.
-            if (formData.GetValueOrDefault(key, string.Empty).Length > maxLength)
+            // Indexing the dictionary throws when the answer key is absent.
+            if (formData[key].Length > maxLength)
                 return false;
             return true;
         }

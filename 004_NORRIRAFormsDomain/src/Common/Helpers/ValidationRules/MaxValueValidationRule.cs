@@ -11,7 +11,7 @@ public class MaxValueValidationRule : ValidationRuleHandler
             // parse as int pass.
             int maxValue = int.Parse(rule.Rule.Split(':')[1]);
             int value;
-            if (int.TryParse(formData.GetValueOrDefault(key, string.Empty), out value) && value > maxValue)
+            if (int.TryParse(formData[key], out value) && value > maxValue)
                 return false;
             return true;
         }

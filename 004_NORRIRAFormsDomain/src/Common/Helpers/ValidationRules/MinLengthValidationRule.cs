@@ -9,7 +9,7 @@ public class MinLengthValidationRule : ValidationRuleHandler
         {
             // Example: "minlength:3" rejects "ab"; a malformed suffix makes int.Parse throw.
             int minLength = int.Parse(rule.Rule.Split(':')[1]);
-            if (formData.GetValueOrDefault(key, string.Empty).Length < minLength)
+            if (formData[key].Length < minLength)
                 return false;
             return true;
         }

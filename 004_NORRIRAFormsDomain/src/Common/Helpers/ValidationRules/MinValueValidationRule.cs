@@ -10,7 +10,7 @@ public class MinValueValidationRule : ValidationRuleHandler
             // Example: "min:18" rejects "17" and accepts "abc"; a malformed bound throws.
             int minValue = int.Parse(rule.Rule.Split(':')[1]);
             int value;
-            if (int.TryParse(formData.GetValueOrDefault(key, string.Empty), out value) && value < minValue)
+            if (int.TryParse(formData[key], out value) && value < minValue)
                 return false;
             return true;
         }

@@ -8,7 +8,7 @@ public partial class NumericValidationRule : ValidationRuleHandler
         if (rule.Rule == "numeric")
         {
             // Only ASCII digits pass, so signs, decimal points and an empty value all fail.
-            if (!MyRegex().IsMatch(formData.GetValueOrDefault(key, string.Empty)))
+            if (!MyRegex().IsMatch(formData[key]))
                 return false;
             return true;
         }

@@ -12,7 +12,7 @@ public class RegexValidationRule : ValidationRuleHandler
             string regexPattern = rule.Rule.Split(new string[] { "regex:" }, StringSplitOptions.None)[1];
             // The pattern is everything after the first "regex:", colons included, and is taken
             // without anchors, so a partial match passes.
-            if (!Regex.IsMatch(formData.GetValueOrDefault(key, string.Empty), regexPattern))
+            if (!Regex.IsMatch(formData[key], regexPattern))
                 return false;
             return true;
         }

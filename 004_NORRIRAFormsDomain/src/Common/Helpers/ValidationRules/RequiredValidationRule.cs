@@ -9,7 +9,7 @@ public class RequiredValidationRule : ValidationRuleHandler
         if (rule.Rule == "required")
         {
             // If data is null, empty, or whitespace, validation fails
-            if (string.IsNullOrWhiteSpace(formData.GetValueOrDefault(key, string.Empty)))
+            if (string.IsNullOrWhiteSpace(formData[key]))
                 return false;
 
             return true;

@@ -55,17 +55,14 @@ namespace NORRIRA.Forms.Web.Application.Common.MiddleWares
                             }
 
                             await context.Response.WriteAsync(Generatev2([.. elements]));
+                            return;
                         }
                     }
                 }
 
                 // A path that names no form (the odata root, an unknown route) or a form without its
                 // layout gets the document without form properties.
-                if (!context.Response.HasStarted)
-                {
-                    await context.Response.WriteAsync(Generatev2([]));
-                }
-
+                await context.Response.WriteAsync(Generatev2([]));
                 return;
             }
             

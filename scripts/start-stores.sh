@@ -4,7 +4,7 @@
 # at start) and the Mongo stand-in (stubs/MongoStandIn, in memory, saved to a file). Already running ones are left as they are.
 set -euo pipefail
 cd "$(dirname "$0")/.."
-SETTINGS=012_NORRIRAFormsWebApplication/appsettings.json
+SETTINGS=NORRIRA.Forms.Web.Application/appsettings.json
 setting() { python3 -c "
 import json, sys
 d = json.load(open('$SETTINGS'))
@@ -26,7 +26,7 @@ SQL
 
 # Mongo stand-in
 MONGO_PORT=$(setting ConnectionStrings:MongoConnection | sed -E 's#.*:([0-9]+)/?.*#\1#')
-MONGO_DATA=012_NORRIRAFormsWebApplication/$(setting Mongo:DataFile)
+MONGO_DATA=NORRIRA.Forms.Web.Application/$(setting Mongo:DataFile)
 if ! (exec 3<>"/dev/tcp/127.0.0.1/$MONGO_PORT") 2>/dev/null; then
   dotnet build -v q stubs/MongoStandIn/MongoStandIn.csproj >/dev/null
   mkdir -p "$(dirname "$MONGO_DATA")"

@@ -31,18 +31,17 @@ namespace NORRIRA.Forms.Mobile.Application.UseCases.api.FormsUsecase.CommandHand
             try
             {
 
-                var log1 = new LogEvent()
+                // Each log step is sent through MediatR with the same cancellation token, so
+                // cancelling can abort the submit between steps.
+                await _mediator.Send(new LogEvent()
                 {
                     Message = "Start of Submit"
                     ,
                     EventName = "SubmitFormDataHandler.Handle"
-                };
-                // Each log step is sent through MediatR with the same cancellation token, so
-                // cancelling can abort the submit between steps.
-                await _mediator.Send(log1, cancellationToken);
+                }, cancellationToken);
 
 
-                var FormDataSubmit = new FormDataSubmit
+                var formDataSubmit = new FormDataSubmit
                 {
                     FormData = request.FormData,
                     FormId = request.FormId,
@@ -65,15 +64,14 @@ namespace NORRIRA.Forms.Mobile.Application.UseCases.api.FormsUsecase.CommandHand
                 using var form = new MultipartFormDataContent();
 
                 // Add the main data
-                form.Add(new StringContent(JsonSerializer.Serialize(FormDataSubmit), System.Text.Encoding.UTF8, "application/json"), "FormData");
+                form.Add(new StringContent(JsonSerializer.Serialize(formDataSubmit), System.Text.Encoding.UTF8, "application/json"), "FormData");
 
-                var log2 = new LogEvent()
+                await _mediator.Send(new LogEvent()
                 {
                     Message = "Set image paths"
                     ,
                     EventName = "SubmitFormDataHandler.Handle"
-                };
-                await _mediator.Send(log2, cancellationToken);
+                }, cancellationToken);
 
                 // Add the image files
                 foreach (var path in request.ImagePaths)
@@ -107,58 +105,53 @@ namespace NORRIRA.Forms.Mobile.Application.UseCases.api.FormsUsecase.CommandHand
                                 .SetUrl("api/v1/form-data")
                                 .SetModel(form)
                                 .SetClientKey("maui-client");
-                var log3 = new LogEvent()
+                await _mediator.Send(new LogEvent()
                 {
                     Message = "Call Api"
                     ,
                     EventName = "SubmitFormDataHandler.Handle"
-                };
-                await _mediator.Send(log3, cancellationToken);
+                }, cancellationToken);
 
                 var response = await _httpClientService.PostAsync<FormDataSubmitResponse>(apiRequest);
 
-                var log4 = new LogEvent()
+                await _mediator.Send(new LogEvent()
                 {
                     Message = "Back from Api"
                     ,
                     EventName = "SubmitFormDataHandler.Handle"
-                };
-                await _mediator.Send(log4, cancellationToken);
+                }, cancellationToken);
 
                 // A non-success status is logged and then thrown, so the catch below logs it a
                 // second time before rethrowing.
                 if (!response.HttpResponse.IsSuccessStatusCode)
 
                 {
-                    var log5 = new LogEvent()
+                    await _mediator.Send(new LogEvent()
                     {
                         Message = "Server failure"
                         ,
                         EventName = "SubmitFormDataHandler.Handle"
-                    };
-                    await _mediator.Send(log5, cancellationToken);
+                    }, cancellationToken);
                     throw new Exception("Failed to fetch form");
                 }
 
-                var log6 = new LogEvent()
+                await _mediator.Send(new LogEvent()
                 {
                     Message = "Return API response"
                     ,
                     EventName = "SubmitFormDataHandler.Handle"
-                };
-                await _mediator.Send(log6, cancellationToken);
+                }, cancellationToken);
 
                 return response.ContextResult;
             }
             catch (Exception ex)
             {
-                var log7 = new LogEvent()
+                await _mediator.Send(new LogEvent()
                 {
                     Message = "Error on api call " + ex.Message
                     ,
                     EventName = "SubmitFormDataHandler.Handle"
-                };
-                await _mediator.Send(log7, cancellationToken);
+                }, cancellationToken);
                 
                 Console.WriteLine(ex.Message);
                 Console.WriteLine(ex.StackTrace);

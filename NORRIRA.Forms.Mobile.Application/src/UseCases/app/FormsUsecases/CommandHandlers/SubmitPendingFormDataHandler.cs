@@ -53,7 +53,7 @@ namespace NORRIRA.Forms.Mobile.Application.UseCases.app.FormsUsecases.CommandHan
 
              // Ascending by SubmitReQuestedOn, capped at ten. A failed record gets a fresh request
              // time below, so it moves behind older work.
-             var formData = collection.OrderBy(x => x.SubmitReQuestedOn, 1).Limit(10).ToList();
+             var formData = collection.OrderBy(x => x.SubmitReQuestedOn, Query.Ascending).Limit(10).ToList();
 
             await sender.Send(new LogEvent()
             {
@@ -117,7 +117,7 @@ namespace NORRIRA.Forms.Mobile.Application.UseCases.app.FormsUsecases.CommandHan
                         EventName = nameof(SubmitPendingFormData) + "." + nameof(Handle)
                     }, cancellationToken);
 
-                    SubmitFormData _submitFormData = new SubmitFormData()
+                    SubmitFormData submitFormData = new SubmitFormData()
                     {                      
                         FormData = dataToSubmit,
                         RequestId = data.RequestId,
@@ -142,13 +142,13 @@ namespace NORRIRA.Forms.Mobile.Application.UseCases.app.FormsUsecases.CommandHan
                     }, cancellationToken);
                     // PreSubmit runs after the request is fully built and may adjust it or the
                     // stored record before sending.
-                    await _metaDataBuilder.PreSubmit(_submitFormData, data);
+                    await _metaDataBuilder.PreSubmit(submitFormData, data);
                     await sender.Send(new LogEvent()
                     {
                         Message = "Send to API Handler",
                         EventName = nameof(SubmitPendingFormData) + "." + nameof(Handle)
                     }, cancellationToken);
-                    var submitResult = await sender.Send(_submitFormData, cancellationToken);
+                    var submitResult = await sender.Send(submitFormData, cancellationToken);
                     await sender.Send(new LogEvent()
                     {
                         Message = "Response from API Handler",

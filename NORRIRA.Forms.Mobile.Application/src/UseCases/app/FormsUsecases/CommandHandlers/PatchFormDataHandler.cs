@@ -16,7 +16,7 @@ namespace NORRIRA.Forms.Mobile.Application.UseCases.app.FormsUsecases.CommandHan
         /// </summary>
         public async Task<bool> Handle(PatchFormData request, CancellationToken cancellationToken)
         {
-            IRepository<AppFormData> appFormData = unitOfWork.GetRepository<AppFormData>();
+            IRepository<AppFormData> appFormDataRepository = unitOfWork.GetRepository<AppFormData>();
 
             AppFormData patchedData = await sender.Send(new GetAppFormData
             {
@@ -29,8 +29,7 @@ namespace NORRIRA.Forms.Mobile.Application.UseCases.app.FormsUsecases.CommandHan
 
             // Each sent field is added or, when already stored, replaced.
             foreach (var field in request.FormData.ToLiteKeyValuePair()) patchedData.Data[field.Key] = field.Value;
-            bool updateResult = appFormData.Update(patchedData);           
-            return updateResult;
+            return appFormDataRepository.Update(patchedData);
         }
     }
 }

@@ -5,5 +5,5 @@ using NORRIRA.Forms.Shared.Models;
 using LANBERO.Shared.Models;
 
 namespace NORRIRA.Forms.Mobile.Application.UseCases.api.FormsUsecase.Queries;
-// 2. Get with pagination
+// Get with pagination
 public record GetForms(int PageNumber = 1, int PageSize = 12) : IRequest<PaginatedList<FormDetailsResponseDto>>;

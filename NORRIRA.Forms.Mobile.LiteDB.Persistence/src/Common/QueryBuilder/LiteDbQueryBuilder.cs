@@ -10,7 +10,7 @@ namespace NORRIRA.Forms.Mobile.LiteDB.Persistence.Common.QueryBuilder
     public class LiteDbQueryBuilder : IQueryExpressionBuilder
     {
         private BsonExpression? expression;
-        private readonly string? prefix1;
+        private readonly string? prefix;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="LiteDbQueryBuilder"/> class
@@ -22,7 +22,7 @@ namespace NORRIRA.Forms.Mobile.LiteDB.Persistence.Common.QueryBuilder
             // With an id, the query starts already limited to that one document's _id; later
             // conditions are ANDed onto it.
             if (id != null) this.expression = Query.EQ("_id", id);
-            this.prefix1 = prefix;
+            this.prefix = prefix;
         }
 
         /// <summary>
@@ -65,9 +65,9 @@ namespace NORRIRA.Forms.Mobile.LiteDB.Persistence.Common.QueryBuilder
         /// </summary>
         private string SetField(string fieldId)
         {
-            if (string.IsNullOrWhiteSpace(prefix1))
+            if (string.IsNullOrWhiteSpace(prefix))
                 return fieldId;
-            return $"{prefix1}.{fieldId}";
+            return $"{prefix}.{fieldId}";
         }
 
         private static BsonExpression Eq(string fieldId, object value) => Query.EQ(fieldId, new BsonValue(value));

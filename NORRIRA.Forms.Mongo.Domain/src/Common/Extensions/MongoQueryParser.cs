@@ -37,7 +37,7 @@ namespace NORRIRA.Forms.Mongo.Domain.Common.Extensions
             // A null filterPart throws here; an empty one yields an empty $match that selects
             // every document.
             var conditionGroups = filterPart.Split(new[] { '+' }, StringSplitOptions.RemoveEmptyEntries);
-            var orConditions = new List<BsonDocument>();
+            var groupConditions = new List<BsonDocument>();
 
             foreach (var group in conditionGroups)
             {
@@ -139,17 +139,17 @@ namespace NORRIRA.Forms.Mongo.Domain.Common.Extensions
                 {
                     // Any connector other than "1" means $or.
                     var groupOperator = groupConnector == "1" ? "$and" : "$or";
-                    orConditions.Add(new BsonDocument(groupOperator, new BsonArray(filters)));
+                    groupConditions.Add(new BsonDocument(groupOperator, new BsonArray(filters)));
                 }
             }
 
-            if (orConditions.Count == 0)
+            if (groupConditions.Count == 0)
             {
                 return new BsonDocument("$match", new BsonDocument());
             }
 
             // Combine all groups with $and
-            return new BsonDocument("$match", new BsonDocument("$and", new BsonArray(orConditions)));
+            return new BsonDocument("$match", new BsonDocument("$and", new BsonArray(groupConditions)));
         }
 
         /// <summary>

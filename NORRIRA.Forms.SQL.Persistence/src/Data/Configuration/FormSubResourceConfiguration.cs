@@ -1,33 +1,19 @@
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Metadata.Builders;
 using NORRIRA.Forms.Domain.Entities;
 using LANBERO.Persistence.Data;
 
-namespace NORRIRA.Forms.SQL.Persistence.Data.Configuration
+namespace NORRIRA.Forms.SQL.Persistence.Data.Configuration;
+
+public class FormSubResourceConfiguration : EntityTypeConfiguration<FormSubResource>
 {
-    /// <summary>
-    /// Abstract so each concrete sub-resource type gets its own configuration with these shared
-    /// links.
-    /// </summary>
-    public abstract class FormSubResourceConfiguration<T> : EntityTypeConfiguration<T> where T : FormSubResource
+    public override void Configure(EntityTypeBuilder<FormSubResource> builder)
     {
-        #region Configuration Methods
-
-        public override void Configure(Microsoft.EntityFrameworkCore.Metadata.Builders.EntityTypeBuilder<T> builder)
-        {
-            // Sub-resources block deletion of both their record and their resource, so they must
-            // be deleted before either parent.
-            builder.HasOne(o => o.FormRecord)
-                .WithMany()
-                .HasForeignKey(f => f.FormRecordId)
-                .OnDelete(Microsoft.EntityFrameworkCore.DeleteBehavior.Restrict); // To prevent multiple cascading
-
-            builder.HasOne(o => o.Resource)
-                .WithMany()
-                .HasForeignKey(f => f.ResourceId)
-                .OnDelete(Microsoft.EntityFrameworkCore.DeleteBehavior.Restrict); // To prevent multiple cascading
-
-            base.Configure(builder);
-        }
-
-        #endregion
+        // Restrict makes deleting a FormRecord fail while any sub-resource still references it,
+        // instead of cascading the delete to its sub-resources.
+        builder.HasOne(o => o.FormRecord).WithMany().HasForeignKey(f => f.FormRecordId).OnDelete(DeleteBehavior.Restrict);
+        // Subtypes share one table and are told apart by a string column named "FormSubResource".
+        builder.HasDiscriminator<string>("FormSubResource");
+        base.Configure(builder);
     }
 }

@@ -118,9 +118,9 @@ public partial class PageViewModel : ObservableObject
         // through SetForm is never reloaded.
         if (form is null && !string.IsNullOrEmpty(FormId))
         {
-            var createInfection =
+            var getAppForm =
                 new Mobile.Application.UseCases.app.FormsUsecases.Queries.GetAppForm { Id = FormId };
-            var response = await sender.Send(createInfection);
+            var response = await sender.Send(getAppForm);
             // The query result is round-tripped through LiteDB's JSON serializer so that
             // FormSerializer can build the domain Form from it.
             form = FormSerializer.FromJson(global::LiteDB.JsonSerializer.Serialize(response.FormData));
@@ -129,8 +129,8 @@ public partial class PageViewModel : ObservableObject
 
     private async Task RefreshData()
     {
-        var getContactRequest = new Mobile.Application.UseCases.app.FormsUsecases.Queries.GetAppFormData() { RequestId = FormId };
-        var response = await sender.Send(getContactRequest);
+        var getAppFormData = new Mobile.Application.UseCases.app.FormsUsecases.Queries.GetAppFormData() { RequestId = FormId };
+        var response = await sender.Send(getAppFormData);
         AppFormDataId = response.Id.ToString();
         dictionarySource.UpdateSource(response.Data.ToDictionary());
     }
@@ -146,7 +146,7 @@ public partial class PageViewModel : ObservableObject
         // A null location is allowed, and latitude and longitude are then sent as null rather than
         // blocking submission.
         var position = await LocationService.GetCurrentLocationAsync();
-        var createInfection =
+        var formReadyForSubmission =
             new Mobile.Application.UseCases.app.FormsUsecases.Commands.FormReadyForSubmission
             {
                 RequestId = FormId,
@@ -154,7 +154,7 @@ public partial class PageViewModel : ObservableObject
                 Longitude = position?.Longitude
             };
 
-        await sender.Send(createInfection);
+        await sender.Send(formReadyForSubmission);
 
         // The retry of unsent data is fire-and-forget, so closing the form does not wait on
         // network activity.
@@ -194,14 +194,14 @@ public partial class PageViewModel : ObservableObject
         // CurrentPage is 1-based, so indexing Pages with it reads the page after the one shown;
         // its dependency decides whether leaving this page submits the form. On the last page this
         // index is out of range, but that path is reached only while HasNextPage is true.
-        var currentForm = form.Pages[CurrentPage];
-        var dependency = currentForm?.Dependency;
+        var nextPage = form.Pages[CurrentPage];
+        var dependency = nextPage?.Dependency;
         if (dependency is not null)
         {
             var valid = ExpressionBuilder.ValidateExpression(dependency.Condition, form,
                 dictionarySource, null);
 
-            if (valid && currentForm!.Dependency!.Action == ActionType.Submit)
+            if (valid && nextPage!.Dependency!.Action == ActionType.Submit)
             {
                 if (await (GetCurrentPage()?.DisplayAlert("Submit Form", "Do you want to submit this form",
                         "Yes", "No") ?? Task.FromResult(false)))
@@ -511,7 +511,6 @@ public partial class PageViewModel : ObservableObject
 
     private Microsoft.Maui.Controls.Page? GetCurrentPage()
     {
-        var currentPage = Microsoft.Maui.Controls.Application.Current?.Windows[0].Page;
-        return currentPage;
+        return Microsoft.Maui.Controls.Application.Current?.Windows[0].Page;
     }
 }

@@ -46,12 +46,12 @@ public partial class MapView : ContentPage, ITabItemPage
     private Switch _showCompletedSwitch;
     private MapService _mapService;
     private HorizontalStackLayout _buttonStack;
-    private LANBEROIcon _closeBtn;
+    private LANBEROIcon _mapOptionsBtn;
     private LANBEROIcon _startPointBtn;
     private LANBEROIcon _endPointBtn;
     private LANBEROIcon _newRouteBtn;
     private LANBEROIcon _editRouteBtn;
-    private LANBEROIcon _resetMap;
+    private LANBEROIcon _resetMapBtn;
     private BottomSheetView _routeOptionsSheetView;
     private GoogleMapsDirectionsHelper _directionsHelper;
     private RouteMode _routePlanningMode = RouteMode.None;
@@ -209,7 +209,7 @@ public partial class MapView : ContentPage, ITabItemPage
                 // LocationItem, so they skip this menu.
                 if (((Pin)s).BindingContext is Job jobDetails)
                 {
-                    var popup = await Microsoft.Maui.Controls.Application.Current?.MainPage?.DisplayActionSheet(
+                    var action = await Microsoft.Maui.Controls.Application.Current?.MainPage?.DisplayActionSheet(
                         $"Job: {jobDetails.Name}",
                         "Cancel",
                         null,
@@ -217,7 +217,7 @@ public partial class MapView : ContentPage, ITabItemPage
                         "Navigate"
                     );
 
-                    switch (popup)
+                    switch (action)
                     {
                         case "View Job Details":
                             var jobDetailsPage = new JobDetailsPage(jobDetails);
@@ -264,19 +264,19 @@ public partial class MapView : ContentPage, ITabItemPage
     /// </summary>
     private LANBEROIcon CreateNavButton(double iconSize, string iconName, Color color)
     {
-        var closeButton = new LANBEROIcon
+        var button = new LANBEROIcon
         {
             ImageSource = iconName,
             TintColor = color
         };
-        closeButton.HeightRequest = iconSize;
-        closeButton.WidthRequest = iconSize; 
-        closeButton.Color = color; 
-        closeButton.BackgroundColor = Colors.White;
-        closeButton.VerticalOptions = LayoutOptions.Start;
-        closeButton.HorizontalOptions = LayoutOptions.End;
-        closeButton.Margin = new Thickness(0);
-        return closeButton;
+        button.HeightRequest = iconSize;
+        button.WidthRequest = iconSize; 
+        button.Color = color; 
+        button.BackgroundColor = Colors.White;
+        button.VerticalOptions = LayoutOptions.Start;
+        button.HorizontalOptions = LayoutOptions.End;
+        button.Margin = new Thickness(0);
+        return button;
     }
 
     /// <summary>
@@ -296,13 +296,12 @@ public partial class MapView : ContentPage, ITabItemPage
     
     private void AddPin(LocationItem locationItem)
     {
-        var job = locationItem;
         var pin = new Pin
         {
             BindingContext = locationItem,
-            Label = job.Name,
+            Label = locationItem.Name,
             Type = PinType.Place,
-            Location = job.Location
+            Location = locationItem.Location
         };
         Map.Pins.Add(pin);
     }
@@ -325,10 +324,10 @@ public partial class MapView : ContentPage, ITabItemPage
         int iconSize = 45;
         
         // Initialize the buttons
-        _resetMap = CreateNavButton(iconSize, "restart.png", Colors.Black);
-        _closeBtn = CreateNavButton(iconSize, "steppers.png", Colors.Black);
+        _resetMapBtn = CreateNavButton(iconSize, "restart.png", Colors.Black);
+        _mapOptionsBtn = CreateNavButton(iconSize, "steppers.png", Colors.Black);
         // The Task from ExecuteAsync is not awaited, so the command returns straight away.
-        _closeBtn.Command = new Command(() =>
+        _mapOptionsBtn.Command = new Command(() =>
         {
             mapViewModel.ShowMapOptionsCommand.ExecuteAsync(null);
         });
@@ -338,7 +337,7 @@ public partial class MapView : ContentPage, ITabItemPage
         _newRouteBtn = CreateNavButton(iconSize, "route.png", Colors.Black);
         _newRouteBtn.Command = new Command(async () => { await DisplayRouteOptions(); });
         
-        _resetMap.Command = new Command(ResetMap);
+        _resetMapBtn.Command = new Command(ResetMap);
         _editRouteBtn.Command = new Command(async () => await GetPolyLine());
         
         
@@ -428,14 +427,14 @@ public partial class MapView : ContentPage, ITabItemPage
         var bottomSheetView = new BottomSheetView(Grid);
         bottomSheetView.SetValue(Grid.RowProperty, 1);
         
-        var showComplete = new Label()
+        var showCompletedLabel = new Label()
         {
             Text = "Show Completed Jobs",
             VerticalOptions = LayoutOptions.Center
         };
-        var showCompletedSwitch = new HorizontalStackLayout()
+        var showCompletedRow = new HorizontalStackLayout()
         {
-            Children = { _showCompletedSwitch, showComplete },
+            Children = { _showCompletedSwitch, showCompletedLabel },
             Spacing = 10,
             HorizontalOptions = LayoutOptions.Start,
             HeightRequest = 60
@@ -445,11 +444,10 @@ public partial class MapView : ContentPage, ITabItemPage
             Spacing = 10,
             Margin = new Thickness(10)
         };
-        var finalContent = buttonsStackLayout;
 
         
         _buttonStack.Add(_loadRouteBtn);
-        finalContent.Add(_buttonStack);
+        buttonsStackLayout.Add(_buttonStack);
 
         var stack = new VerticalStackLayout()
         {
@@ -459,7 +457,7 @@ public partial class MapView : ContentPage, ITabItemPage
             HorizontalOptions = LayoutOptions.End
         };
 
-        Grid.Add(showCompletedSwitch, 0, 0);
+        Grid.Add(showCompletedRow, 0, 0);
         // All three views share row 1. Views added later draw above earlier ones, so the sheets
         // sit over the button stack.
         Grid.Add(stack, 0, 1);
@@ -468,12 +466,12 @@ public partial class MapView : ContentPage, ITabItemPage
         _routeOptionsSheetView = new BottomSheetView(Grid);
         Grid.Add(_routeOptionsSheetView, 0, 1);
         
-        _routeOptionsSheetView.SetContent(finalContent);
+        _routeOptionsSheetView.SetContent(buttonsStackLayout);
         
         stack.Add(_newRouteBtn);
         stack.Add(_editRouteBtn);
-        stack.Add(_resetMap);
-        stack.Add(_closeBtn);
+        stack.Add(_resetMapBtn);
+        stack.Add(_mapOptionsBtn);
 
         // Waits until the native map handler exists before moving the region. A handler set to
         // null is ignored.
@@ -807,8 +805,7 @@ public partial class MapView : ContentPage, ITabItemPage
 
         modal.SuggestionsRequested += async query =>
         {
-            var result = await _mapViewContext.GetSuggestions(query);
-            return result;
+            return await _mapViewContext.GetSuggestions(query);
         };
 
         modal.SetBinding(AutocompleteModal.SelectedSuggestionProperty, new Binding("SelectedItem", source: this, mode: BindingMode.TwoWay));

@@ -162,7 +162,7 @@ public partial class FormPageView : ContentPage
             HeightRequest = 40,
             WidthRequest = 40,
             Color = Colors.Transparent,
-            Command = new Command(Execute),
+            Command = new Command(ExecuteClose),
             VerticalOptions = LayoutOptions.Start,
         };
 
@@ -265,7 +265,7 @@ public partial class FormPageView : ContentPage
         return finished.Task;
     }
 
-    async void Execute()
+    async void ExecuteClose()
     {
         // ExitFormCommand runs with a null parameter, because the close button carries no argument
         // of its own.
@@ -343,7 +343,7 @@ public partial class FormPageView : ContentPage
         indicatorLayout.Children.Clear();
         for (var i = 0; i < viewModel.TotalPages; i++)
         {
-            var currentPage = new BoxView()
+            var pageBar = new BoxView()
             {
                 HeightRequest = 6,
                 WidthRequest = -1,
@@ -352,14 +352,14 @@ public partial class FormPageView : ContentPage
             };
             // Each bar gets its 1-based page number as the converter parameter. With 3 pages the
             // bars receive 1, 2 and 3, and each one is compared with CurrentPage.
-            currentPage.SetBinding(BackgroundColorProperty, new Binding
+            pageBar.SetBinding(BackgroundColorProperty, new Binding
             (
                 "CurrentPage",
                 BindingMode.OneWay,
                 converter: indicatorConverter,
                 converterParameter: i + 1
             ));
-            indicatorLayout.Add(currentPage);
+            indicatorLayout.Add(pageBar);
         }
     }
 

@@ -72,8 +72,8 @@ public partial class SegmentedControl : ContentView
                                       // selects the segment whose Label equals its ToString(). If
                                       // nothing matches, null reaches the command and the
                                       // selection stays unchanged.
-                                      var us = control.SegmentItems?.FirstOrDefault(x => x.Label == newValue.ToString());
-                                      control.ItemTappedCommand.Execute(us);
+                                      var matchingItem = control.SegmentItems?.FirstOrDefault(x => x.Label == newValue.ToString());
+                                      control.ItemTappedCommand.Execute(matchingItem);
                                   }
                               }
                           });

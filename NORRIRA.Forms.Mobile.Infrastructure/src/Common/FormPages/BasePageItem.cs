@@ -140,10 +140,10 @@ public abstract class BasePageItem : BindableObject, IDisposable
 		{
 			if (OnCheckDependency != null && DependencyCondition != null)
 			{
-				var flag = await OnCheckDependency(DependencyCondition);
+				var conditionMet = await OnCheckDependency(DependencyCondition);
 				var currentVisibility = this.ItemVisibility;
 				var nextVisibility = this.ItemVisibility;
-				if (flag)
+				if (conditionMet)
 					nextVisibility = DependencyAction ?? ActionType.Show;
 				else
 					nextVisibility = this.Visibility;

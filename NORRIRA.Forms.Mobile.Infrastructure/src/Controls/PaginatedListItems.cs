@@ -148,7 +148,7 @@ public partial class PaginatedListItems : ObservableObject
     private void ItemViewOnChildAdded(object sender, Microsoft.Maui.Controls.ElementEventArgs e)
     {
         if (e.Element is not View elem) return;
-        VisualStateManager.GoToState(e.Element as View, ItemView.SelectedItem == e.Element ? "Selected" : "Normal");
+        VisualStateManager.GoToState(elem, ItemView.SelectedItem == e.Element ? "Selected" : "Normal");
         _ = ItemView.FindItemVisualElement(elem) as Border;
     }
 

@@ -55,8 +55,7 @@ public partial class FormsViewModel : ObservableObject
     
     private async Task LoadForms()
     {
-        var mediatorItems = await _sender.Send(new GetLocalForms());
-        var formItems = mediatorItems;
+        var formItems = await _sender.Send(new GetLocalForms());
         
         // Collection changes are marshalled to the main thread because bound UI observes this
         // collection.

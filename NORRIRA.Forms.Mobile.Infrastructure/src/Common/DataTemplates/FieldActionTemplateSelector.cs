@@ -18,9 +18,9 @@ public class FieldActionTemplateSelector : DataTemplateSelector
             // icon keeps its own command.
             return new DataTemplate(() =>
             {
-                var icon = new LANBEROIcon
+                return new LANBEROIcon
                 {
-                    ImageSource = (ImageSource)actionItem.ActionIcon,
+                    ImageSource = actionItem.ActionIcon,
                     TintColor = ResourceHelper.GetColor(StyleKeys.BlackColor),
                     HeightRequest = 40,
                     WidthRequest = 40,
@@ -31,7 +31,6 @@ public class FieldActionTemplateSelector : DataTemplateSelector
                     HorizontalOptions = LayoutOptions.End,
                     Margin = new Thickness(10, 0)
                 };
-                return icon;
             });
         }
 

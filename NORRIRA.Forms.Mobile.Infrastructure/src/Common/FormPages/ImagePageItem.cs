@@ -224,9 +224,8 @@ public sealed class ImagePageItem : PageItem
 				{					
 					// Mutates the existing list in place, so SetValue receives the same instance;
 					// the explicit SetValue call is what raises the change events.
-					var updatedList = existingList;
-					updatedList.Add(newImage);
-					this.SetValue(updatedList);
+					existingList.Add(newImage);
+					this.SetValue(existingList);
 				}
 				else
 				{					

@@ -28,7 +28,7 @@ public class FileFieldHandler : BaseFieldHandler
         {
             if (formField is ImageField field)
             {
-                var imagePageItem = new ImagePageItem(field.Id, field.Element)
+                return new ImagePageItem(field.Id, field.Element)
                 {
                     IsMultiSelect = field.MaximumImages > 1,
                     DependencyCondition = field.Dependency?.Condition,
@@ -38,7 +38,6 @@ public class FileFieldHandler : BaseFieldHandler
                     Label = field.Label,
                     DataTemplate = ImageFieldTemplate.BuildTemplate()
                 };
-                return imagePageItem;
             }
             else
             {

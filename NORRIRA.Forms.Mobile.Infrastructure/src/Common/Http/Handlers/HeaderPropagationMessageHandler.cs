@@ -30,7 +30,6 @@ public class HeaderPropagationMessageHandler(ApiHttpClientConfig clientConfig) :
 				request.Headers.TryAddWithoutValidation(clientConfig.ApiKeyHeader, clientConfig.ApiKey);
 			}
 
-			var response = await base.SendAsync(request, cancellationToken);			
-			return response;
+			return await base.SendAsync(request, cancellationToken);
 	}
 }

@@ -74,12 +74,12 @@ public partial class FormsPageControl : Grid
 		// XAML's own children stay in the Grid.
 		if (PageHeader != null && child.Id != PageHeader.Id && child.Id != PageContent.Id)
 		{
-			if (child is VisualElement VE)
+			if (child is VisualElement visualElement)
 			{
 				// The element must leave the Grid before joining PageContent, since an element can
 				// have only one parent at a time.
-				Remove(VE);
-				PageContent.Children.Add(VE);
+				Remove(visualElement);
+				PageContent.Children.Add(visualElement);
 			}
 		}
 	}

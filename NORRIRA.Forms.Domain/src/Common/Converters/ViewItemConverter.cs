@@ -54,8 +54,8 @@ public class ViewItemConverter : JsonConverter
             foreach (var prop in value.GetType().GetProperties())
                 if (prop.CanRead)
                 {
-                    var val = prop.GetValue(value, null);
-                    jObject.Add(ConvertToCamelCase(prop.Name), val == null ? null : JToken.FromObject(val, serializer));
+                    var propertyValue = prop.GetValue(value, null);
+                    jObject.Add(ConvertToCamelCase(prop.Name), propertyValue == null ? null : JToken.FromObject(propertyValue, serializer));
                 }
 
         jObject.WriteTo(writer);

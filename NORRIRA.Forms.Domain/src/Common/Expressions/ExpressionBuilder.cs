@@ -247,13 +247,13 @@ public static class ExpressionBuilder
                 case "NEQ":
                     // For collections, NEQ needs every item to differ, so an empty collection is
                     // true.
-                    if (fieldValue is IEnumerable<object> enumerable2)
-                        return enumerable2.All(item =>
+                    if (fieldValue is IEnumerable<object> neqEnumerable)
+                        return neqEnumerable.All(item =>
                             !item.ToString().Equals(expectedValue, StringComparison.OrdinalIgnoreCase));
-                    if (fieldValue is bool boolValue2)
+                    if (fieldValue is bool neqBoolValue)
                     {
                         var expectedBool = Convert.ToBoolean(expectedValue);
-                        return boolValue2 != expectedBool;
+                        return neqBoolValue != expectedBool;
                     }
                     return !string.Equals(fieldValue.ToString(), expectedValue, StringComparison.OrdinalIgnoreCase);
 

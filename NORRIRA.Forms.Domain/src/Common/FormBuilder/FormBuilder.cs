@@ -39,9 +39,9 @@ public class FormBuilder
 
             // Add and parse view items to the page
             // The process of validation for fields or sections
-            foreach (var vitems in formPageRequest.ViewItems)
+            foreach (var viewItemRequest in formPageRequest.ViewItems)
             {
-                ProcessViewItem(page, vitems);
+                ProcessViewItem(page, viewItemRequest);
             }
             // Page ids come from the page count before the add, so with one-based numbering the
             // first page is "1".

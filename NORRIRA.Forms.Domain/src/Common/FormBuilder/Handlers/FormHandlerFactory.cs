@@ -8,8 +8,7 @@ public static class FormHandlerFactory
     public static IFormHandler CreateFormHandlerChain()
     {
         var inputHandler = new InputFormHanlder();
-        var handler = inputHandler;
-        handler.SetNext(new SectionFormHandler())
+        inputHandler.SetNext(new SectionFormHandler())
             .SetNext(new ImageFormHandler())
             .SetNext(new ListFormHanlder())
             .SetNext(new SegmentFormHandler())

@@ -15,7 +15,7 @@ public class ImageFormHandler : FormHandler
             if (formViewItemRequestDto is FormImageFieldRequestDto imageRequestDto)
             {
                 // Order is always set to 1, and a missing validations list becomes an empty one.
-                var imageField = new ImageField()
+                return new ImageField()
                 {
                     Id = imageRequestDto.Id,
                     Label = imageRequestDto.Label,
@@ -42,7 +42,6 @@ public class ImageFormHandler : FormHandler
                         Rule = x.Rule
                     }).ToList() ?? []
                 };
-                return imageField;
             }
         }
         return base.Handle(formViewItemRequestDto);

@@ -19,11 +19,11 @@ public class SectionFormHandler : FormHandler
 
             foreach (var field in dto.Fields)
             {
-                var fieldHandler = handler.Handle(field);
+                var viewItem = handler.Handle(field);
 
                 // Only results that are FormField are kept; any other item a child produces is
                 // dropped from the section.
-                if (fieldHandler is FormField formField)
+                if (viewItem is FormField formField)
                 {
                     fields.Add(formField); 
                 }

@@ -13,7 +13,7 @@ public class SegmentFormHandler : FormHandler
     {
         if (formViewItemRequestDto is FormSegmentFieldRequestDto dto)
         {
-            var formField = new SegmentField
+            return new SegmentField
             {
                 Id = dto.Id,
                 Label = dto.Label,
@@ -37,8 +37,6 @@ public class SegmentFormHandler : FormHandler
                 }).ToList() : [],
                 Options = [.. dto.Options]
             };
-
-            return formField;
         }
 
         // Not a segment request, so the next handler in the chain decides.

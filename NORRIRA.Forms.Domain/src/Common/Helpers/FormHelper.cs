@@ -101,8 +101,8 @@ namespace NORRIRA.Forms.Domain.Common.Helpers
         /// </summary>
         public static Dictionary<string, object> GetFormData(Form form, DictionaryDataSource dictionarySource)
         {
-            Dictionary<string, object> _completedFormData = [];
-            int n = form.Pages.Count;
+            Dictionary<string, object> completedFormData = [];
+            int pageCount = form.Pages.Count;
             int current = 0;
             do
             {
@@ -111,7 +111,7 @@ namespace NORRIRA.Forms.Domain.Common.Helpers
                 current = GetNextPage(form, current, PageDirection.Forward, dictionarySource) ?? 0;
                 if (current == 0)
                 {
-                    current = n;
+                    current = pageCount;
                     break;
                 }
 
@@ -120,12 +120,12 @@ namespace NORRIRA.Forms.Domain.Common.Helpers
                 VerifyViewItems(forwardFields, form, dictionarySource, (string fId, object value) =>
                 {
                     // TryAdd keeps the first value when the same id shows up again.
-                    _completedFormData.TryAdd(fId, value);
+                    completedFormData.TryAdd(fId, value);
                 });
 
-            } while (current < n);
+            } while (current < pageCount);
 
-            return _completedFormData;
+            return completedFormData;
         }
      
         /// <summary>
@@ -164,16 +164,16 @@ namespace NORRIRA.Forms.Domain.Common.Helpers
                             List<Dictionary<string, object>> completedValues = new List<Dictionary<string, object>>();
                             foreach (var value in listValue)
                             {
-                                Dictionary<string, object> _completedFormData = [];
+                                Dictionary<string, object> completedFormData = [];
                                 // Each repeated entry gets its own data source for its values.
                                 var childSource = new DictionaryDataSource(data: value);
                                 // Conditions see the form's data with this entry in the section's place.
                                 var entrySource = new DictionaryDataSource(data: new Dictionary<string, object>((Dictionary<string, object>)dictionarySource.GetData(), StringComparer.InvariantCultureIgnoreCase) { [section.Id] = value });
                                 VerifyViewItems(section.Fields, form, childSource, (string fId, object value) =>
                                 {
-                                    _completedFormData.TryAdd(fId, value);
+                                    completedFormData.TryAdd(fId, value);
                                 }, entrySource);
-                                completedValues.Add(_completedFormData);
+                                completedValues.Add(completedFormData);
 
                             }
                             complete?.Invoke(section.Id, completedValues);
@@ -183,16 +183,16 @@ namespace NORRIRA.Forms.Domain.Common.Helpers
                     {
                         // A plain section is always reported, with an empty dictionary when its
                         // data is missing or has the wrong shape.
-                        Dictionary<string, object> _completedFormData = [];
+                        Dictionary<string, object> completedFormData = [];
                         if (sectionData is Dictionary<string, object> dictValue)
                         {
                             var sectionSource = new DictionaryDataSource(data: dictValue);
                             VerifyViewItems(section.Fields, form, sectionSource, (string fId, object value) =>
                             {
-                                _completedFormData.TryAdd(fId, value);
+                                completedFormData.TryAdd(fId, value);
                             }, dictionarySource);
                         }
-                        complete?.Invoke(section.Id, _completedFormData);
+                        complete?.Invoke(section.Id, completedFormData);
                     }
                 }
             }

@@ -37,13 +37,12 @@ namespace NORRIRA.Forms.Domain.Common.Helpers
                               .SetNext(alphaValidationRule)
                               .SetNext(numericValidationRule)
                               .SetNext(regexValidationRule);
-            var validator = new FormValidator()
+            return new FormValidator()
             {
                 _form = form,
                 _formData = formData,
                 validationRuleHandler = requiredValidation
             };
-            return validator;
         }
         public List<string> Validate()
 
@@ -56,8 +55,8 @@ namespace NORRIRA.Forms.Domain.Common.Helpers
             List<string> errors = new List<string>();
             // The filter throws when form data is missing, so a validator without data fails at
             // enumeration.
-            var v = _form.GetFields().Where((field) => ShouldValidateField(field));
-            foreach (var field in v)
+            var fieldsToValidate = _form.GetFields().Where((field) => ShouldValidateField(field));
+            foreach (var field in fieldsToValidate)
             {
 
                 ValidateField(field, errors);

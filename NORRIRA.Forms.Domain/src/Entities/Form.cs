@@ -87,11 +87,11 @@ public class Form
 
                 if (value != null)
                 {
-                    var list = value as List<Dictionary<String, Object>>;
+                    var entries = value as List<Dictionary<String, Object>>;
                     var nestedPath = pathSegments[1];
                     // A single data source is reused and pointed at each instance in turn.
                     var itemDataSource = new DictionaryDataSource(new Dictionary<string, object>());
-                    foreach (var item in list)
+                    foreach (var item in entries)
                     {
                         itemDataSource.UpdateSource(item);
                         foreach (var imagePath in GetImagePaths(itemDataSource, nestedPath))

@@ -29,15 +29,15 @@ public class FormField : ViewItem
     /// </summary>
     public override Dictionary<string, object?> GenerateDictionary(object? value)
     {
-        var val = value ?? PreloadedData.GetValueOrDefault(Id);
-        if (val is not (int or string))
+        var fieldValue = value ?? PreloadedData.GetValueOrDefault(Id);
+        if (fieldValue is not (int or string))
         {
             throw new ArgumentException("Value must be a number.");
         }
         
         return new Dictionary<string, object?>
         {
-            { Id, val }
+            { Id, fieldValue }
         };
     }
 }

@@ -11,8 +11,8 @@ public class FormToggleField : FormField
     /// </summary>
     public override Dictionary<string, object?> GenerateDictionary(object? value)
     {
-        var val = value ?? PreloadedData.GetValueOrDefault(Id);
-        if (val is not bool boolValue)
+        var fieldValue = value ?? PreloadedData.GetValueOrDefault(Id);
+        if (fieldValue is not bool boolValue)
         {
             throw new ArgumentException("Value must be a boolean.");
         }

@@ -25,8 +25,8 @@ public class ImageField : FormField
     /// </summary>
     public override Dictionary<string, object?> GenerateDictionary(object? value)
     {
-        var val = value ?? PreloadedData.GetValueOrDefault(Id);
-        if (val is not Dictionary<string, string> dict 
+        var fieldValue = value ?? PreloadedData.GetValueOrDefault(Id);
+        if (fieldValue is not Dictionary<string, string> dict 
             || !dict.ContainsKey("filename") 
             || !dict.ContainsKey("filePath"))
         {
@@ -35,7 +35,7 @@ public class ImageField : FormField
         
         return new Dictionary<string, object?>
         {
-            { Id, val }
+            { Id, fieldValue }
         };
     }
 }

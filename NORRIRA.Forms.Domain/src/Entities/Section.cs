@@ -40,7 +40,7 @@ public class Section : ViewItem
     {
         if (HasMultiple)
         {
-            var list = new List<Dictionary<string, object?>>();
+            var instanceDicts = new List<Dictionary<string, object?>>();
         
             foreach (var instance in _instances)
             {
@@ -56,12 +56,12 @@ public class Section : ViewItem
                     instanceDict[item.Id] = item.GenerateDictionary(valueRaw);
                 }
         
-                list.Add(instanceDict);
+                instanceDicts.Add(instanceDict);
             }
         
             return new Dictionary<string, object?>
             {
-                { Id, list }
+                { Id, instanceDicts }
             };
         }
         else

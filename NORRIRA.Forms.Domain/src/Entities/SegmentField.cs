@@ -43,8 +43,8 @@ public class SegmentField : FormField
     /// </summary>
     public override Dictionary<string, object?> GenerateDictionary(object? value)
     {
-        var val = value ?? PreloadedData.GetValueOrDefault(Id);
-        if (val is not string)
+        var fieldValue = value ?? PreloadedData.GetValueOrDefault(Id);
+        if (fieldValue is not string)
         {
             throw new ArgumentException("Value must be a string representing the selected item.");
         }
@@ -52,7 +52,7 @@ public class SegmentField : FormField
         return new Dictionary<string, object?>
         {
 
-            { Id, val }
+            { Id, fieldValue }
         };
     }
 }

@@ -47,49 +47,47 @@ public class GetAllForms : PaginatedRequest, IRequest<PaginatedList<FormRecord>>
             settings.Converters.Add(new ViewItemConverter());
             settings.ContractResolver = new JsonPrivateResolver();
 
-            var formRecords = await repository
-                                    .GetQuery(specification)
-                                    .PaginatedListAsync(request.PageNumber,
-                                                        request.PageSize,
-                                                        x =>
-                                                        {
-                                                            // A record without a current version is returned
-                                                            // without a Form.
-                                                            if (x.CurrentVersion is null)
-                                                            {
-                                                                return;
-                                                            }
+            return await repository
+                         .GetQuery(specification)
+                         .PaginatedListAsync(request.PageNumber,
+                                             request.PageSize,
+                                             x =>
+                                             {
+                                                 // A record without a current version is returned
+                                                 // without a Form.
+                                                 if (x.CurrentVersion is null)
+                                                 {
+                                                     return;
+                                                 }
 
-                                                            // The callback is synchronous, so the async lookup
-                                                            // is blocked on with Wait. Each item costs one
-                                                            // document-store round trip in sequence, so a page
-                                                            // of 20 means 20 lookups. A cancellation during the
-                                                            // wait throws OperationCanceledException.
-                                                            Task.Run(async () =>
-                                                            {
-                                                                var formJson = await mongoRepository.Find(
-                                                                    Builders<JsonForm>.Filter
-                                                                                      .Eq(y => y.Id,
-                                                                                          x.CurrentVersion.FormJsonId));
+                                                 // The callback is synchronous, so the async lookup
+                                                 // is blocked on with Wait. Each item costs one
+                                                 // document-store round trip in sequence, so a page
+                                                 // of 20 means 20 lookups. A cancellation during the
+                                                 // wait throws OperationCanceledException.
+                                                 Task.Run(async () =>
+                                                 {
+                                                     var formJson = await mongoRepository.Find(
+                                                         Builders<JsonForm>.Filter
+                                                                           .Eq(y => y.Id,
+                                                                               x.CurrentVersion.FormJsonId));
 
-                                                                // If the document is missing or empty, Form is left
-                                                                // unset without raising an error.
-                                                                if (formJson is null || formJson.FormData is null)
-                                                                {
-                                                                    return;
-                                                                }
+                                                     // If the document is missing or empty, Form is left
+                                                     // unset without raising an error.
+                                                     if (formJson is null || formJson.FormData is null)
+                                                     {
+                                                         return;
+                                                     }
 
-                                                                var json = JsonConvert
-                                                                           .SerializeObject(formJson.FormData,
-                                                                               settings);
+                                                     var json = JsonConvert
+                                                                .SerializeObject(formJson.FormData,
+                                                                    settings);
 
-                                                                // The same settings are used for both serializing
-                                                                // and deserializing here.
-                                                                x.CurrentVersion.Form = FormSerializer.FromJson(json, settings);
-                                                            }, cancellationToken).Wait(cancellationToken);
-                                                        });
-
-            return formRecords;
+                                                     // The same settings are used for both serializing
+                                                     // and deserializing here.
+                                                     x.CurrentVersion.Form = FormSerializer.FromJson(json, settings);
+                                                 }, cancellationToken).Wait(cancellationToken);
+                                             });
         }
     }
 }

@@ -23,11 +23,9 @@ public class FormAutoCompleteHandler(IUnitOfWork unitOfWork)
                             .AddIncludes(nameof(FormRecord.CurrentVersion))
                             .AddOrderByDesc(x => x.CreatedOn);
 
-        var dummy = await repository
-                          .GetQuery(specification)
-                          .PaginatedListAsync(request.PageNumber,
-                              request.PageSize);
-
-        return dummy;
+        return await repository
+                     .GetQuery(specification)
+                     .PaginatedListAsync(request.PageNumber,
+                         request.PageSize);
     }
 }

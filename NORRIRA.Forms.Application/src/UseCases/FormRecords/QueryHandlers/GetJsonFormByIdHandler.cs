@@ -46,8 +46,6 @@ public class GetJsonFormByIdHandler : IRequestHandler<GetFormByJsonId, Form>
 
         // Unlike GetAllForms, the settings are not passed to FromJson, so deserialization uses its
         // own defaults.
-        var form = FormSerializer.FromJson(json);
-
-        return form;
+        return FormSerializer.FromJson(json);
     }
 }

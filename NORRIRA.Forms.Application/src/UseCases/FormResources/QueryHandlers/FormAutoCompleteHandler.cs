@@ -25,11 +25,9 @@ public class FormAutoCompleteHandler(IUnitOfWork unitOfWork)
             x => true,
             request.Filter);
 
-        var formResource = await repository
-                                 .GetQuery(genericSpec)
-                                 .PaginatedListAsync(request.PageNumber,
-                                     request.PageSize);
-
-        return formResource;
+        return await repository
+                     .GetQuery(genericSpec)
+                     .PaginatedListAsync(request.PageNumber,
+                         request.PageSize);
     }
 }

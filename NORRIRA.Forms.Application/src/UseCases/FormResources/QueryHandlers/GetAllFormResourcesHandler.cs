@@ -27,10 +27,9 @@ public class GetAllFormResourcesHandler(IUnitOfWork unitOfWork)
         var specification = genericSpec
                             .AddIncludes(nameof(FormResource.FormRecord));
 
-        var formResources = await repository
-                                  .GetQuery(specification)
-                                  .PaginatedListAsync(request.PageNumber,
-                                      request.PageSize);
-        return formResources;
+        return await repository
+                     .GetQuery(specification)
+                     .PaginatedListAsync(request.PageNumber,
+                         request.PageSize);
     }
 }

@@ -21,8 +21,6 @@ public class GetFormResourceByIdHandler(IUnitOfWork unitOfWork)
 
         // The behaviour when no row matches depends on repository.FirstAsync. This method passes
         // its result on unchanged.
-        var formResource = await repository.FirstAsync(specification);
-
-        return formResource;
+        return await repository.FirstAsync(specification);
     }
 }

@@ -46,11 +46,11 @@ public class FormDataStorageService : IFormDataStorageService
 
     public async Task<object> SaveAsync(FormDataSubmit formData, CancellationToken cancellationToken)
     {
-        var _repoFormData = _mongoUnitOfWork.GetRepository<MongoEntities.FormData>("FormData");
+        var repo = _mongoUnitOfWork.GetRepository<MongoEntities.FormData>("FormData");
         // The answers are converted with the same dictionary serializer instance for every save,
         // so nested dictionaries are written as BSON documents.
         var bsonDoc = formData.FormData.ToBsonDocument(dictionarySerializer);
-        var _formdata = new MongoEntities.FormData
+        var formDataEntity = new MongoEntities.FormData
         {
             FormId = formData.FormId ?? Guid.Empty,
             FormVersionId = formData.FormVersionId,
@@ -67,16 +67,16 @@ public class FormDataStorageService : IFormDataStorageService
         {
             // A null tag value is stored as an empty string, so every stored tag has a non-null
             // value.
-            _formdata.Tags.Add(new MongoEntities.Tag { Key = tag.Key, Value = tag.Value ?? ""  });
+            formDataEntity.Tags.Add(new MongoEntities.Tag { Key = tag.Key, Value = tag.Value ?? ""  });
         }
 
         _logger.LogInformation(bsonDoc.ToJson(new MongoDB.Bson.IO.JsonWriterSettings { Indent = true }));
         _logger.LogInformation("BsonDocument raw: {doc}", bsonDoc);
 
-        await _repoFormData.Insert(_formdata, cancellationToken);
+        await repo.Insert(formDataEntity, cancellationToken);
 
         // The id is read after Insert, so it holds whatever value the insert left on the entity.
-        return _formdata.Id;
+        return formDataEntity.Id;
     }
 
     public async Task<PaginatedList<FormDataResponse>> GetFormDataAsync(Guid formId, Guid? ownerId, Dictionary<string, string> metaData, CancellationToken cancellationToken)
@@ -95,12 +95,12 @@ public class FormDataStorageService : IFormDataStorageService
 
         // Metadata may add a further match; a null result leaves the pipeline filtered by form and
         // owner only.
-        var _filter = await _formExtendedDataService.ExtendQuery(metaData);
+        var extendedFilter = await _formExtendedDataService.ExtendQuery(metaData);
 
         var pipeline = filterString.BuildPipeline<MongoEntities.FormData>();
 
-        if (_filter != null)
-            pipeline = pipeline.Match(_filter);
+        if (extendedFilter != null)
+            pipeline = pipeline.Match(extendedFilter);
 
         var grouped = pipeline
             .Group(x => x.ReferenceId, g => g.Last())

@@ -65,16 +65,16 @@ public abstract class FormViewDataFetchBase : FormDataFetchBase
             {
                 if (!FormHelper.SkipPage(page, form, dictionarySource))
                 {
-                    var _page = new DataPage { Label = page.Title };
+                    var dataPage = new DataPage { Label = page.Title };
 
                     ProcessViewItems(page.ViewItems, form, dictionarySource, f =>
                     {
                         // Top-level entries may be fields, images or sections, so each is added as
                         // DataItem.
-                        _page.Items.Add(f as DataItem);
+                        dataPage.Items.Add(f as DataItem);
                     });
 
-                    formView.Pages.Add(_page);
+                    formView.Pages.Add(dataPage);
                 }
             }
 

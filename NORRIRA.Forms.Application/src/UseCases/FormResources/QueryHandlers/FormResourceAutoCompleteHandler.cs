@@ -8,7 +8,7 @@ using LANBERO.Shared.Models;
 
 namespace NORRIRA.Forms.Application.UseCases.FormResources.QueryHandlers;
 
-public class FormAutoCompleteHandler(IUnitOfWork unitOfWork)
+public class FormResourceAutoCompleteHandler(IUnitOfWork unitOfWork)
     : RequestHandler<FormResourceAutoComplete, FormResource, PaginatedList<FormResource>>(unitOfWork)
 {
     /// <summary>

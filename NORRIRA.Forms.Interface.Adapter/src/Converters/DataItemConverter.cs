@@ -31,16 +31,16 @@ namespace NORRIRA.Forms.Interface.Adapter.Converters
 				DataItemType.Section => typeof(SectionDataItem),
 				_ => typeof(DataItem)
 			};
-			return (DataItem)document.RootElement.Deserialize(concrete, Concrete(concrete, options));
+			return (DataItem)document.RootElement.Deserialize(concrete, OptionsFor(concrete, options));
 		}
 
 		public override void Write(Utf8JsonWriter writer, DataItem value, JsonSerializerOptions options)
 		{
-			JsonSerializer.Serialize(writer, value, value.GetType(), Concrete(value.GetType(), options));
+			JsonSerializer.Serialize(writer, value, value.GetType(), OptionsFor(value.GetType(), options));
 		}
 
 		// The base kind itself is read and written without this converter, or it would call itself.
-		private JsonSerializerOptions Concrete(Type type, JsonSerializerOptions options)
+		private JsonSerializerOptions OptionsFor(Type type, JsonSerializerOptions options)
 		{
 			if (type != typeof(DataItem))
 			{

@@ -40,9 +40,9 @@ namespace NORRIRA.Forms.Interface.Adapter.Converters
 
 			foreach (var prop in props)
 			{
-				if (prop.CanWrite && values.GetValueOrDefault(prop.Name) is { } val)
+				if (prop.CanWrite && values.GetValueOrDefault(prop.Name) is { } propertyValue)
 				{
-					prop.SetValue(result, val);
+					prop.SetValue(result, propertyValue);
 				}
 			}
 			return result;

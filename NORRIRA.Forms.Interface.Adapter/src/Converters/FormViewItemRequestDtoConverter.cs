@@ -69,10 +69,10 @@ namespace NORRIRA.Forms.Interface.Adapter.Converters
 				{
 					if (prop.CanWrite)
 					{
-						var val = propertyValues.ContainsKey(prop.Name) ? propertyValues[prop.Name] : null;
-						if (val != null)
+						var propertyValue = propertyValues.ContainsKey(prop.Name) ? propertyValues[prop.Name] : null;
+						if (propertyValue != null)
 						{
-							prop.SetValue(result, val);
+							prop.SetValue(result, propertyValue);
 						}
 					}
 				}

@@ -8,7 +8,7 @@ using LANBERO.Shared.Models;
 
 namespace NORRIRA.Forms.Application.UseCases.FormResources.QueryHandlers;
 
-public class FormAutoCompleteHandler(IUnitOfWork unitOfWork)
+public class FormResourceAutoCompleteHandler(IUnitOfWork unitOfWork)
     : RequestHandler<FormResourceAutoComplete, FormResource, PaginatedList<FormResource>>(unitOfWork)
 {
     /// <summary>
@@ -25,11 +25,9 @@ public class FormAutoCompleteHandler(IUnitOfWork unitOfWork)
             x => true,
             request.Filter);
 
-        var formResource = await repository
-                                 .GetQuery(genericSpec)
-                                 .PaginatedListAsync(request.PageNumber,
-                                     request.PageSize);
-
-        return formResource;
+        return await repository
+                     .GetQuery(genericSpec)
+                     .PaginatedListAsync(request.PageNumber,
+                         request.PageSize);
     }
 }

@@ -89,10 +89,8 @@ using LANBERO.UI.Common;
                             <div class=""amount"">");
 #nullable restore
 #line (13,50)-(13,71) "/Areas/Forms/Pages/_FormCard.cshtml"
-            // Name and Description are read through a cast to FormRequestDto, so they bind to that
-            // type's members. A member of the same name declared on FormResponseDto would not be
-            // the one shown.
-            Write(((NORRIRA.Forms.Interface.Adapter.DTO.FormsDTO.FormRequestDto)Model).Name);
+            // Name and Description are the members FormResponseDto inherits from FormRequestDto.
+            Write(Model.Name);
 
 #line default
 #line hidden
@@ -100,7 +98,7 @@ using LANBERO.UI.Common;
             WriteLiteral("</div>\n                            <div class=\"amount-sm\">");
 #nullable restore
 #line (14,52)-(14,83) "/Areas/Forms/Pages/_FormCard.cshtml"
-            Write(((NORRIRA.Forms.Interface.Adapter.DTO.FormsDTO.FormRequestDto)Model).Description);
+            Write(Model.Description);
 
 #line default
 #line hidden

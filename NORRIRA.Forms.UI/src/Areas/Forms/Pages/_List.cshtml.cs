@@ -122,7 +122,7 @@ __Microsoft_AspNetCore_Mvc_TagHelpers_PartialTagHelper.Name = (string)__tagHelpe
 #line (17,53)-(17,64) "/Areas/Forms/Pages/_List.cshtml"
 // Setting the model explicitly to null stops the partial from taking this page's PaginatedList as
 // its model. _NoContent must therefore render with a null model.
-__Microsoft_AspNetCore_Mvc_TagHelpers_PartialTagHelper.Model = (object)null;
+__Microsoft_AspNetCore_Mvc_TagHelpers_PartialTagHelper.Model = null;
 
 #line default
 #line hidden
@@ -182,7 +182,7 @@ else
             WriteLiteral("            <div class=\"nk-tb-item\">\n                <div class=\"nk-tb-col\">\n                    <a href=\"#\">\n                        <div class=\"user-card\">\n\n                            <div class=\"user-info\">\n                                <span class=\"tb-lead\">\n                                    ");
 #nullable restore
 #line (56,37)-(56,56) "/Areas/Forms/Pages/_List.cshtml"
-                               Write(((NORRIRA.Forms.Interface.Adapter.DTO.FormsDTO.FormRequestDto)item).Name);
+                               Write(item.Name);
 
 #line default
 #line hidden
@@ -205,7 +205,7 @@ else
                     <span>");
 #nullable restore
 #line (65,27)-(65,50) "/Areas/Forms/Pages/_List.cshtml"
-                     Write(((NORRIRA.Forms.Interface.Adapter.DTO.FormsDTO.FormRequestDto)item).Description);
+                     Write(item.Description);
 
 #line default
 #line hidden
@@ -359,7 +359,7 @@ __Microsoft_AspNetCore_Mvc_TagHelpers_PartialTagHelper.Name = (string)__tagHelpe
 #nullable restore
 #line (116,91)-(116,97) "/Areas/Forms/Pages/_List.cshtml"
 // Each item is passed as the card's model, and the card dereferences it without a check.
-__Microsoft_AspNetCore_Mvc_TagHelpers_PartialTagHelper.Model = (object)item;
+__Microsoft_AspNetCore_Mvc_TagHelpers_PartialTagHelper.Model = item;
 
 #line default
 #line hidden

@@ -87,9 +87,9 @@ else
             WriteLiteral("</h6>\n    </div>\n");
 #nullable restore
 #line (21, 13) - (22, 17) 5 "C:\Users\devuser\Source\Repos\Temporary_Projects\NORRIRA.Forms\NORRIRA.Forms.UI\Pages\Shared\_DataViewOchestrator.cshtml"
-            foreach (var item1 in sectionItem.Items)
+            foreach (var childItem in sectionItem.Items)
             {
-                var itemField = item1 as FieldDataItem;
+                var itemField = childItem as FieldDataItem;
                 if (itemField != null)
                 {
 
@@ -111,7 +111,7 @@ else
                 }
                 else
                 {
-                    var itemImage = item1 as ImageDataItem;
+                    var itemImage = childItem as ImageDataItem;
                     if (itemImage != null)
                     {
 

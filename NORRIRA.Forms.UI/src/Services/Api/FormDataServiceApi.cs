@@ -45,8 +45,7 @@ namespace NORRIRA.Forms.UI.Services.Api
 
             app.MapGet("/api/form-data-service/image", async ([FromQuery] string fileName, FormDataServiceApi service, HttpContext context) =>
             {
-                var result = await service.FetchImage(fileName);
-                return result;
+                return await service.FetchImage(fileName);
             });
 
         }
@@ -104,9 +103,9 @@ namespace NORRIRA.Forms.UI.Services.Api
                 result.HttpResponse.EnsureSuccessStatusCode();
 
                 string? contentType = null;
-                var content = result.HttpResponse.Content.Headers;
+                var headers = result.HttpResponse.Content.Headers;
                 {
-                    contentType = content?.ContentType?.MediaType;
+                    contentType = headers?.ContentType?.MediaType;
                 }
 
                 return Results.File(await result.HttpResponse.Content.ReadAsByteArrayAsync(), contentType);

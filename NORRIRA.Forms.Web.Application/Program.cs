@@ -44,7 +44,7 @@ services.Configure<MvcOptions>(o =>
 services.AddTransient(typeof(IPipelineBehavior<,>), typeof(ValidationBehaviour<,>));
 services.AddAutoMapper(cfg => { }, typeof(MappingProfiles));
 
-// SQL store: PostgreSQL through EF Core, mapped by 010's configurations.
+// SQL store: PostgreSQL through EF Core, mapped by NORRIRA.Forms.SQL.Persistence's configurations.
 var dbConfig = new DbConfig("dbo");
 dbConfig.InsertModelBuilder(m =>
 {

@@ -54,7 +54,7 @@ public class ODataController : ControllerBase
             if (routeNameObj is string routeName)
             {
                 if (Guid.TryParse(routeName, out Guid formId) &&
-                    HttpContext.Items.TryGetValue("RouteFields2", out var routeItems))
+                    HttpContext.Items.TryGetValue("RouteDocumentItems", out var routeItems))
                 {
                     // Retrieve dynamic metadata
                     var metadataFields = Request.Query.ToDictionary(k => k.Key, v => v.Value.ToString());
@@ -71,22 +71,22 @@ public class ODataController : ControllerBase
                     {
                         dictReader.UpdateSource(record.FormData);
                         // Convert object properties to dictionary
-                        var obj = new DynamicEntity { Id = record.Id ?? "" };
+                        var entity = new DynamicEntity { Id = record.Id ?? "" };
 
                         foreach (var item in documentHeaders)
                         {
                             if (string.IsNullOrWhiteSpace(item.Key))
                             {
-                                obj.Properties[item.Name] = string.Empty;
+                                entity.Properties[item.Name] = string.Empty;
                                 continue;
                             }
                             
                             var value = dictReader.GetValue(item.Key);
-                            obj.Properties[item.Name]  = value != null ? $"{item.Prefix}{value}" ?? string.Empty : string.Empty;
+                            entity.Properties[item.Name]  = value != null ? $"{item.Prefix}{value}" ?? string.Empty : string.Empty;
                         }
 
                         // Add the record to the final odata list
-                        odataList.Add(obj);
+                        odataList.Add(entity);
                     }
 
                     var selected = queryOptions.SelectExpand?.RawSelect?.Split(',', StringSplitOptions.TrimEntries);
@@ -134,19 +134,19 @@ public class ODataController : ControllerBase
                 }.Select(item =>
                 {
                     // Convert object properties to dictionary
-                    var obj = new Dictionary<string, object> { { "Id", item.Id } };
+                    var row = new Dictionary<string, object> { { "Id", item.Id } };
                     if (item.Properties != null)
                         foreach (var kv in item.Properties)
-                            obj[kv.Key] = kv.Value;
-                    return obj;
+                            row[kv.Key] = kv.Value;
+                    return row;
                 });
-                var odataResponse2 = new ODataResponse<IEnumerable<object>>
+                var sampleResponse = new ODataResponse<IEnumerable<object>>
                 {
                     ODataContext = $"{Request.Scheme}://{Request.Host}/api/v1/odata/{routeNameObj}/$metadata#AssetData",
                     Value = sampleList
                 };
                 Response.Headers.Add("OData-Version", "4.0");
-                return Ok(odataResponse2);
+                return Ok(sampleResponse);
             }
         }
 

@@ -45,7 +45,7 @@ namespace NORRIRA.Forms.Web.Application.Common.MiddleWares
 
                 // The route document is fetched before the metadata check because both branches
                 // use it.
-                var responseBody = await documentService.GetDocumentAsync(routeName);
+                var routeDocument = await documentService.GetDocumentAsync(routeName);
 
                 context.Items["DynamicRoute"] = routeName;
                 // Metadata requests are answered here and never reach the next delegate; the
@@ -54,12 +54,12 @@ namespace NORRIRA.Forms.Web.Application.Common.MiddleWares
                 {
                     context.Response.ContentType = "application/xml";
                     context.Items["DynamicEdmModel"] = _edmModelProvider.GetOrCreateModel(routeName);
-                    await context.Response.WriteAsync(GetDocumentXml(responseBody));
+                    await context.Response.WriteAsync(GetDocumentXml(routeDocument));
                     return;
                 }
                 // For data requests, the route's field list is handed on through HttpContext.Items
                 // for later handlers.
-                context.Items["RouteFields2"] = responseBody.Items;
+                context.Items["RouteDocumentItems"] = routeDocument.Items;
                 await _next(context);
                 return;
             }
@@ -100,7 +100,7 @@ namespace NORRIRA.Forms.Web.Application.Common.MiddleWares
 
             // The entity type is open, so fields not listed here may still appear in payloads; Id
             // is always emitted as the non-nullable string key ahead of the route fields.
-            var edmxA = new XElement(edm + "Schema",
+            var entitySchema = new XElement(edm + "Schema",
                 new XAttribute("Namespace", "NORRIRA.Forms.Interface.Adapter.Models.DataView"),
                 new XElement(edm + "EntityType",
                     new XAttribute("Name", "DynamicEntity"),
@@ -120,7 +120,7 @@ namespace NORRIRA.Forms.Web.Application.Common.MiddleWares
             );
 
             // The container's entity set name is fixed and does not follow the route name.
-            var edmxB = new XElement(edm + "Schema",
+            var containerSchema = new XElement(edm + "Schema",
                 new XAttribute("Namespace", "Default"),
                 new XElement(edm + "EntityContainer",
                     new XAttribute("Name", "Container"),
@@ -135,8 +135,8 @@ namespace NORRIRA.Forms.Web.Application.Common.MiddleWares
                 new XAttribute(XNamespace.Xmlns + "edmx", edmx),
                 new XAttribute("Version", "4.0"),
                 new XElement(edmx + "DataServices",
-                    edmxA,
-                    edmxB
+                    entitySchema,
+                    containerSchema
                 )
             );
 

@@ -203,7 +203,7 @@ public class FormDataController : ControllerBase
 			// Ignored if not present
 		}
 		//create the image paths and settings it to the form data before calling the pipeline
-		List<FormDataImageItem> localPath = [];
+		List<FormDataImageItem> imagePaths = [];
 		foreach (IFormFile file in requestBody.Files)
 		{
 			if (file.Length > 0)
@@ -214,9 +214,9 @@ public class FormDataController : ControllerBase
 				{
 					continue;
 				}
-				var imageDirecotory = Path.Combine(_cfg["NorriraForm:ImageDirectoryPath"], storedFileName);
-				var resultFilepath = await _fileStorageService.SaveFile(file, imageDirecotory);
-				localPath.Add(new FormDataImageItem
+				var imageFilePath = Path.Combine(_cfg["NorriraForm:ImageDirectoryPath"], storedFileName);
+				var resultFilepath = await _fileStorageService.SaveFile(file, imageFilePath);
+				imagePaths.Add(new FormDataImageItem
 				{
 					Name = file.FileName,
 					Url = resultFilepath
@@ -226,7 +226,7 @@ public class FormDataController : ControllerBase
 		try
 		{
 			//set the images uploaded
-			requestBody.FormData.Metadata.Add("ImagePaths", localPath);
+			requestBody.FormData.Metadata.Add("ImagePaths", imagePaths);
 			_logger.LogInformation(Newtonsoft.Json.JsonConvert.SerializeObject(requestBody.FormData.FormData));
 			//process the form data
 			var response = await _formDataCreateBase.ProcessFormData(requestBody.FormData);
@@ -240,9 +240,9 @@ public class FormDataController : ControllerBase
 		}
 		catch (Exception ex)
 		{
-			foreach (FormDataImageItem Item in localPath)
+			foreach (FormDataImageItem image in imagePaths)
 			{
-				System.IO.File.Delete(Item.Url);
+				System.IO.File.Delete(image.Url);
 			}
 			_logger.LogError(ex, ex.GetBaseException().Message);
 

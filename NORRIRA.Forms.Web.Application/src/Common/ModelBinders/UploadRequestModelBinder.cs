@@ -51,14 +51,14 @@ namespace NORRIRA.Forms.Web.Application.Common.ModelBinders
                     Converters = { new FormDataSubmitConverter(), new DictionaryObjectConverter() }
                 });
 
-                var testRoutes = new UploadRequest
+                var uploadRequest = new UploadRequest
                 {
                     FormData = jsonData,
                     Files = files.ToList()
                 };
 
                 // Set the model to the context                
-                bindingContext.Result = ModelBindingResult.Success(testRoutes);
+                bindingContext.Result = ModelBindingResult.Success(uploadRequest);
                 _logger.LogInformation("Success fully bound");
 
             }

@@ -14,7 +14,7 @@ public class JsonAndFileUploadOperationFilter : IOperationFilter
         var actionName = actionDescriptor.RouteValues["action"];
         
         // Check if this is our target combined endpoint
-        if (controllerName != nameof(FormDataController).ToString().Replace("Controller", string.Empty) || actionName != "Create") return;
+        if (controllerName != nameof(FormDataController).Replace("Controller", string.Empty) || actionName != "Create") return;
         
         // Check if endpoint consumes multipart/form-data
         if (!context.ApiDescription.SupportedRequestFormats.Any(x => x.MediaType == "multipart/form-data")) return;

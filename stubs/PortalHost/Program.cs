@@ -1,4 +1,4 @@
-// Stands in for the portal that loads the forms UI part (011): the host's part and no more. The forms web API's
+// Stands in for the portal that loads the forms UI part (NORRIRA.Forms.UI): the host's part and no more. The forms web API's
 // address (named client "PortalApi") and this host's address come from appsettings.json (PortalApi:BaseUrl, Urls);
 // the UI part's access gate reads EnableFormsAuthorization from there too.
 using NORRIRA.Forms.UI;
